@@ -1,0 +1,12 @@
+namespace AudienceNetwork
+{
+	/// <summary>
+	/// Ad placement on screen; CUSTOM is 0.
+	/// </summary>
+	public enum AdPosition
+	{
+		CUSTOM,
+		TOP,
+		BOTTOM
+	}
+}

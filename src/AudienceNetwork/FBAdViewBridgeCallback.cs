@@ -1,0 +1,7 @@
+namespace AudienceNetwork
+{
+	/// <summary>
+	/// Ad view event with no data.
+	/// </summary>
+	public delegate void FBAdViewBridgeCallback();
+}

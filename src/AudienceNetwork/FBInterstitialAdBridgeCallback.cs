@@ -1,0 +1,7 @@
+namespace AudienceNetwork
+{
+	/// <summary>
+	/// Interstitial event with no data.
+	/// </summary>
+	public delegate void FBInterstitialAdBridgeCallback();
+}

@@ -1,0 +1,7 @@
+namespace AudienceNetwork
+{
+	/// <summary>
+	/// Native ad failure with its message.
+	/// </summary>
+	public delegate void FBNativeAdBridgeErrorCallback(string error);
+}

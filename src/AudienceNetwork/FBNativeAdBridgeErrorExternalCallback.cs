@@ -1,0 +1,7 @@
+namespace AudienceNetwork
+{
+	/// <summary>
+	/// Native ad failure tagged by unique id.
+	/// </summary>
+	internal delegate void FBNativeAdBridgeErrorExternalCallback(int uniqueId, string error);
+}

@@ -1,0 +1,7 @@
+namespace AudienceNetwork
+{
+	/// <summary>
+	/// Native ad event tagged by unique id.
+	/// </summary>
+	internal delegate void FBNativeAdBridgeExternalCallback(int uniqueId);
+}

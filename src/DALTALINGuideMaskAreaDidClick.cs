@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised on a click of the guide mask area.
+/// </summary>
+public delegate void DALTALINGuideMaskAreaDidClick();

@@ -1,0 +1,9 @@
+/// <summary>
+/// Play state of one game.
+/// </summary>
+public enum GameCompleteState
+{
+	future_play,
+	played,
+	playing
+}

@@ -1,0 +1,8 @@
+namespace GiftClient
+{
+    public class LetMeOutShowLikeSwitcher
+    {
+        public bool enable;
+        public int cleared_level;
+    }
+}

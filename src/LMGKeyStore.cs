@@ -1,0 +1,7 @@
+public class LMGKeyStore : MonoSingleton<LMGKeyStore>
+{
+    /// <summary>
+    /// Empty until something assigns it.
+    /// </summary>
+    public string SlideCarKey = string.Empty;
+}

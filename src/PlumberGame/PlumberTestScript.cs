@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace PlumberGame
+{
+	/// <summary>
+	/// Holds no members.
+	/// </summary>
+	public class PlumberTestScript
+	{
+	}
+}
