@@ -108,7 +108,7 @@ public class DailyChallengesView : WindowViewController
         }
         else
         {
-            WindowManagerV2.CloseToView("SysaVoHomeView");
+            WindowManagerV2.CloseToView("SliderCarHomeView");
         }
     }
 

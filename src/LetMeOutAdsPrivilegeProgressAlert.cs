@@ -157,7 +157,7 @@ public class LetMeOutAdsPrivilegeProgressAlert : WindowViewController
         {
             GameObject.Find("SlideCarGamingView").GetComponent<SlideCarGame.SCGamingView>().LightUpVideoTaskProgressBar(videoImpressionCount);
         }
-        else if ("plumber_pipe" == game)
+        else if (game.EndsWith("plumber_pipe"))
         {
             GameObject.Find("PlumberGamingView").GetComponent<PlumberGame.PlumberGameView>().LightUpVideoTaskProgressBar(videoImpressionCount);
         }
@@ -176,7 +176,7 @@ public class LetMeOutAdsPrivilegeProgressAlert : WindowViewController
         {
             GameObject.Find("SlideCarGamingView").GetComponent<SlideCarGame.SCGamingView>().PlayCountdownBeginningAnimation();
         }
-        else if ("plumber_pipe" == game)
+        else if (game.EndsWith("plumber_pipe"))
         {
             GameObject.Find("PlumberGamingView").GetComponent<PlumberGame.PlumberGameView>().PlayCountdownBeginningAnimation();
         }

@@ -157,14 +157,13 @@ public class LetMeOutChapterSelectionView : MonoBehaviour
             chapterListView.MovePanelToItemIndex(GameSelection.LatestPlayedChapterIndex(), 0);
             updateChapterNavigation();
 
-            // The stage index is passed here as the item index for a chapter list.
-            chapterListView.RefreshItemByItemIndex(stage);
+            chapterListView.RefreshItemByItemIndex(chapter);
         }
         else
         {
             updateChapterNavigation();
 
-            chapterListView.RefreshItemByItemIndex(stage);
+            chapterListView.RefreshItemByItemIndex(chapter);
         }
     }
 
@@ -194,7 +193,7 @@ public class LetMeOutChapterSelectionView : MonoBehaviour
         InstanceHolder.CommonSoundPlayer.PlayStageSlideSound();
         snapToChapter(index - 1);
         // The check and the log run even when snapToChapter ignored an out-of-range index.
-        if (GameSelection.StageState(index - 1, 0) == StageAndGameState.StageLocked)
+        if (GameSelection.StageState(index - 1, 0) == GameCompleteState.future_play)
         {
             CarPuzzlesBehaviorEventsHelper.LogShowStageUnlockVIP(GameSelection.GameName(), "click_previoud_chapter", 0, index - 1);
         }
@@ -207,7 +206,7 @@ public class LetMeOutChapterSelectionView : MonoBehaviour
         InstanceHolder.CommonSoundPlayer.PlayStageSlideSound();
         snapToChapter(index + 1);
         CarPuzzlesBehaviorEventsHelper.LogShowStageUnlockVIP(GameSelection.GameName(), "click_next_chapter", 0, index);
-        if (GameSelection.StageState(index + 1, 0) == StageAndGameState.StageLocked)
+        if (GameSelection.StageState(index + 1, 0) == GameCompleteState.future_play)
         {
             CarPuzzlesBehaviorEventsHelper.LogShowStageUnlockVIP(GameSelection.GameName(), "click_previoud_chapter", 0, index + 1);
         }
@@ -353,12 +352,12 @@ public class LetMeOutChapterSelectionView : MonoBehaviour
         // Page height is the window height minus a top offset: the x component is used when there
         // is a single chapter, the y component otherwise. For example, a 1334 window with y = 200
         // gives 1134 high pages.
-        float windowHeight = WindowManagerV2.GetWindow(WindowManagerV2.WindowType.Letmeout_StageSelection_Page, true, 0).GetComponent<RectTransform>().sizeDelta.y - (isSingleChapter ? 
+        float windowHeight = GetComponent<RectTransform>().sizeDelta.y - (isSingleChapter ? 
             m_StageSelectionViewTopOffset.x : m_StageSelectionViewTopOffset.y);
 
         // Half the page height, negated, so the page lines up with the list's top edge.
         item.StartPosOffset = -windowHeight / 2;
-        item.GetComponent<RectTransform>().sizeDelta = new Vector2(WindowManagerV2.GetWindow(WindowManagerV2.WindowType.Letmeout_StageSelection_Page, true, 0).GetComponent<RectTransform>().sizeDelta.x, windowHeight);
+        item.GetComponent<RectTransform>().sizeDelta = new Vector2(GetComponent<RectTransform>().sizeDelta.x, windowHeight);
         LetMeOutStageSelectionView stageSelectionView = item.GetComponent<LetMeOutStageSelectionView>();
 
         int count = GameSelection.ChapterStageCount(index);

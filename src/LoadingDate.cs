@@ -5,8 +5,11 @@ public class LoadingDate : MonoBehaviour
 {
     void Awake()
     {
+        GameSetup.SetUpShared();
+        Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PreloadAndroidNativeSound();
         //加载关卡进度
         ConnectGameProgressManager.Instance.InitData();
+        MonoSingleton<ConnectGameManager>.Instance.loadLeveldata();
     }
     void Start()
     {

@@ -838,8 +838,8 @@ namespace ConnectGame
                     gameclearance.GameSelection = ConnectGameProgressManager.Instance;
                     gameclearance.from = "daily_linelink";
                     gameclearance.NextGameAction = PrepareNextDailyPuzzleLevel;
-                    var dailyLevel = Singleton<DailyChallengesManager>.Instance.CurPlumber;
-                    var globalIndex = ConnectGameProgressManager.Instance.GameGlobalIndex(0, dailyLevel.stage, dailyLevel.game) + 1;
+                    var dailyLevel = Singleton<DailyChallengesManager>.Instance.CurLineLink;
+                    var globalIndex = ConnectGameProgressManager.Instance.GameGlobalIndex(dailyLevel.chapter, dailyLevel.stage, dailyLevel.game) + 1;
                     gameclearance.GameGlobalIndex = globalIndex;
                     DailyChallengesManager daManager = Singleton<DailyChallengesManager>.Instance;
                     // Progress is incremented before it is read into the view and the log, so both
@@ -848,7 +848,7 @@ namespace ConnectGame
                     gameclearance.CurGameProgress = daManager.LineLinkProgress;
                     int levelNum = daManager.curDailyChallengeIndex + 1;
                     int currentTask = daManager.LineLinkProgress;
-                    Singleton<EventLogger>.Instance.LogEvent("play_daily_puzzle", "game_info", levelNum.ToString() + "_plumber_pipe_" + currentTask.ToString());
+                    Singleton<EventLogger>.Instance.LogEvent("play_daily_puzzle", "game_info", levelNum.ToString() + "_line_link_" + currentTask.ToString());
                 }
                 else
                 {

@@ -231,7 +231,7 @@ namespace ConnectGame
         void onHomeClicked()
         {
             Singleton<SysaVoSoundPlayer>.Instance.PlayButtonClickSound();
-            WindowManagerV2.CloseToView("SysaVoHomeView",10);
+            WindowManagerV2.CloseToView("SliderCarHomeView",10);
             string from = "main_game";
             if (isDailyChallenge) {
                 from = "daily_puzzle";
@@ -290,8 +290,8 @@ namespace ConnectGame
             if (isDailyChallenge) {
                 alert.WatchvideoLogGameinfo = "daily_" + gameName;
             }
-            GameSelectionInfo gameInfo = Singleton<SCGamingManager>.Instance.currentGameInfo;
-            int levelIndex = SlideCarGameProgressManager.Instance.GameGlobalIndex(gameInfo.Chapter,gameInfo.Stage,gameInfo.Game);
+            HintUsageModel gameInfo = GetHintUsageModel();
+            int levelIndex = ConnectGameProgressManager.Instance.GameGlobalIndex(gameInfo.Chapter,gameInfo.Stage,gameInfo.Level);
             CarPuzzlesBehaviorEventsHelper.LogShowUseHintAlert(gameName, levelIndex, scenario);
             // The alert is closed in every case, but a video hint is granted and recorded only
             // when the result is true.
@@ -319,7 +319,7 @@ namespace ConnectGame
         internal HintUsageModel GetHintUsageModel() {
             if (m_HintUsageModel == null) {
                 m_HintUsageModel = new HintUsageModel();
-                m_HintUsageModel.Game = UserCoinManager.GameTypeForCoin.SliderCar;
+                m_HintUsageModel.Game = UserCoinManager.GameTypeForCoin.LineLink;
             }
             m_HintUsageModel.Chapter = isDailyChallenge ? Singleton<DailyChallengesManager>.Instance.CurLineLink.chapter : MonoSingleton<ConnectGameManager>.Instance.curlevel.chapter;
             m_HintUsageModel.Stage = isDailyChallenge ? Singleton<DailyChallengesManager>.Instance.CurLineLink.stage : MonoSingleton<ConnectGameManager>.Instance.curlevel.stage;

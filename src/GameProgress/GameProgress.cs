@@ -35,10 +35,10 @@ namespace GameProgress
 		public GameCompleteState GameState(int game)
 		{
 			// Any game up to MaxPlayableGame counts as reachable. A reachable game without a
-			// positive star result is reported as crashed, not played.
+			// positive star result is reported as playing, not played.
 			if (MaxPlayableGame >= game)
 			{
-				return StarsReward(game) > 0 ? GameCompleteState.played : GameCompleteState.crashed;
+				return StarsReward(game) > 0 ? GameCompleteState.played : GameCompleteState.playing;
 			} else {
 				return GameCompleteState.future_play;
 			}

@@ -513,7 +513,7 @@ namespace PlumberGame
                             {
                                 Singleton<LetMeOutInterstitialsPrivilegeManager>.Instance.MarkImpressionOfInterstitials();
                                 CarPuzzlesBehaviorEventsHelper.LogShowInterstitial("clear_level", completion.adPlatform, completion.placementId);
-                                CarPuzzlesBehaviorEventsHelper.LogCompleteInterstitial(placementID: completion.placementId, logSource: completion.adPlatform, showDurationTime: (int)(Time.realtimeSinceStartup - startTime));
+                                CarPuzzlesBehaviorEventsHelper.LogCompleteInterstitial(placementId: completion.placementId, platform: completion.adPlatform, duration: (int)(Time.realtimeSinceStartup - startTime));
                             }
                             else if (completion.showSuccess && completion.adType == AdCompletionInfo.AdTypeVideo)
                             {

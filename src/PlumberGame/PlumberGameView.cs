@@ -217,7 +217,7 @@ namespace PlumberGame
 
         private void onHomeClicked(){
             Singleton<SysaVoSoundPlayer>.Instance.PlayButtonClickSound();
-            WindowManagerV2.CloseToView("SysaVoHomeView");
+            WindowManagerV2.CloseToView("SliderCarHomeView");
             var from = "main_game";
             if (isDailyChallenge)
             {

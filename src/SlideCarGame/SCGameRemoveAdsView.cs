@@ -43,7 +43,7 @@ namespace SlideCarGame
 	            CarPuzzlesBehaviorEventsHelper.LogClickNoAdsAlert(game, "ok");
 	            MemberShipView.ShowMemberShipView(MemberShipView.MembershipShowPosition.in_game,
 		            "click_no_ads_ok",
-		            "buy_subscription_from_no_ads", skuKind: "START (NO ADS)");
+		            "buy_subscription_from_no_ads", sceneButtonTitle: "START (NO ADS)");
             });
 	        
         }

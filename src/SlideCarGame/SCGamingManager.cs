@@ -736,10 +736,10 @@ public void DoSuccessMove(float delayTime, Action OnCompleteAction = null) {
           clearanceScript.GameSelection = SlideCarGameProgressManager.Instance;
           clearanceScript.from="daily_slidercar";
           clearanceScript.NextGameAction = PrepareNextDailyPuzzleLevel;
-          Plumberlevelconfig item = Singleton<DailyChallengesManager>.Instance.CurPlumber;
+          SliderCarlevelconfig item = Singleton<DailyChallengesManager>.Instance.CurSliderCar;
           
-          // The daily index is shown as 1-based and is looked up with chapter 0.
-          int gameIdx= 1+SlideCarGameProgressManager.Instance.GameGlobalIndex (0, item.stage, item.game);
+          // The daily index is shown as 1-based.
+          int gameIdx= 1+SlideCarGameProgressManager.Instance.GameGlobalIndex (item.chapter, item.stage, item.game);
           clearanceScript.GameGlobalIndex=gameIdx;
           Singleton<DailyChallengesManager>.Instance.addSliderCargameProgress();
           clearanceScript.CurGameProgress=Singleton<DailyChallengesManager>.Instance.SliderCarProgress;

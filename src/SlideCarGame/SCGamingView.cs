@@ -623,7 +623,7 @@ namespace SlideCarGame
 		{
 			SysaVoSoundPlayer.Instance.PlayButtonClickSound();
 
-			WindowManagerV2.CloseToView("SysaVoHomeView", 10);
+			WindowManagerV2.CloseToView("SliderCarHomeView", 10);
 
 			if (SCGamePlayInfos.DidGamePlayed(Singleton<SCGamingManager>.Instance.currentGameInfo.Chapter,
 				Singleton<SCGamingManager>.Instance.currentGameInfo.Stage,

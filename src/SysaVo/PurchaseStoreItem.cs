@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using PurchaseType = SlideCarGame.PurchaseType;
 
 namespace SysaVo
 {

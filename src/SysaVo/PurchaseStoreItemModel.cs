@@ -1,3 +1,4 @@
+using PurchaseType = SlideCarGame.PurchaseType;
 namespace SysaVo
 {
     /// <summary>

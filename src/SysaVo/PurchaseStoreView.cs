@@ -5,6 +5,7 @@ using GiftVideoAds;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
+using PurchaseType = SlideCarGame.PurchaseType;
 
 namespace SysaVo
 {

@@ -22,11 +22,11 @@ namespace TaskEvent
         /// task_reward is a comma list of ints, one per window by index; task_time is a comma list
         /// of "start-end" pairs, e.g. two windows give two rewards.
         /// </summary>
-        public override void ParseData(string task_id, string task_reward, string task_condition, string task_time)
+        public void ParseData(string task_id, string task_reward, string task_condition, string task_time)
         {
             TaskData = new TaskModel();
             TaskData.task_id = task_id;
-            TaskData.task_type = TaskType.daily_time_limit_task;
+            TaskData.task_type = TaskType.DailyTimeLimit;
             TaskData.max_complete_count = 1;
 
             m_TaskRewardList = new List<int>();

@@ -15,11 +15,11 @@ namespace TaskEvent
 
 		public PermanentGameTask() { }
 
-        public override void ParseData(string task_id, string task_reward, string task_condition, string task_time)
+        public void ParseData(string task_id, string task_reward, string task_condition, string task_time)
         {
 			TaskData = new TaskModel();
 			TaskData.task_id = task_id;
-			TaskData.task_type = TaskType.permanent_task;
+			TaskData.task_type = TaskType.Permanet;
 			TaskData.task_reward = Convert.ToInt32(task_reward);
 			TaskData.max_complete_count = 1;
 			TaskData.count_down_time = "00:00:00";

@@ -1,0 +1,8 @@
+namespace SlideCarGame
+{
+    public enum SCCarMovementDirection
+    {
+        Horizontal,
+        Vertical
+    }
+}

@@ -1,0 +1,10 @@
+namespace TaskEvent
+{
+    /// <summary>
+    /// Told of every change of a task's model.
+    /// </summary>
+    public interface IBaseTaskObserver
+    {
+        void TaskStatusChanged(TaskModel newTaskModel);
+    }
+}

@@ -1,0 +1,92 @@
+// Stand-in for the Unity engine's static services: Time, Debug, Application, Screen, SystemInfo, WWW, RectTransformUtility.
+using System;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    /// <summary>Follows the stand-in frame loop (Player.Frame), not the wall clock.</summary>
+    public static class Time
+    {
+        internal static double s_Time, s_UnscaledTime;
+        internal static float s_DeltaTime, s_UnscaledDeltaTime;
+        internal static int s_FrameCount;
+
+        public static float time { get { return (float)s_Time; } }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
+        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
+        public static float deltaTime { get { return s_DeltaTime; } }
+        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get { return s_FrameCount; } }
+    }
+
+    /// <summary>Every log goes to standard output.</summary>
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return false; } }
+
+        public static void Log(object message) { Console.WriteLine(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+        public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
+    }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        public static string persistentDataPath { get { return Player.DataPath; } }
+        public static string identifier { get { return "com.example.game"; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+
+        public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+    }
+
+    /// <summary>A fixed portrait phone screen.</summary>
+    public static class Screen
+    {
+        public static int width { get { return 750; } }
+        public static int height { get { return 1334; } }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceModel { get { return "StandIn Device"; } }
+        public static string operatingSystem { get { return "StandIn OS 1.0"; } }
+    }
+
+    public class WWW
+    {
+        /// <summary>Form-encodes like Unity: spaces become '+'.</summary>
+        public static string EscapeURL(string s) { return System.Web.HttpUtility.UrlEncode(s); }
+    }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    /// <summary>No camera projection: screen points are world x/y.</summary>
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) { return new Vector2(worldPoint.x, worldPoint.y); }
+
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
+            return true;
+        }
+
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
+            return true;
+        }
+    }
+}

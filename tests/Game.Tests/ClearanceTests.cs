@@ -1,0 +1,184 @@
+using System.Collections.Generic;
+using System.Reflection;
+using ConnectGame;
+using GiftClient;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The clearance screen with its chest, the luck draw, and the rate prompt.
+/// </summary>
+public class ClearanceTests
+{
+    private static void Click(Component c)
+    {
+        ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+
+    private static GameObject View(string name)
+    {
+        return GameObject.Find(name);
+    }
+
+    private static Button ButtonOf(object owner, string field)
+    {
+        return (Button)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    private static ConnectGamingView StartConnect()
+    {
+        GameSetup.SetUpShared();
+        Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PreloadAndroidNativeSound();
+        new GameObject("LoadingDate").AddComponent<LoadingDate>();
+        Player.Frames(2);
+        return View("ConnectGamingView").GetComponent<ConnectGamingView>();
+    }
+
+    private static string LevelLabel(ConnectGamingView view)
+    {
+        return view.transform.Find("levelTxt").GetComponent<Text>().text;
+    }
+
+    /// <summary>Draws every line of the level's solution and waits for the clearance screen.</summary>
+    private static SlideCarGameClearance Pass(ConnectGamingView view)
+    {
+        foreach (List<int> path in ConnectGameDataManager.Instance.DataModel.successPathList)
+        {
+            var cells = new Dictionary<int, ConnectGameBlock>();
+            foreach (var block in view.Gamearea.GetComponentsInChildren<ConnectGameBlock>())
+            {
+                if (!cells.ContainsKey(block.NumIndex))
+                {
+                    cells[block.NumIndex] = block;
+                }
+            }
+            var data = new PointerEventData(EventSystem.current);
+            cells[path[0]].OnPointerDown(data);
+            cells[path[0]].OnBeginDrag(data);
+            data.dragging = true;
+            for (int i = 1; i < path.Count; i++)
+            {
+                cells[path[i]].OnPointerEnter(data);
+            }
+            data.dragging = false;
+            cells[path[0]].OnPointerUp(data);
+            cells[path[0]].OnEndDrag(data);
+        }
+        Assert.True(Player.RunUntil(() => View("SlideCarGameClearanceView") != null));
+        return View("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>();
+    }
+
+    /// <summary>Opens the full chest of the clearance screen and waits until the drawn prize can be taken.</summary>
+    private static Transform OpenChest(SlideCarGameClearance clearance)
+    {
+        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "openChestBtn").interactable));
+        Click(ButtonOf(clearance, "openChestBtn"));
+        Transform draw = View("SysaVoLuckDrawView").transform;
+        Assert.True(Player.RunUntil(() => draw.Find("CloseButton").GetComponent<Button>().interactable));
+        return draw;
+    }
+
+    private static int Prize(Transform draw)
+    {
+        return draw.Find("RewardRoot").GetComponentInChildren<SuperScrollView.ListItem>().mRewardModel.RewardCoins;
+    }
+
+    [Fact]
+    public void PassingLevelsFillsTheChestWhoseLuckDrawPaysItsPrizeOnCloseAndNextLevelFollows()
+    {
+        TestWorld.Fresh();
+        ConnectGamingView view = StartConnect();
+
+        SlideCarGameClearance clearance = Pass(view);
+        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "nextGameBtn").interactable));
+        Assert.Equal(0.5f, clearance.GetComponentInChildren<Slider>().value);
+        Click(ButtonOf(clearance, "nextGameBtn"));
+        Player.Frames(2);
+        Assert.Equal("Lv. 2", LevelLabel(view));
+
+        clearance = Pass(view);
+        Transform draw = OpenChest(clearance);
+        Assert.Equal(1f, clearance.GetComponentInChildren<Slider>().value);
+        int prize = Prize(draw);
+        Assert.Equal(50, prize);
+        Click(draw.Find("CloseButton").GetComponent<Button>());
+        Player.Frames(4);
+
+        Assert.Equal(prize, InstanceHolder.CoinManager.Coins);
+        Assert.Null(View("SysaVoLuckDrawView"));
+        Assert.Null(View("SlideCarGameClearanceView"));
+        Assert.Equal("Lv. 3", LevelLabel(view));
+        Assert.Equal(0f, OpenChestManager.Instance.CurrentOpenChestProgress);
+    }
+
+    [Fact]
+    public void TheLuckDrawsVideoPaysTwiceThePrizeOnce()
+    {
+        TestWorld.Fresh();
+        PlayerPrefs.SetInt("CarPuzzleGamesPlayedForCurrentChestKey", 1);
+        ConnectGamingView view = StartConnect();
+        Transform draw = OpenChest(Pass(view));
+        int prize = Prize(draw);
+
+        Click(draw.Find("VideoButtonContainer/PlayVideoButton").GetComponent<Button>());
+        Player.Frames(30);
+
+        Assert.Equal(2 * prize, InstanceHolder.CoinManager.Coins);
+        Assert.Null(View("SysaVoLuckDrawView"));
+        Assert.Equal("Lv. 2", LevelLabel(view));
+    }
+
+    [Fact]
+    public void ChestNeedsTheConfiguredGamesAndStartsOverWhenOpened()
+    {
+        TestWorld.Fresh();
+        OpenChestManager chest = OpenChestManager.Instance;
+        chest.DidFinishGameForCurrentChest();
+        Assert.Equal(0.5f, chest.CurrentOpenChestProgress);
+        chest.DidFinishGameForCurrentChest();
+        Assert.Equal(1f, chest.CurrentOpenChestProgress);
+
+        chest.DidOpenChest();
+        Assert.Equal(0f, chest.CurrentOpenChestProgress);
+        Assert.Equal(4, chest.GamesNeededForOpeningCurrentChest);
+
+        // The remote list replaces the defaults; past its end its last value holds. What is kept
+        // is read back by a new manager.
+        var config = new GiftRemoteConfig();
+        config.misc_config.open_chest_needed_games = "3";
+        GiftConfigCache.Instance.ReloadConfig(config);
+        chest.DidFinishGameForCurrentChest();
+        var restarted = new OpenChestManager();
+        Assert.Equal(3, restarted.GamesNeededForOpeningCurrentChest);
+        Assert.Equal(1, restarted.GamePlayedForCurrentChest);
+    }
+
+    [Fact]
+    public void TheRatePromptComesOnceAfterFiveNewLevelsAndKeepsTheThumb()
+    {
+        TestWorld.Fresh();
+        var rate = new LetMeOutRateManager();
+        for (int i = 0; i < 4; i++)
+        {
+            rate.DidPassANewLevel();
+        }
+        Assert.False(rate.CanShowLikeAlert());
+        ConnectGamingView view = StartConnect();
+
+        SlideCarGameClearance clearance = Pass(view);
+        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "nextGameBtn").interactable));
+        Click(ButtonOf(clearance, "nextGameBtn"));
+        Player.Frames(2);
+        GameObject alert = View("SysaVoLikeUsAlert");
+        Assert.NotNull(alert);
+        Assert.False(LetMeOutRateManager.Instance.CanShowLikeAlert());
+
+        Click(alert.transform.Find("Container/ThumbUpButton").GetComponent<Button>());
+        Assert.Equal(1, PlayerPrefs.GetInt("lmo_rate_thumb"));
+        Click(alert.transform.Find("Container/CloseButton").GetComponent<Button>());
+        Assert.True(Player.RunUntil(() => View("SysaVoLikeUsAlert") == null, 300));
+    }
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Threading;
+using GameServerStandIn;
+using GiftClient;
+using GiftUnityNetwork;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class ServerTests
+{
+    /// <summary>Runs frames (with a little wall time for the HTTP thread) until cond holds.</summary>
+    private static void WaitFor(Func<bool> cond)
+    {
+        Assert.True(Player.RunUntil(() =>
+        {
+            if (cond()) return true;
+            Thread.Sleep(2);
+            return false;
+        }, 5000));
+    }
+
+    private static void WithServer(ServerSettings settings, Action test)
+    {
+        Environment.SetEnvironmentVariable("GIFT_SERVER_URL", Server.Start(0, settings));
+        try
+        {
+            test();
+        }
+        finally
+        {
+            Server.Stop();
+            Environment.SetEnvironmentVariable("GIFT_SERVER_URL", null);
+        }
+    }
+
+    [Fact]
+    public void LoginAgainstTheServerFillsUserAndConfigCaches()
+    {
+        TestWorld.Fresh();
+        ServerSettings settings = new ServerSettings { free_trial_unlock_levels = 7, open_chest_needed_games = "1,2" };
+        WithServer(settings, () =>
+        {
+            LoginAPOutput answer = null;
+            NetworkError error = null;
+            Client.Login(output => answer = output, e => error = e);
+            WaitFor(() => answer != null || error != null);
+
+            Assert.Null(error);
+            GiftUserInfoCache users = Singleton<GiftUserInfoCache>.Instance;
+            Assert.False(string.IsNullOrEmpty(users.CurrentUser.user_id));
+            Assert.Equal(answer.utc_time, users.LoginUTCTime);
+            Assert.True(users.LoginUTCTime > 0);
+            GiftRemoteConfig config = Singleton<GiftConfigCache>.Instance.RemoteConfig;
+            Assert.Equal(7, config.misc_config.free_trial_unlock_levels);
+            Assert.Equal(new[] { 1, 2 }, config.misc_config.GamesNeededForOpenChest());
+            Assert.True(config.switchers_config.show_restore.enable);
+
+            // The same device signs in as the same user; a type change keeps the login time.
+            string userId = users.CurrentUser.user_id;
+            long loginTime = users.LoginUTCTime;
+            answer = null;
+            Client.ChangeUT("tester", output => answer = output, e => error = e);
+            WaitFor(() => answer != null || error != null);
+            Assert.Null(error);
+            Assert.Equal(userId, users.CurrentUser.user_id);
+            Assert.Equal("tester", users.CurrentUser.ut);
+            Assert.Equal(loginTime, users.LoginUTCTime);
+        });
+    }
+
+    [Fact]
+    public void TheStartSignsInMakesTheTasksAndAnnouncesASuccessfulSignIn()
+    {
+        TestWorld.Fresh();
+        WithServer(new ServerSettings(), () =>
+        {
+            bool? signedIn = null;
+            Action<string, bool> announced = (scene, success) => signedIn = success;
+            GameSetup.WillIntoMainScene += announced;
+            try
+            {
+                new GameObject("GameSetup").AddComponent<GameSetup>();
+                WaitFor(() => signedIn != null);
+            }
+            finally
+            {
+                GameSetup.WillIntoMainScene -= announced;
+            }
+
+            Assert.True(signedIn.Value);
+            Assert.False(string.IsNullOrEmpty(Singleton<GiftUserInfoCache>.Instance.CurrentUser.user_id));
+            Assert.NotEmpty(MonoSingleton<TaskEvent.TaskManager>.Instance.TaskList);
+            WaitFor(() => WindowManagerV2.GetTopView() != null && WindowManagerV2.GetTopView().Name == "SliderCarHomeView");
+        });
+    }
+
+    [Fact]
+    public void WithoutServerEveryCallFailsAndTheDefaultsStay()
+    {
+        TestWorld.Fresh();
+        NetworkError error = null;
+        bool succeeded = false;
+        Client.Login(output => succeeded = true, e => error = e);
+        WaitFor(() => error != null);
+
+        Assert.False(succeeded);
+        Assert.Equal(NetworkError.NoServer, error.code);
+        Assert.Equal(string.Empty, Singleton<GiftUserInfoCache>.Instance.CurrentUser.user_id);
+        GiftRemoteConfig config = Singleton<GiftConfigCache>.Instance.RemoteConfig;
+        Assert.NotNull(config.iap_config);
+        Assert.NotNull(config.bonus_config);
+        Assert.Equal(5, config.misc_config.free_trial_unlock_levels);
+        Assert.Null(config.misc_config.GamesNeededForOpenChest());
+        Assert.Null(config.switchers_config.click_replacement);
+
+        // A partial config from the server leaves no part null.
+        Singleton<GiftConfigCache>.Instance.ReloadConfig(new GiftRemoteConfig { misc_config = null, switchers_config = null });
+        Assert.NotNull(Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config);
+        Assert.NotNull(Singleton<GiftConfigCache>.Instance.RemoteConfig.switchers_config);
+    }
+
+    [Fact]
+    public void CoinsChangeOnTheServerAndAReceiptIsNeverCredited()
+    {
+        TestWorld.Fresh();
+        WithServer(new ServerSettings(), () =>
+        {
+            bool signedIn = false;
+            Client.Login(output => signedIn = true, e => { });
+            WaitFor(() => signedIn);
+            GiftUserInfo user = Singleton<GiftUserInfoCache>.Instance.CurrentUser;
+            Assert.Equal(0, user.coins);
+
+            bool done = false;
+            Client.WatchVideoForBonus(30, output => done = true, e => { });
+            WaitFor(() => done);
+            Assert.Equal(30, user.coins);
+
+            done = false;
+            Client.DeductCoins(10, "unlock_stage", output => done = true, e => { });
+            WaitFor(() => done);
+            Assert.Equal(20, user.coins);
+
+            NetworkError error = null;
+            Client.DeductCoins(100, "unlock_game", output => done = false, e => error = e);
+            WaitFor(() => error != null);
+            Assert.Equal(400, error.code);
+            Assert.Equal(20, user.coins);
+
+            error = null;
+            GiftIAPProductInfo product = new GiftIAPProductInfo
+            {
+                sku = "coins_pack_1", productId = "coins_pack_1", transactionId = "t1", price = 0.99, base64Receipt = "bm90IGEgcmVjZWlwdA=="
+            };
+            Client.CommitIAPPurchase(product, output => done = false, e => error = e);
+            WaitFor(() => error != null);
+            Assert.Equal(402, error.code);
+            Assert.Equal(20, user.coins);
+        });
+    }
+}
