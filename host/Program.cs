@@ -8,14 +8,14 @@ using UnityEngine.UI;
 /// <summary>
 /// Does Unity's part for the game's scripts: points the engine stand-in at the resources and the data folder,
 /// creates the start object, runs frames and shows what the open windows hold.
-/// Usage: dotnet run --project host -- [StartObject=GameSetup] [frames=900] [--data DIR] [--server]
+/// Usage: dotnet run --project host -- [StartObject=GameSetup] [frames=600] [--data DIR] [--server]
 /// </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
         string start = "GameSetup";
-        int frames = 900;
+        int frames = 600;
         string data = Path.Combine(Environment.CurrentDirectory, "data");
         bool server = false;
         for (int i = 0; i < args.Length; i++)
@@ -44,6 +44,8 @@ public static class Program
         string last = null;
         for (int f = 1; f <= frames; f++)
         {
+            // Frames keep the pace of a 60 fps device, so the server's answers arrive as they would.
+            System.Threading.Thread.Sleep(16);
             Player.Frame();
             string shown = Describe(false);
             if (shown != last)

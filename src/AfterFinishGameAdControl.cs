@@ -1,15 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// When an interstitial may follow a passed level (not within kMinSecondsBetweenAds of the last
-/// one), and when the remove-ads offer follows a run of them.
+/// When an interstitial may follow a passed level (not within kMinSecondsBetweenAds of the start or
+/// of the last one), and when the remove-ads offer follows a run of them.
 /// </summary>
 public static class AfterFinishGameAdControl
 {
     private const float kMinSecondsBetweenAds = 30f;
     private const int kAdsBeforeRemoveAdAlert = 3;
 
-    private static float s_LastAdTime = -kMinSecondsBetweenAds;
+    private static float s_LastAdTime;
     private static int s_ContinuousAdCount;
 
     public static bool CanShowAdAfterFinishGame()

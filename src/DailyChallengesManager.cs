@@ -37,7 +37,7 @@ public class DailyChallengesManager : Singleton<DailyChallengesManager>
     {
         get
         {
-            string fristLogintime = PlayerPrefs.GetString("LetMeOut_DailyChallenge_FristLogintime", "0");
+            string fristLogintime = PlayerPrefs.GetString("SysaVo_DailyPuzzle_FristLogintime", "0");
             long _fristLogintime = Convert.ToInt64(fristLogintime);
             CurDailyChallengeIndex = Math.Min(TimeUtils.DiffNaturalDay(TimeUtils.GetCurrentLocalSeconds(), _fristLogintime), 29);
             return CurDailyChallengeIndex;

@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The start of the program: the host adds it to a new object. Awake sets up what the start scene
-/// held (instances, the shared hooks object, the store's product list) and opens the loading
-/// screen; Start tells the loading screen that the main scene is coming.
+/// held (instances, the shared hooks object, the store's product list, the network observer) and
+/// opens the loading screen; Start tells the loading screen that the main scene is coming.
 /// </summary>
 public class GameSetup : MonoBehaviour
 {
@@ -28,6 +28,7 @@ public class GameSetup : MonoBehaviour
     void Awake()
     {
         SetUpShared();
+        new GameObject("NetworkObserve").AddComponent<NetworkObserve>();
         WindowManagerV2.ShowView("SliderCarLoadingView");
     }
 

@@ -8,8 +8,8 @@ namespace PlumberGame
 {
     /// <summary>
     /// One piece on the board (the component of the "Gameitem/Road{RoadsId}_0" prefabs). A tap
-    /// turns it a quarter turn; when the turn ends it raises CheckConnect (the water is traced
-    /// again) and then CheckWin, which reads the colours that trace set.
+    /// turns it a quarter turn, then raises CheckConnect (the water is traced again) and CheckWin,
+    /// which reads the colours that trace set.
     /// </summary>
     public class PlumberGameItem : MonoBehaviour, IPointerClickHandler
     {
@@ -47,17 +47,9 @@ namespace PlumberGame
             {
                 return;
             }
-            ItemRotated(() =>
-            {
-                if (CheckConnect != null)
-                {
-                    CheckConnect();
-                }
-                if (CheckWin != null)
-                {
-                    CheckWin();
-                }
-            }, 1);
+            ItemRotated(() => { }, 1);
+            CheckConnect();
+            CheckWin();
         }
 
         /// <summary>

@@ -22,9 +22,14 @@ namespace GameServerStandIn
         /// <summary>
         /// Starts answering on http://127.0.0.1:port/ (port 0 = a free one) and returns that base URL
         /// (without the trailing slash), the value for GIFT_SERVER_URL. A named state file keeps the
-        /// records between runs.
+        /// records between runs; settings (default: new ServerSettings()) shape its answers.
         /// </summary>
-        public static string Start(int port = 0, ServerSettings settings = null, string stateFile = null)
+        public static string Start(int port, ServerSettings settings)
+        {
+            return Start(port, null, settings);
+        }
+
+        public static string Start(int port = 0, string stateFile = null, ServerSettings settings = null)
         {
             Stop();
             if (port == 0)

@@ -28,10 +28,15 @@ public class ClearanceTests
         return (Button)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
     }
 
+    /// <summary>Waits until the button is shown and can be tapped, then taps it.</summary>
+    private static void TapWhenShown(Button button)
+    {
+        Assert.True(Player.RunUntil(() => button.gameObject.activeInHierarchy && button.interactable));
+        Click(button);
+    }
+
     private static ConnectGamingView StartConnect()
     {
-        GameSetup.SetUpShared();
-        Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PreloadAndroidNativeSound();
         new GameObject("LoadingDate").AddComponent<LoadingDate>();
         Player.Frames(2);
         return View("ConnectGamingView").GetComponent<ConnectGamingView>();
@@ -74,10 +79,9 @@ public class ClearanceTests
     /// <summary>Opens the full chest of the clearance screen and waits until the drawn prize can be taken.</summary>
     private static Transform OpenChest(SlideCarGameClearance clearance)
     {
-        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "openChestBtn").interactable));
-        Click(ButtonOf(clearance, "openChestBtn"));
+        TapWhenShown(ButtonOf(clearance, "openChestBtn"));
         Transform draw = View("SysaVoLuckDrawView").transform;
-        Assert.True(Player.RunUntil(() => draw.Find("CloseButton").GetComponent<Button>().interactable));
+        Assert.True(Player.RunUntil(() => draw.Find("RewardRoot").childCount > 0 && draw.Find("CloseButton").GetComponent<Button>().interactable));
         return draw;
     }
 
@@ -93,9 +97,8 @@ public class ClearanceTests
         ConnectGamingView view = StartConnect();
 
         SlideCarGameClearance clearance = Pass(view);
-        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "nextGameBtn").interactable));
+        TapWhenShown(ButtonOf(clearance, "nextGameBtn"));
         Assert.Equal(0.5f, clearance.GetComponentInChildren<Slider>().value);
-        Click(ButtonOf(clearance, "nextGameBtn"));
         Player.Frames(2);
         Assert.Equal("Lv. 2", LevelLabel(view));
 
@@ -169,8 +172,7 @@ public class ClearanceTests
         ConnectGamingView view = StartConnect();
 
         SlideCarGameClearance clearance = Pass(view);
-        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "nextGameBtn").interactable));
-        Click(ButtonOf(clearance, "nextGameBtn"));
+        TapWhenShown(ButtonOf(clearance, "nextGameBtn"));
         Player.Frames(2);
         GameObject alert = View("SysaVoLikeUsAlert");
         Assert.NotNull(alert);

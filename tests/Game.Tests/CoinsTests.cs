@@ -34,7 +34,6 @@ public class CoinsTests
 
     private static ConnectGamingView StartConnect()
     {
-        SetUpShared();
         new GameObject("LoadingDate").AddComponent<LoadingDate>();
         Player.Frames(2);
         return View("ConnectGamingView").GetComponent<ConnectGamingView>();
@@ -284,7 +283,6 @@ public class CoinsTests
     {
         TestWorld.Fresh();
         EnableAdPrivilege(1);
-        SetUpShared();
         new GameObject("TestGameMain").AddComponent<TestGameMain>();
         Player.Frames(2);
         var alert = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", 10, false).GetComponent<LetMeOutAdsPrivilegeProgressAlert>();

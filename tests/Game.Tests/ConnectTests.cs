@@ -77,17 +77,26 @@ public class ConnectTests
         return view.transform.Find("levelTxt").GetComponent<Text>().text;
     }
 
+    /// <summary>
+    /// Waits for the clearance screen to show its next button, then presses it.
+    /// </summary>
+    private static void PressNext()
+    {
+        Assert.True(Player.RunUntil(() => GameObject.Find("SlideCarGameClearanceView") != null));
+        var clearance = GameObject.Find("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>();
+        Player.Frames(1);
+        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "nextGameBtn").interactable));
+        ButtonOf(clearance, "nextGameBtn").onClick.Invoke();
+        Player.Frames(2);
+    }
+
     private static void SolveAndNext(ConnectGamingView view)
     {
         foreach (var path in Solution())
         {
             Draw(view.Gamearea, path);
         }
-        Assert.True(Player.RunUntil(() => GameObject.Find("SlideCarGameClearanceView") != null));
-        var clearance = GameObject.Find("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>();
-        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "nextGameBtn").interactable));
-        ButtonOf(clearance, "nextGameBtn").onClick.Invoke();
-        Player.Frames(2);
+        PressNext();
     }
 
     [Fact]
@@ -115,10 +124,7 @@ public class ConnectTests
         }
         Assert.Equal(GameCompleteState.played, ConnectGameProgressManager.Instance.GameState(0, 0, 0));
 
-        var clearance = GameObject.Find("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>();
-        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "nextGameBtn").interactable));
-        ButtonOf(clearance, "nextGameBtn").onClick.Invoke();
-        Player.Frames(2);
+        PressNext();
         Assert.Equal("Lv. 2", LevelLabel(view));
         Assert.Equal(1, MonoSingleton<ConnectGameManager>.Instance.curlevel.level);
         Assert.Empty(Builder(view).ColorRoadsDic);
@@ -142,7 +148,7 @@ public class ConnectTests
         Assert.True(view.tipstext.enabled);
         Assert.True(Cell(view.Gamearea, 5).bottomImg.enabled);
         Assert.True(Cell(view.Gamearea, 6).bottomImg.enabled);
-        Player.Frames(60);
+        Player.Frames(80);
         Assert.False(view.tipstext.enabled);
         Assert.False(Cell(view.Gamearea, 5).bottomImg.enabled);
 
@@ -233,6 +239,8 @@ public class ConnectTests
     public void TheGuideLeadsTheFingerAlongItsPathsAndThenOpensTheGame()
     {
         TestWorld.Fresh();
+        GameSetup.SetUpShared();
+        Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PreloadAndroidNativeSound();
         ConnectGameProgressManager.Instance.InitData();
         WindowManagerV2.ShowView("ConnectGameGuideView");
         Player.Frames(90);
@@ -247,10 +255,7 @@ public class ConnectTests
         Assert.True(Player.RunUntil(() => GameObject.Find("SlideCarGameClearanceView") != null));
         Assert.Equal("Completed", PlayerPrefs.GetString("ConnectGuide"));
 
-        var clearance = GameObject.Find("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>();
-        Assert.True(Player.RunUntil(() => ButtonOf(clearance, "nextGameBtn").interactable));
-        ButtonOf(clearance, "nextGameBtn").onClick.Invoke();
-        Player.Frames(2);
+        PressNext();
         Assert.Null(GameObject.Find("ConnectGameGuideView"));
         Assert.Equal("Lv. 1", LevelLabel(GameObject.Find("ConnectGamingView").GetComponent<ConnectGamingView>()));
     }

@@ -6,6 +6,10 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
+/// <summary>
+/// The Plumber game: its start, turning pieces, the trace and win rules on the shipped levels,
+/// pass and next, hint, restart, the progress manager's pass to the next stage, and the guide.
+/// </summary>
 public class PlumberTests
 {
     private static GameObject OpenPlumberStart()
@@ -19,8 +23,15 @@ public class PlumberTests
     /// <summary>The player's sound setting off: the tests need no native sound player.</summary>
     private static void SoundOff()
     {
+        Singleton<SysaVo.SysaVoSoundPlayer>.Instance.CanPlaySound = false;
+    }
+
+    /// <summary>What a start sets up before its first screen (TestGameMain does it in Awake).</summary>
+    private static void SetUpShared()
+    {
         GameSetup.SetUpShared();
         SoundOff();
+        Player.Frame();
     }
 
     private static void Tap(PlumberGameItem item)
@@ -222,8 +233,7 @@ public class PlumberTests
     public void ProgressManagerStartsALevelAndItsPassOpensTheNextStage()
     {
         TestWorld.Fresh();
-        GameSetup.SetUpShared();
-        SoundOff();
+        SetUpShared();
         var progress = PlumberGameProgressManager.Instance;
         progress.DidPlay(0, 0, 0);
         progress.DidPlay(0, 0, 1);
@@ -248,8 +258,7 @@ public class PlumberTests
     public void GuidePlaysItsLevelThenOpensTheGamingView()
     {
         TestWorld.Fresh();
-        GameSetup.SetUpShared();
-        SoundOff();
+        SetUpShared();
         GameObject guide = WindowManagerV2.ShowView("PlumberGameGuideView", 10);
         Player.Frames(2);
         Solve(guide);

@@ -1,5 +1,6 @@
 using GameProgress;
 using SlideCarGame;
+using TaskEvent;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -73,6 +74,33 @@ public class ProgressManagerTests
         GameProgressManager saved = new GameProgressManager("sysavo");
         Assert.Equal(GameCompleteState.playing, saved.GameState(2, 0));
         Assert.Equal(GameCompleteState.played, saved.GameState(1, 7));
+    }
+
+    private static TaskModel Task(string id)
+    {
+        return MonoSingleton<TaskManager>.Instance.TaskList.Find(t => t.TaskData.task_id == id).TaskData;
+    }
+
+    [Fact]
+    public void PassesReachTheTasksAsGamesPlayedAndOneFinishedStage()
+    {
+        TestWorld.Fresh();
+        MonoSingleton<TaskManager>.Instance.InitTasks();
+        SlideCarGameProgressManager manager = Fresh();
+
+        manager.DidPlay(0, 0, 0);
+        Assert.Equal(TaskCompleteStatu.unreceived, Task("daily_play_games").task_statu);
+        for (int game = 1; game < 7; game++)
+        {
+            manager.DidPlay(0, 0, game);
+        }
+        Assert.Equal(TaskCompleteStatu.uncomplete, Task("stage_finish_slide_car").task_statu);
+
+        manager.DidPlay(0, 0, 7);
+        manager.DidPlay(0, 0, 7);
+        Assert.Equal(TaskCompleteStatu.unreceived, Task("stage_finish_slide_car").task_statu);
+        TaskEventDispatcher.CollectReward("stage_finish_slide_car");
+        Assert.Equal(TaskCompleteStatu.uncomplete, Task("stage_finish_slide_car").task_statu);
     }
 
     [Fact]

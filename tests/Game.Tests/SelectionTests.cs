@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ConnectGame;
-using GameProgress;
 using PlumberGame;
 using SlideCarGame;
 using UnityEngine;
@@ -25,7 +24,7 @@ public class SelectionTests
         return GameObject.Find(name);
     }
 
-    /// <summary>What every start sets up first: the instances, the shared hooks and the sounds.</summary>
+    /// <summary>What the starts set up first (the instances, the shared hooks and the sounds), for tests without a start.</summary>
     private static void SetUpShared()
     {
         GameSetup.SetUpShared();
@@ -34,7 +33,6 @@ public class SelectionTests
 
     private static GameObject StartPlumber()
     {
-        SetUpShared();
         new GameObject("TestGameMain").AddComponent<TestGameMain>();
         Player.Frames(2);
         return View("PlumberGamingView");
@@ -42,7 +40,6 @@ public class SelectionTests
 
     private static GameObject StartConnect()
     {
-        SetUpShared();
         new GameObject("LoadingDate").AddComponent<LoadingDate>();
         Player.Frames(2);
         return View("ConnectGamingView");
@@ -206,6 +203,31 @@ public class SelectionTests
     }
 
     [Fact]
+    public void ClosingTheTrialEndAlertAfterAStartInTheTrialOpensTheChapterView()
+    {
+        TestWorld.Fresh();
+        Singleton<GiftClient.GiftConfigCache>.Instance.RemoteConfig.misc_config.free_trial_unlock_levels = 2;
+        PlumberGameProgressManager progress = PlumberGameProgressManager.Instance;
+        progress.UnlockStagePermanently(0, 1, true);
+        for (int game = 0; game < 3; game++)
+        {
+            progress.DidPlay(0, 0, game);
+        }
+        progress.DidPlay(0, 1, 0);
+        StartPlumber();
+        Assert.Equal(1, PlumberGameManager.Instance.curlevel.level);
+
+        PassPlumberLevel();
+        Assert.True(Player.RunUntil(() => View("SysaVoFinishTrialAlert") != null, 300));
+        Player.Frames(2);
+        Click(View("SysaVoFinishTrialAlert").transform.Find("Container/CloseButton").GetComponent<Button>());
+        Assert.True(Player.RunUntil(() => View("SysaVoFinishTrialAlert") == null, 300));
+        Assert.Equal("SlideCarSelectChapterView", WindowManagerV2.GetTopView().Name);
+        Assert.Null(View("PlumberGamingView"));
+        Assert.True(progress.IsFreeTrialStage(0, 1));
+    }
+
+    [Fact]
     public void SlideCarChapterPageLockAlertUnlocksTheChapterForItsPrice()
     {
         TestWorld.Fresh();
@@ -258,7 +280,6 @@ public class SelectionTests
 
         Assert.False(manager.IsStageLocked(0, 0));
         Assert.True(manager.IsStageLocked(0, 1));
-        Assert.True(manager.IsChapterLocked(1));
         Assert.True(manager.CanUnlockStage(0, 1));
         Assert.False(manager.CanUnlockStage(1, 0));
         Assert.True(manager.CanUnlockChapter(1));

@@ -44,6 +44,7 @@ public class SlideCarTests
     {
         PlayerPrefs.SetString("LetMeOutGuide", "Completed");
         GameSetup.SetUpShared();
+        Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PreloadAndroidNativeSound();
         Player.Frames(1);
         GiveLevel(1, TestLevel());
         GameObject view = WindowManagerV2.ShowView("SlideCarGamingView");

@@ -11,10 +11,11 @@ using UnityEngine.StandIn;
 /// </summary>
 public static class TestWorld
 {
-    public static string Fresh()
+    /// <summary>keepDataFolder: a restart on the data of an earlier Fresh() (its return value).</summary>
+    public static string Fresh(string keepDataFolder = null)
     {
         Player.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        string dir = keepDataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Player.DataPath = dir;
         Environment.SetEnvironmentVariable("GIFT_SERVER_URL", null);
