@@ -33,11 +33,12 @@ public class GameSetup : MonoBehaviour
     }
 
     /// <summary>
-    /// What every start needs before its first screen: the instances, the shared hooks object and
-    /// the store's product list.
+    /// What every start needs before its first screen: the scene's camera, the instances, the shared
+    /// hooks object and the store's product list.
     /// </summary>
     public static void SetUpShared()
     {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         InstanceHolder.Init();
         Instantiate(Resources.Load<GameObject>(sCommonFeaturesConfigPrefab)).name = "LMGCommonFeaturesConfig";
         appConfig = new AppConfig()

@@ -88,7 +88,9 @@ namespace GiftUnityIAP
                 ErrorCode = GiftIAPPurchaseErrorCode.PurchaseFailed,
                 ErrorMessage = "Purchase not completed",
             };
-            Player.Post(() => callback(result, null));
+            // The product a test's paid purchase is made with: no store sets its price here.
+            Product product = pays ? new Product() { metadata = new ProductMetadata() } : null;
+            Player.Post(() => callback(result, product));
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for Unity IAP's product types (UnityEngine.Purchasing): the product kinds and a
-// store product with its price data. No store exists here, so no Product is ever made by the
-// billing stand-in.
+// store product with its price data. No store exists here: the billing stand-in makes a Product
+// only for a purchase a test has made pay.
 
 namespace UnityEngine.Purchasing
 {

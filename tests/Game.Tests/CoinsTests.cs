@@ -258,6 +258,10 @@ public class CoinsTests
         Assert.Null(View("MembershipView_Week"));
         MemberShipView.ShowMemberShipView(MemberShipView.MembershipShowPosition.in_game, "test", "test");
         Assert.NotNull(View("MembershipSuccessView"));
+        Player.Frames(1);
+        Click(View("MembershipSuccessView").Find("CloseButton"));
+        Player.Frames(1);
+        Assert.Null(View("MembershipSuccessView"));
     }
 
     [Fact]
