@@ -352,12 +352,12 @@ public class LetMeOutChapterSelectionView : MonoBehaviour
         // Page height is the window height minus a top offset: the x component is used when there
         // is a single chapter, the y component otherwise. For example, a 1334 window with y = 200
         // gives 1134 high pages.
-        float windowHeight = GetComponent<RectTransform>().sizeDelta.y - (isSingleChapter ? 
+        float windowHeight = WindowManagerV2.GetWindow(WindowManagerV2.WindowType.Letmeout_StageSelection_Page, true, 0).GetComponent<RectTransform>().sizeDelta.y - (isSingleChapter ? 
             m_StageSelectionViewTopOffset.x : m_StageSelectionViewTopOffset.y);
 
         // Half the page height, negated, so the page lines up with the list's top edge.
         item.StartPosOffset = -windowHeight / 2;
-        item.GetComponent<RectTransform>().sizeDelta = new Vector2(GetComponent<RectTransform>().sizeDelta.x, windowHeight);
+        item.GetComponent<RectTransform>().sizeDelta = new Vector2(WindowManagerV2.GetWindow(WindowManagerV2.WindowType.Letmeout_StageSelection_Page, true, 0).GetComponent<RectTransform>().sizeDelta.x, windowHeight);
         LetMeOutStageSelectionView stageSelectionView = item.GetComponent<LetMeOutStageSelectionView>();
 
         int count = GameSelection.ChapterStageCount(index);

@@ -185,7 +185,7 @@ public class SysaVoFinishTrialAlert : WindowViewController {
         LetMeOutChapterSelectionView chapterSelectView = null;
         // After closing this alert, if the game screen is on top it is closed as well, and the
         // existing chapter view is reused when there is one.
-        if (WindowManagerV2.GetTopView(10) != null && WindowManagerV2.GetTopView(10).Name == "SlideCarSelectGameView") {
+        if (WindowManagerV2.GetTopView(10).Name == "SlideCarSelectGameView") {
             WindowManagerV2.CloseView(10);
             if (WindowManagerV2.GetViewIndex("SlideCarSelectChapterView", 10) < 0) {
                 chapterSelectView = WindowManagerV2.ShowView("SlideCarSelectChapterView", 10, true).GetComponent<LetMeOutChapterSelectionView>();

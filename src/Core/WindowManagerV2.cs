@@ -122,12 +122,12 @@ public class WindowManagerV2 : MonoBehaviour
     }
 
     /// <summary>
-    /// The view on top of the layer, or null when the layer is empty.
+    /// The view on top of the layer; an info without name or view when the layer is empty.
     /// </summary>
     public static WindowViewInfo GetTopView(int layer = (int)WindowLayerV2.Window)
     {
         List<WindowViewInfo> stack = GetStack(layer);
-        return stack.Count > 0 ? stack[stack.Count - 1] : null;
+        return stack.Count > 0 ? stack[stack.Count - 1] : new WindowViewInfo(null, null);
     }
 
     /// <summary>

@@ -13,6 +13,6 @@ public class WindowViewInfo
     {
         Name = name;
         View = view;
-        Controller = view.GetComponent<WindowViewController>();
+        Controller = view == null ? null : view.GetComponent<WindowViewController>();
     }
 }

@@ -64,7 +64,7 @@ public class StartTests
         Player.Frames(1);
 
         Assert.Null(GameObject.Find("LetMeOutLoadingAlert"));
-        Assert.Null(WindowManagerV2.GetTopView((int)WindowLayerV2.Popup));
+        Assert.Null(WindowManagerV2.GetTopView((int)WindowLayerV2.Popup).View);
         Assert.Equal("SliderCarSettingView", WindowManagerV2.GetTopView().Name);
         Assert.True(WindowManagerV2.GetViewIndex("SlideCarSelectGameView") < 0);
     }
