@@ -30,6 +30,8 @@ public abstract class ProgressGameSelectionController : GameSelectionController
         m_ChapterCount = chapterCount;
         m_StageCountPerChapter = stageCountPerChapter;
         m_GameCountPerStage = gameCountPerStage;
+        // The start makes the tasks just before it announces the main scene.
+        GameSetup.WillIntoMainScene += delegate { mReachTasks(); };
     }
 
     /// <summary>
