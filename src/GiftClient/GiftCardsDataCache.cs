@@ -12,11 +12,6 @@ namespace GiftClient
         private List<GiftWalletCardItem> m_CardList = new List<GiftWalletCardItem>();
         private List<GiftWalletCardItem> m_Wallet = new List<GiftWalletCardItem>();
 
-        public List<GiftWalletCardItem> Wallet
-        {
-            get { return m_Wallet; }
-        }
-
         public void LoadConfig(List<string> currencyList, List<string> cardTypeList)
         {
             m_CurrencyList = currencyList ?? new List<string>();

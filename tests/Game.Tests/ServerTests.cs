@@ -159,4 +159,45 @@ public class ServerTests
             Assert.Equal(20, user.coins);
         });
     }
+
+    [Fact]
+    public void TheCardEventTimeAndUserCallsAnswerThroughTheServer()
+    {
+        TestWorld.Fresh();
+        ServerSettings settings = new ServerSettings { starting_coins = 500 };
+        settings.card_offers.Add(new CardOffer { card_type = "amazon", worth = "5", currency = "USD", coins_cost = 300 });
+        settings.events.Add(new GameEvent { event_id = "weekly", title = "Weekly" });
+        WithServer(settings, () =>
+        {
+            int answers = 0;
+            NetworkError error = null;
+            RequestFail fail = e => error = e;
+            Client.Login(output => answers++, fail);
+            WaitFor(() => answers == 1);
+
+            Client.RefreshRedeemAndWalletCard(output => answers++, fail);
+            GiftRedeemCardOutput redeemed = null;
+            Client.RedeemCard("amazon", "5", "USD", output => { redeemed = output; answers++; }, fail);
+            WaitFor(() => answers == 3);
+            Assert.Equal(200, Singleton<GiftUserInfoCache>.Instance.CurrentUser.coins);
+            GiftWalletCardItem card = Assert.Single(redeemed.wallet);
+            Client.FetchWalletCardCode(card.card_timestamp, output => answers++, fail);
+            Client.FetchGameEventInfo(output => answers++, fail);
+            Client.UpdateUserScoreInGameEvent("weekly", "12", "s", output => answers++, fail);
+            Client.FetchSpecificEventInfo("weekly", output => answers++, fail);
+            Client.FetchLeaderBoardInfo("weekly", output => answers++, fail);
+            Client.SyncTime(output => answers++, fail);
+            Client.UpdateCurrentUserInfo("Ann", "ann@example.com", output => answers++, fail);
+            Client.UpdateCurrentUserCustomGroup("group_b", output => answers++, fail);
+            Client.UpdateCurrentUserVIPState(0, output => answers++, fail);
+            Client.UploadUserData(new GiftIAPProductInfo { sku = "saved" }, output => answers++, fail);
+            Client.GetUserData(output => answers++, fail);
+            WaitFor(() => answers == 14 || error != null);
+            Assert.Null(error);
+
+            Client.RedeemCard("amazon", "5", "USD", output => answers++, fail);
+            WaitFor(() => error != null);
+            Assert.Equal(200, Singleton<GiftUserInfoCache>.Instance.CurrentUser.coins);
+        });
+    }
 }
