@@ -54,7 +54,7 @@ public static class Program
                 last = shown;
             }
         }
-        Console.WriteLine("Open windows: " + string.Join(", ", Player.OpenObjectNames()));
+        Console.WriteLine("Open windows: " + string.Join(", ", OpenWindows()));
         Console.WriteLine(Describe(true));
         if (server)
         {
@@ -63,10 +63,16 @@ public static class Program
         return 0;
     }
 
+    /// <summary>The open objects that are views: those with a view prefab.</summary>
+    private static string[] OpenWindows()
+    {
+        return Player.OpenObjectNames().Where(name => File.Exists(Path.Combine(Player.ResourcesPath, "Prefabs", "Views", name + ".prefab.json"))).ToArray();
+    }
+
     /// <summary>The screen as text: each open window with its bars (and, when asked, its texts).</summary>
     private static string Describe(bool texts)
     {
-        var parts = Player.OpenObjectNames().Select(name =>
+        var parts = OpenWindows().Select(name =>
         {
             GameObject go = GameObject.Find(name);
             string s = name;

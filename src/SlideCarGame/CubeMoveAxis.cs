@@ -8,7 +8,6 @@ namespace SlideCarGame
     {
         X = 0,
         Y = 1,
-        Horizontal = X,
-        Vertical = Y
+        Horizontal = X
     }
 }

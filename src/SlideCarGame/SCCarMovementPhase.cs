@@ -6,10 +6,6 @@ namespace SlideCarGame
     /// </summary>
     public enum SCCarMovementPhase
     {
-        Phase1FullSideViewBottom = 0,
-        Phase2 = 1,
-        Phase3 = 2,
-        Phase4 = 3,
-        Phase5 = 4
+        Phase1FullSideViewBottom = 0
     }
 }

@@ -7,10 +7,9 @@ namespace UIEffect
 		Vertical
 	}
 
-	/// <summary>How Gradient combines its colour with a vertex's own; Override replaces it.</summary>
+	/// <summary>How Gradient combines its colour with a vertex's own.</summary>
 	public enum Blend
 	{
-		Override,
 		Add,
 		Multiply
 	}

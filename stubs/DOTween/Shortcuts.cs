@@ -8,13 +8,11 @@ using UnityEngine.UI;
 
 namespace DG.Tweening.Plugins.Options
 {
-    /// <summary>Settings of a path tween (DOPath): its mode and the SetLookAt orientation.</summary>
+    /// <summary>Settings of a path tween (DOPath): the SetLookAt orientation.</summary>
     public sealed class PathOptions
     {
-        public PathMode mode;
         public bool lookAt;
         public float lookAhead;
-        public Vector3 forward = Vector3.forward;
         public Vector3 up = Vector3.up;
     }
 }
@@ -151,7 +149,7 @@ namespace DG.Tweening
                     float angle = (float)((Math.Atan2(dir.y, dir.x) - Math.Atan2(o.up.y, o.up.x)) * 180.0 / Math.PI);
                     target.rotation = Quaternion.Euler(0f, 0f, angle);
                 });
-            t.pathOptions = new PathOptions { mode = pathMode };
+            t.pathOptions = new PathOptions();
             t.distance = () => total;
             return t;
         }
@@ -178,7 +176,6 @@ namespace DG.Tweening
             if (t.pathOptions == null) return t;
             t.pathOptions.lookAt = true;
             t.pathOptions.lookAhead = lookAhead;
-            if (forwardDirection.HasValue) t.pathOptions.forward = forwardDirection.Value;
             if (up.HasValue) t.pathOptions.up = up.Value;
             return t;
         }

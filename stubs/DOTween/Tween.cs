@@ -20,16 +20,13 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal object target;
-        internal object id;
         internal float delay;
         internal float duration;
         internal int loops = 1;
         internal bool autoKill = true;
         internal bool relative;
         internal bool speedBased;
-        internal bool unscaled;
-        internal Ease ease = Ease.OutQuad;
-        internal TweenCallback onStart, onUpdate, onComplete;
+        internal TweenCallback onComplete;
         internal Sequence parent;
         internal bool killed, playing = true, started, completed;
         internal float elapsed; // standalone: time since creation, delay included
@@ -57,13 +54,11 @@ namespace DG.Tweening
             {
                 started = true;
                 Startup();
-                if (onStart != null) onStart();
             }
             float full = loops < 0 ? float.PositiveInfinity : duration * Math.Max(1, loops);
             float local = t - delay;
             bool done = local >= full || (duration <= 0 && loops >= 0);
             Render(done ? full : local, done);
-            if (onUpdate != null) onUpdate();
             if (done && !completed)
             {
                 completed = true;
@@ -84,13 +79,6 @@ namespace DG.Tweening
             if (complete && loops >= 0) Goto(Span);
             killed = true;
             TweenManager.Remove(this);
-        }
-
-        public void Complete()
-        {
-            if (killed || parent != null || loops < 0) return;
-            Goto(Span);
-            if (autoKill) Kill();
         }
 
         public void Play() { if (!killed) playing = true; }
@@ -147,7 +135,6 @@ namespace DG.Tweening
         }
 
         private readonly List<Item> m_Items = new List<Item>();
-        private float m_LastAt;
         private int m_DoneLoops;
 
         internal Sequence() { TweenManager.Add(this); }
@@ -158,16 +145,13 @@ namespace DG.Tweening
             TweenManager.Remove(t);
             t.parent = this;
             m_Items.Add(new Item { at = at, tween = t });
-            m_LastAt = at;
             duration = Math.Max(duration, at + t.Span);
             return this;
         }
 
         public Sequence Append(Tween t) { return Add(duration, t); }
         public Sequence Insert(float atPosition, Tween t) { return Add(atPosition, t); }
-        public Sequence Join(Tween t) { return Add(m_LastAt, t); }
         public Sequence AppendInterval(float interval) { duration += interval; return this; }
-        public Sequence AppendCallback(TweenCallback callback) { return InsertCallback(duration, callback); }
 
         public Sequence InsertCallback(float atPosition, TweenCallback callback)
         {
@@ -269,7 +253,7 @@ namespace DG.Tweening
                         t.Kill();
                         continue;
                     }
-                    t.elapsed += t.unscaled ? dt : dt * UnityEngine.Time.timeScale;
+                    t.elapsed += dt * UnityEngine.Time.timeScale;
                     t.Goto(Math.Min(t.elapsed, t.Span));
                     if (t.completed && !t.killed)
                     {

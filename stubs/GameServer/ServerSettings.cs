@@ -25,7 +25,6 @@ namespace GameServerStandIn
     public class GameEvent
     {
         public string event_id;
-        public string title;
     }
 
     public class ServerSettings

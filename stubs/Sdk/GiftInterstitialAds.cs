@@ -11,7 +11,6 @@ namespace GiftInterstitialAds
 
         private static GiftInterstitialHelper s_Instance;
 
-        private Action<string, string, string> m_DidClick;
         private Action<string, string, string> m_DidImpression;
         private Action<string, string, string> m_DidDismiss;
 
@@ -32,9 +31,9 @@ namespace GiftInterstitialAds
             return true;
         }
 
+        /// <summary>No ad is shown, so none is clicked: the handler is never called.</summary>
         public void SetInterstitialDidClickHandler(Action<string, string, string> handler)
         {
-            m_DidClick = handler;
         }
 
         public void SetInterstitialDidImpressionHandler(Action<string, string, string> handler)

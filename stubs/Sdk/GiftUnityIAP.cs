@@ -13,7 +13,6 @@ namespace GiftUnityIAP
     public enum GiftIAPInitializeStatu
     {
         InitializeSuccess,
-        InitializeFailed,
     }
 
     public enum GiftIAPPurchaseErrorCode
@@ -52,8 +51,6 @@ namespace GiftUnityIAP
 
         private static GiftIAPController s_Instance;
 
-        private List<GiftUnityIAPConfigModel> m_Products = new List<GiftUnityIAPConfigModel>();
-
         public static GiftIAPController Instance
         {
             get
@@ -67,11 +64,10 @@ namespace GiftUnityIAP
         }
 
         /// <summary>
-        /// Keeps the product list and reports success on the next frame.
+        /// Reports success on the next frame (no store: the products are not loaded).
         /// </summary>
         public void StartInitialization(List<GiftUnityIAPConfigModel> products, Action<GiftIAPInitializeStatu, string> callback)
         {
-            m_Products = products;
             Player.Post(() => callback(GiftIAPInitializeStatu.InitializeSuccess, string.Empty));
         }
 

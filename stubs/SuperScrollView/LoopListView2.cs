@@ -16,7 +16,6 @@ namespace SuperScrollView
 
     public class LoopListViewItem2 : MonoBehaviour
     {
-        [NonSerialized] internal int m_ItemIndex = -1;
         [NonSerialized] internal string m_PrefabName;
 
         [NonSerialized] private bool m_IsInitHandlerCalled;
@@ -168,9 +167,7 @@ namespace SuperScrollView
 
         private LoopListViewItem2 Fetch(int index)
         {
-            LoopListViewItem2 item = m_OnGetItemByIndex(this, index);
-            if (item != null) item.m_ItemIndex = index;
-            return item;
+            return m_OnGetItemByIndex(this, index);
         }
 
         private void Recycle(LoopListViewItem2 item)

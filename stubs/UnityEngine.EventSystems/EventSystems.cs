@@ -51,8 +51,6 @@ namespace UnityEngine.EventSystems
             return d;
         }
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get { return (h, d) => h.OnPointerEnter(Data<PointerEventData>(d)); } }
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get { return (h, d) => h.OnPointerExit(Data<PointerEventData>(d)); } }
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get { return (h, d) => h.OnPointerDown(Data<PointerEventData>(d)); } }
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get { return (h, d) => h.OnPointerUp(Data<PointerEventData>(d)); } }
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get { return (h, d) => h.OnPointerClick(Data<PointerEventData>(d)); } }

@@ -48,8 +48,6 @@ namespace UnityEngine.Events
             if (m_Calls != null) m_Calls.RemoveAll(c => c.Equals(call));
         }
 
-        public void RemoveAllListeners() { m_Calls = null; }
-
         public void Invoke()
         {
             foreach (PersistentCall call in m_PersistentCalls.ToArray()) call.Invoke();

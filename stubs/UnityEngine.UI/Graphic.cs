@@ -32,10 +32,10 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public enum Type { Simple, Filled }
+        public enum FillMethod { Horizontal, Radial90, Radial360 }
         public enum OriginHorizontal { Left, Right }
-        public enum Origin90 { BottomLeft, TopLeft, TopRight, BottomRight }
+        public enum Origin90 { TopRight = 2 }
 
         private Sprite m_Sprite;
         private Type m_Type;

@@ -35,11 +35,7 @@ namespace UnityEngine.UI
 
     public class VerticalLayoutGroup : LayoutGroup
     {
-        private float m_Spacing;
-
-        public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-
-        /// <summary>Sum of the children's heights (a LayoutElement's preferredHeight when set) plus the spacing between them.</summary>
+        /// <summary>Sum of the children's heights (a LayoutElement's preferredHeight when set).</summary>
         public override float preferredHeight
         {
             get
@@ -51,7 +47,7 @@ namespace UnityEngine.UI
                     LayoutElement le = c.GetComponent<LayoutElement>();
                     h += le != null && le.preferredHeight >= 0f ? le.preferredHeight : c.sizeDelta.y;
                 }
-                return h + Math.Max(0, children.Count - 1) * m_Spacing;
+                return h;
             }
         }
     }
@@ -60,17 +56,15 @@ namespace UnityEngine.UI
     public class GridLayoutGroup : LayoutGroup
     {
         private Vector2 m_CellSize = new Vector2(100f, 100f);
-        private Vector2 m_Spacing = Vector2.zero;
 
         public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
-        public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
 
         private int Columns
         {
             get
             {
                 float width = ((RectTransform)transform).sizeDelta.x;
-                return Math.Max(1, (int)Math.Floor((width + m_Spacing.x + 0.001f) / (m_CellSize.x + m_Spacing.x)));
+                return Math.Max(1, (int)Math.Floor((width + 0.001f) / m_CellSize.x));
             }
         }
 
@@ -79,7 +73,7 @@ namespace UnityEngine.UI
             get
             {
                 int rows = (rectChildren.Count + Columns - 1) / Columns;
-                return Math.Max(0f, rows * (m_CellSize.y + m_Spacing.y) - m_Spacing.y);
+                return Math.Max(0f, rows * m_CellSize.y);
             }
         }
 
@@ -95,8 +89,8 @@ namespace UnityEngine.UI
             {
                 RectTransform c = children[i];
                 c.sizeDelta = m_CellSize;
-                float x = left + (i % columns) * (m_CellSize.x + m_Spacing.x) + m_CellSize.x * c.pivot.x;
-                float y = top - (i / columns) * (m_CellSize.y + m_Spacing.y) - m_CellSize.y * (1f - c.pivot.y);
+                float x = left + (i % columns) * m_CellSize.x + m_CellSize.x * c.pivot.x;
+                float y = top - (i / columns) * m_CellSize.y - m_CellSize.y * (1f - c.pivot.y);
                 c.localPosition = new Vector3(x, y, c.localPosition.z);
             }
         }

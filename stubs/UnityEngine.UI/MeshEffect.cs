@@ -23,7 +23,6 @@ namespace UnityEngine.UI
             UIVertex v = UIVertex.simpleVert;
             v.position = position;
             v.color = color;
-            v.uv0 = uv0;
             m_Verts.Add(v);
         }
 

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's assets and built-in components: ScriptableObject, TextAsset, Sprite, Material,
-// Texture, AudioClip, Font, Gradient, UIVertex, Camera, Canvas, CanvasGroup, Animator, Collider, Collider2D.
+// Gradient, UIVertex, Camera, Canvas, CanvasGroup, Animator, Collider, Collider2D.
 using System;
-using System.Collections.Generic;
 using System.Text;
 using UnityEngine.StandIn;
 
@@ -9,8 +8,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -23,8 +20,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_Bytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
         public string text
@@ -37,30 +32,18 @@ namespace UnityEngine
         }
 
         public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-
-        public override string ToString() { return text; }
     }
 
-    /// <summary>Art is missing here: sprites, textures, clips and fonts are blank placeholders that only carry a name.</summary>
+    /// <summary>Art is missing here: sprites are blank placeholders that only carry a name.</summary>
     public class Sprite : Object { internal Sprite() { } }
-
-    public class Texture : Object { internal Texture() { } }
-
-    public class Texture2D : Texture { internal Texture2D() { } }
-
-    public class AudioClip : Object { internal AudioClip() { } }
-
-    public class Font : Object { }
 
     public class Material : Object
     {
-        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-
         internal Material() { }
-        public Material(Material source) { name = source.name; m_Floats = new Dictionary<string, float>(source.m_Floats); }
+        public Material(Material source) { name = source.name; }
 
-        public void SetFloat(string property, float value) { m_Floats[property] = value; }
-        public float GetFloat(string property) { float v; return m_Floats.TryGetValue(property, out v) ? v : 0f; }
+        /// <summary>No shader here: the value is not kept.</summary>
+        public void SetFloat(string property, float value) { }
     }
 
     [Serializable]
@@ -115,15 +98,11 @@ namespace UnityEngine
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
-        public Vector4 uv0;
-        public Vector4 uv1;
 
         public static UIVertex simpleVert
         {
-            get { return new UIVertex { normal = Vector3.back, tangent = new Vector4(1, 0, 0, -1), color = new Color32(255, 255, 255, 255) }; }
+            get { return new UIVertex { color = new Color32(255, 255, 255, 255) }; }
         }
     }
 

@@ -24,7 +24,7 @@ namespace UnityEngine
         internal Coroutine() { }
     }
 
-    /// <summary>Scaled time (Time.time).</summary>
+    /// <summary>Scaled time (Time.timeScale applies).</summary>
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float m_Seconds;
@@ -32,46 +32,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    /// <summary>Unscaled time (Time.realtimeSinceStartup), counted from the first check.</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float m_Seconds;
-        private double m_Until = -1;
-
-        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_Until < 0) m_Until = Time.s_UnscaledTime + m_Seconds;
-                return Time.s_UnscaledTime < m_Until;
-            }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
 }
 
 namespace UnityEngine.StandIn

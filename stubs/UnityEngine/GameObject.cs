@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_IsScene;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool isScene)
@@ -61,9 +59,8 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(type)) return m_Transform;
             foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                RequireComponent rc = (RequireComponent)a;
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                Type req = ((RequireComponent)a).m_Type;
+                if (GetComponent(req) == null) AddComponent(req);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;

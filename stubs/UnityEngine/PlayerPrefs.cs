@@ -29,7 +29,6 @@ namespace UnityEngine
                         foreach (JsonProperty v in p.Value.EnumerateObject())
                         {
                             if (v.Name == "int") s_Values[p.Name] = v.Value.GetInt32();
-                            else if (v.Name == "float") s_Values[p.Name] = v.Value.GetSingle();
                             else s_Values[p.Name] = v.Value.GetString();
                         }
                     }
@@ -43,7 +42,7 @@ namespace UnityEngine
             Dictionary<string, Dictionary<string, object>> file = new Dictionary<string, Dictionary<string, object>>();
             foreach (KeyValuePair<string, object> kv in Values)
             {
-                string kind = kv.Value is int ? "int" : kv.Value is float ? "float" : "string";
+                string kind = kv.Value is int ? "int" : "string";
                 file[kv.Key] = new Dictionary<string, object> { { kind, kv.Value } };
             }
             Directory.CreateDirectory(Player.DataPath);
@@ -63,12 +62,9 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key) { return Get(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return Get(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
@@ -76,12 +72,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
     }

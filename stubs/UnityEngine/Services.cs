@@ -11,13 +11,10 @@ namespace UnityEngine
         internal static float s_DeltaTime, s_UnscaledDeltaTime;
         internal static int s_FrameCount;
 
-        public static float time { get { return (float)s_Time; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get { return s_FrameCount; } }
     }
 
     /// <summary>Every log goes to standard output.</summary>
@@ -26,17 +23,15 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return false; } }
 
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
-        public static string persistentDataPath { get { return Player.DataPath; } }
         public static string identifier { get { return "com.example.game"; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
@@ -47,7 +42,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     /// <summary>A fixed portrait phone screen.</summary>
@@ -55,7 +49,7 @@ namespace UnityEngine
     {
         public static int width { get { return 750; } }
         public static int height { get { return 1334; } }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
     }
 
     public static class SystemInfo
@@ -70,7 +64,7 @@ namespace UnityEngine
         public static string EscapeURL(string s) { return System.Web.HttpUtility.UrlEncode(s); }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, MiddleCenter }
 
     /// <summary>No camera projection: screen points are world x/y.</summary>
     public static class RectTransformUtility

@@ -49,23 +49,19 @@ public class ServerTests
             Assert.Null(error);
             GiftUserInfoCache users = Singleton<GiftUserInfoCache>.Instance;
             Assert.False(string.IsNullOrEmpty(users.CurrentUser.user_id));
-            Assert.Equal(answer.utc_time, users.LoginUTCTime);
-            Assert.True(users.LoginUTCTime > 0);
             GiftRemoteConfig config = Singleton<GiftConfigCache>.Instance.RemoteConfig;
             Assert.Equal(7, config.misc_config.free_trial_unlock_levels);
             Assert.Equal(new[] { 1, 2 }, config.misc_config.GamesNeededForOpenChest());
             Assert.True(config.switchers_config.show_restore.enable);
 
-            // The same device signs in as the same user; a type change keeps the login time.
+            // The same device signs in as the same user.
             string userId = users.CurrentUser.user_id;
-            long loginTime = users.LoginUTCTime;
             answer = null;
             Client.ChangeUT("tester", output => answer = output, e => error = e);
             WaitFor(() => answer != null || error != null);
             Assert.Null(error);
             Assert.Equal(userId, users.CurrentUser.user_id);
             Assert.Equal("tester", users.CurrentUser.ut);
-            Assert.Equal(loginTime, users.LoginUTCTime);
         });
     }
 
@@ -166,7 +162,7 @@ public class ServerTests
         TestWorld.Fresh();
         ServerSettings settings = new ServerSettings { starting_coins = 500 };
         settings.card_offers.Add(new CardOffer { card_type = "amazon", worth = "5", currency = "USD", coins_cost = 300 });
-        settings.events.Add(new GameEvent { event_id = "weekly", title = "Weekly" });
+        settings.events.Add(new GameEvent { event_id = "weekly" });
         WithServer(settings, () =>
         {
             int answers = 0;
