@@ -14,23 +14,16 @@ public class PlumberTests
 {
     private static GameObject OpenPlumberStart()
     {
-        SoundOff();
         new GameObject("TestGameMain").AddComponent<TestGameMain>();
         Player.Frames(2);
         return GameObject.Find("PlumberGamingView");
-    }
-
-    /// <summary>The player's sound setting off: the tests need no native sound player.</summary>
-    private static void SoundOff()
-    {
-        Singleton<SysaVo.SysaVoSoundPlayer>.Instance.CanPlaySound = false;
     }
 
     /// <summary>What a start sets up before its first screen (TestGameMain does it in Awake).</summary>
     private static void SetUpShared()
     {
         GameSetup.SetUpShared();
-        SoundOff();
+        Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PreloadAndroidNativeSound();
         Player.Frame();
     }
 
