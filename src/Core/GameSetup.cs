@@ -43,6 +43,14 @@ public class GameSetup : MonoBehaviour
         Instantiate(Resources.Load<GameObject>(sCommonFeaturesConfigPrefab)).name = "LMGCommonFeaturesConfig";
         appConfig = new AppConfig()
         {
+            ConsumableProducts = new List<AppProduct>()
+            {
+                new AppProduct() { ProductId = "coins_pack_1", SKU = "coins_pack_1" },
+                new AppProduct() { ProductId = "coins_pack_2", SKU = "coins_pack_2" },
+                new AppProduct() { ProductId = "coins_pack_3", SKU = "coins_pack_3" },
+                new AppProduct() { ProductId = "coins_pack_4", SKU = "coins_pack_4" },
+                new AppProduct() { ProductId = "gift_bag_1", SKU = "gift_bag_1" },
+            },
             SubscriptionProducts = new List<AppProduct>()
             {
                 new AppProduct() { ProductId = "subscription_vipweek", SKU = "subscription_vipweek" },
