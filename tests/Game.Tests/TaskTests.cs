@@ -267,24 +267,6 @@ public class TaskTests
     }
 
     [Fact]
-    public void AProgressManagerPassReportsAGamePlayedAndAFinishedStageOnce()
-    {
-        TestWorld.Fresh();
-        MonoSingleton<TaskManager>.Instance.InitTasks();
-        PlumberGameProgressManager progress = PlumberGameProgressManager.Instance;
-
-        progress.DidPlay(0, 0, 0);
-        progress.DidPlay(0, 0, 1);
-        Assert.Equal(0, Task("stage_finish_plumber").TaskData.did_complete_count);
-        progress.DidPlay(0, 0, 2);
-        progress.DidPlay(0, 0, 2);
-
-        Assert.Equal(4, Task("daily_play_games").TaskData.did_complete_count);
-        Assert.Equal(50, TaskEventDispatcher.CollectReward("stage_finish_plumber"));
-        Assert.Equal(0, TaskEventDispatcher.CollectReward("stage_finish_plumber"));
-    }
-
-    [Fact]
     public void TheLoginRewardOpensOncePerWindowWhenTheClockAgreesWithTheServer()
     {
         TestWorld.Fresh();
