@@ -1,3 +1,5 @@
+// Stand-in for the maker's ad-show SDK (GiftAdsShow): the ad after a passed level is the interstitial
+// stand-in's (no ad is shown), reported once it is dismissed, or at once when none is ready.
 using System;
 using GiftInterstitialAds;
 
@@ -22,7 +24,7 @@ namespace GiftAdsShow
     /// Shows the interstitial after a passed level and reports, once it is dismissed (or at once when
     /// none is ready), how it went.
     /// </summary>
-    public class GiftAdsShowManager : Singleton<GiftAdsShowManager>
+    public class GiftAdsShowManager
     {
         public void ShowAdAfterFinishStage(string where, int levelIndex, Action<AdCompletionInfo> completion)
         {
