@@ -39,8 +39,3 @@ namespace GiftUnityAdsHelper
 namespace AppsFlyerSDK
 {
 }
-
-// LetMeOutStageLockPopupView imports the Unity Ads namespace but uses nothing from it.
-namespace UnityEngine.Advertisements
-{
-}
