@@ -1,28 +1,17 @@
-using System.Collections.Generic;
 using System.Reflection;
 using ConnectGame;
 using GiftClient;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Finger;
 
 /// <summary>
 /// The clearance screen with its chest, the luck draw, and the rate prompt.
 /// </summary>
 public class ClearanceTests
 {
-    private static void Click(Component c)
-    {
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-    }
-
-    private static GameObject View(string name)
-    {
-        return GameObject.Find(name);
-    }
-
     private static Button ButtonOf(object owner, string field)
     {
         return (Button)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
@@ -50,28 +39,7 @@ public class ClearanceTests
     /// <summary>Draws every line of the level's solution and waits for the clearance screen.</summary>
     private static SlideCarGameClearance Pass(ConnectGamingView view)
     {
-        foreach (List<int> path in ConnectGameDataManager.Instance.DataModel.successPathList)
-        {
-            var cells = new Dictionary<int, ConnectGameBlock>();
-            foreach (var block in view.Gamearea.GetComponentsInChildren<ConnectGameBlock>())
-            {
-                if (!cells.ContainsKey(block.NumIndex))
-                {
-                    cells[block.NumIndex] = block;
-                }
-            }
-            var data = new PointerEventData(EventSystem.current);
-            cells[path[0]].OnPointerDown(data);
-            cells[path[0]].OnBeginDrag(data);
-            data.dragging = true;
-            for (int i = 1; i < path.Count; i++)
-            {
-                cells[path[i]].OnPointerEnter(data);
-            }
-            data.dragging = false;
-            cells[path[0]].OnPointerUp(data);
-            cells[path[0]].OnEndDrag(data);
-        }
+        DrawSolution(view.Gamearea, keepFirstBlockPerIndex: true);
         Assert.True(Player.RunUntil(() => View("SlideCarGameClearanceView") != null));
         return View("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>();
     }

@@ -4,24 +4,19 @@ using ConnectGame;
 using GiftClient;
 using GiftUnityIAP;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Finger;
 
 /// <summary>
 /// Coins, hints, the shop, membership, rewarded videos and the watch-videos-for-no-ads privilege.
 /// </summary>
 public class CoinsTests
 {
-    private static void Click(Transform t)
-    {
-        ExecuteEvents.Execute(t.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-    }
-
     private static Transform View(string name)
     {
-        GameObject go = GameObject.Find(name);
+        GameObject go = Finger.View(name);
         return go == null ? null : go.transform;
     }
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using ConnectGame;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -37,18 +36,7 @@ public class ConnectTests
     /// </summary>
     private static void Draw(Transform gamearea, IList<int> cells)
     {
-        var data = new PointerEventData(EventSystem.current);
-        ConnectGameBlock first = Cell(gamearea, cells[0]);
-        first.OnPointerDown(data);
-        first.OnBeginDrag(data);
-        data.dragging = true;
-        for (int i = 1; i < cells.Count; i++)
-        {
-            Cell(gamearea, cells[i]).OnPointerEnter(data);
-        }
-        data.dragging = false;
-        first.OnPointerUp(data);
-        first.OnEndDrag(data);
+        Finger.Draw(cells, index => Cell(gamearea, index));
     }
 
     private static List<List<int>> Solution()

@@ -1,12 +1,11 @@
-using System.Collections.Generic;
 using System.Reflection;
 using ConnectGame;
 using PlumberGame;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Finger;
 
 /// <summary>
 /// The daily challenges: the hub, today's levels of each game, the daily clearance with its chest,
@@ -29,11 +28,6 @@ public class DailyTests
         GameObject hub = WindowManagerV2.ShowView("DailyChallengesView");
         Player.Frames(30);
         return hub;
-    }
-
-    private static void Click(Component c)
-    {
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
     }
 
     private static void ClickGame(GameObject hub, string button)
@@ -60,43 +54,6 @@ public class DailyTests
     private static void SetFirstLoginDaysAgo(int days)
     {
         PlayerPrefs.SetString(FirstLoginKey, (TimeUtils.GetCurrentLocalSeconds() - days * 86400L).ToString());
-    }
-
-    /// <summary>Draws each line of the loaded Connect level's solution with a finger.</summary>
-    private static void PassConnect(ConnectGamingView view)
-    {
-        foreach (List<int> path in ConnectGameDataManager.Instance.DataModel.successPathList)
-        {
-            var cells = new Dictionary<int, ConnectGameBlock>();
-            foreach (var block in view.Gamearea.GetComponentsInChildren<ConnectGameBlock>())
-            {
-                cells[block.NumIndex] = block;
-            }
-            var data = new PointerEventData(EventSystem.current);
-            cells[path[0]].OnPointerDown(data);
-            cells[path[0]].OnBeginDrag(data);
-            data.dragging = true;
-            for (int i = 1; i < path.Count; i++)
-            {
-                cells[path[i]].OnPointerEnter(data);
-            }
-            data.dragging = false;
-            cells[path[0]].OnPointerUp(data);
-            cells[path[0]].OnEndDrag(data);
-        }
-    }
-
-    /// <summary>Taps each pipe of the loaded Plumber level until it lies as the solution.</summary>
-    private static void PassPlumber(GameObject view)
-    {
-        foreach (var item in view.GetComponentsInChildren<PlumberGameItem>())
-        {
-            while (!item.checkRightRotation(PlumbergameDataManager.Instance.successdatas[item.index].Rotate))
-            {
-                Click(item);
-                Player.Frames(8);
-            }
-        }
     }
 
     private static DailyPuzzleClearanceView WaitForClearance()
@@ -131,7 +88,7 @@ public class DailyTests
         {
             Assert.Equal("Daily Puzzle 3-" + (i + 1), LevelLabel(connect.gameObject));
             Assert.Equal(cells[i], connect.Gamearea.GetComponentsInChildren<ConnectGameBlock>().Length);
-            PassConnect(connect);
+            DrawSolution(connect.Gamearea, keepFirstBlockPerIndex: false);
             DailyPuzzleClearanceView clearance = WaitForClearance();
             Assert.Equal((i + 1) + "/3", Bar(hub, "LineLinkButton"));
             if (i < 2)
@@ -163,7 +120,7 @@ public class DailyTests
         GameObject plumber = GameObject.Find("PlumberGamingView");
         Assert.Equal("Daily Puzzle 1-1", LevelLabel(plumber));
         Assert.Equal(4, PlumbergameDataManager.Instance.PlumberCurrentleveldata.widthNum);
-        PassPlumber(plumber);
+        SolvePlumber(plumber, framesBetweenTaps: 8);
         Press(WaitForClearance(), "nextGameBtn");
         Assert.Equal("1/3", Bar(hub, "PlumberButton"));
         Assert.Equal("Daily Puzzle 1-2", LevelLabel(plumber));
@@ -180,7 +137,7 @@ public class DailyTests
         GameObject plumber = GameObject.Find("PlumberGamingView");
         // Day 0 opens with (0,0,0), a board of 7 pieces.
         Assert.Equal(7, plumber.GetComponentsInChildren<PlumberGameItem>().Length);
-        PassPlumber(plumber);
+        SolvePlumber(plumber, framesBetweenTaps: 8);
         WaitForClearance();
         Assert.Equal("1/3", Bar(hub, "PlumberButton"));
         SetFirstLoginDaysAgo(1);

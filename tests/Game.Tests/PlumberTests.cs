@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using PlumberGame;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Finger;
 
 /// <summary>
 /// The Plumber game: its start, turning pieces, the trace and win rules on the shipped levels,
@@ -27,11 +27,6 @@ public class PlumberTests
         Player.Frame();
     }
 
-    private static void Tap(PlumberGameItem item)
-    {
-        ExecuteEvents.Execute(item.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-    }
-
     private static int Wrong(GameObject board)
     {
         int wrong = 0;
@@ -47,13 +42,7 @@ public class PlumberTests
 
     private static void Solve(GameObject board)
     {
-        foreach (var item in board.GetComponentsInChildren<PlumberGameItem>())
-        {
-            while (!item.checkRightRotation(PlumbergameDataManager.Instance.successdatas[item.index].Rotate))
-            {
-                Tap(item);
-            }
-        }
+        SolvePlumber(board);
         Player.Frames(30);
     }
 
@@ -105,7 +94,7 @@ public class PlumberTests
         // A turn that leaves the board unsolved does not pass.
         var pieces = view.GetComponentsInChildren<PlumberGameItem>();
         PlumberGameItem corner = System.Array.Find(pieces, p => p.index == 1);
-        Tap(corner);
+        Click(corner);
         Player.Frames(30);
         Assert.Equal(3, corner.Road.Rotate);
         Assert.False(gaming.GameHadPass);
@@ -198,7 +187,7 @@ public class PlumberTests
         Assert.Equal(0, HintDataManager.Instance.CurrentFreeHintCount());
         PlumberGameItem hinted = System.Array.Find(view.GetComponentsInChildren<PlumberGameItem>(), p => p.isCurrent);
         int rotate = hinted.Road.Rotate;
-        Tap(hinted);
+        Click(hinted);
         Player.Frames(30);
         Assert.Equal(rotate, hinted.Road.Rotate);
     }
@@ -209,7 +198,7 @@ public class PlumberTests
         TestWorld.Fresh();
         GameObject view = OpenPlumberStart();
         PlumberGameItem first = System.Array.Find(view.GetComponentsInChildren<PlumberGameItem>(), p => p.index == 1);
-        Tap(first);
+        Click(first);
         Player.Frames(30);
 
         view.transform.Find("restartButton").GetComponent<Button>().onClick.Invoke();

@@ -3,10 +3,10 @@ using ConnectGame;
 using PlumberGame;
 using SlideCarGame;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Finger;
 
 /// <summary>
 /// Level selection (the chapter and game views), the stage, chapter and trial-end locks, and the
@@ -14,16 +14,6 @@ using Xunit;
 /// </summary>
 public class SelectionTests
 {
-    private static void Click(Component c)
-    {
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-    }
-
-    private static GameObject View(string name)
-    {
-        return GameObject.Find(name);
-    }
-
     /// <summary>What the starts set up first (the instances, the shared hooks and the sounds), for tests without a start.</summary>
     private static void SetUpShared()
     {
@@ -56,15 +46,7 @@ public class SelectionTests
     private static void PassPlumberLevel()
     {
         GameObject view = View("PlumberGamingView");
-        PlumberGameView gaming = view.GetComponent<PlumberGameView>();
-        foreach (var item in view.GetComponentsInChildren<PlumberGameItem>())
-        {
-            while (!gaming.GameHadPass && !item.checkRightRotation(PlumbergameDataManager.Instance.successdatas[item.index].Rotate))
-            {
-                ExecuteEvents.Execute(item.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-                Player.Frames(8);
-            }
-        }
+        SolvePlumber(view, framesBetweenTaps: 8, stopWhenPassed: true);
         Assert.True(Player.RunUntil(() => View("SlideCarGameClearanceView") != null));
         View("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>().ProcceedToNextGame(true);
         Player.Frames(5);

@@ -1,25 +1,14 @@
 using System;
-using System.Threading;
 using GameServerStandIn;
 using GiftClient;
 using GiftUnityNetwork;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static Finger;
 
 public class ServerTests
 {
-    /// <summary>Runs frames (with a little wall time for the HTTP thread) until cond holds.</summary>
-    private static void WaitFor(Func<bool> cond)
-    {
-        Assert.True(Player.RunUntil(() =>
-        {
-            if (cond()) return true;
-            Thread.Sleep(2);
-            return false;
-        }, 5000));
-    }
-
     private static void WithServer(ServerSettings settings, Action test)
     {
         Environment.SetEnvironmentVariable("GIFT_SERVER_URL", Server.Start(0, settings));

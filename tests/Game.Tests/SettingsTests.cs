@@ -1,13 +1,12 @@
 using System;
 using System.IO;
-using System.Threading;
 using GameServerStandIn;
 using GiftClient;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Finger;
 
 /// <summary>
 /// The settings view (switches, feedback, restore, hidden debug entry), attribution, network state
@@ -18,7 +17,7 @@ public class SettingsTests
     private static void Click(string path)
     {
         GameObject button = GameObject.Find(path.Split('/')[0]).transform.Find(path.Substring(path.IndexOf('/') + 1)).gameObject;
-        ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Finger.Click(button);
     }
 
     private static bool TopIs(string name)
@@ -26,22 +25,14 @@ public class SettingsTests
         return WindowManagerV2.GetTopView() != null && WindowManagerV2.GetTopView().Name == name;
     }
 
-    /// <summary>Runs frames (with a little wall time for the HTTP thread) until cond holds.</summary>
-    private static void WaitFor(Func<bool> cond)
-    {
-        Assert.True(Player.RunUntil(() =>
-        {
-            if (cond()) return true;
-            Thread.Sleep(2);
-            return false;
-        }, 5000));
-    }
-
     /// <summary>Starts the game as the host does and opens the settings from the home screen.</summary>
     private static void StartAndOpenSettings()
     {
+        bool signInAnswered = false;
+        GameSetup.WillIntoMainScene += (scene, success) => signInAnswered = true;
         new GameObject("GameSetup").AddComponent<GameSetup>();
-        WaitFor(() => TopIs("SliderCarHomeView"));
+        // Home may open before a slow sign-in answers; the settings read what the sign-in brings.
+        WaitFor(() => TopIs("SliderCarHomeView") && signInAnswered);
         Player.Frames(2);
         Click("SliderCarHomeView/SettingButton");
         Player.Frames(2);

@@ -8,6 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Finger;
 
 /// <summary>
 /// Slide Car: the guide from the home screen, and the rules of a level (pass check, slide limits,
@@ -55,11 +56,6 @@ public class SlideCarTests
     private static SCCubeModel Cube(int id)
     {
         return Singleton<SCGamingManager>.Instance.GetCubeModelByCubeID(id);
-    }
-
-    private static void Click(GameObject go)
-    {
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
     }
 
     /// <summary>

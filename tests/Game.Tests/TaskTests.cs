@@ -5,10 +5,10 @@ using GameServerStandIn;
 using PlumberGame;
 using TaskEvent;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Finger;
 
 /// <summary>
 /// The tasks (TaskEvent): made at the start, moved by play, hints and videos, paid on the task
@@ -25,19 +25,6 @@ public class TaskTests
     private static BaseTask Task(string id)
     {
         return MonoSingleton<TaskManager>.Instance.TaskList.Find(t => t.TaskData.task_id == id);
-    }
-
-    private static void SolvePlumber(GameObject view)
-    {
-        foreach (var item in view.GetComponentsInChildren<PlumberGameItem>())
-        {
-            while (!item.checkRightRotation(PlumbergameDataManager.Instance.successdatas[item.index].Rotate))
-            {
-                ExecuteEvents.Execute(item.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-                // Each turn ends (0.1 s) before the next tap, as a player taps.
-                Player.Frames(10);
-            }
-        }
     }
 
     private static Transform Row(string taskName)
@@ -91,7 +78,8 @@ public class TaskTests
         GameObject plumber = GameObject.Find("PlumberGamingView");
         plumber.transform.Find("hintButton").GetComponent<Button>().onClick.Invoke();
         Player.Frames(30);
-        SolvePlumber(plumber);
+        // Each turn ends (0.1 s) before the next tap, as a player taps.
+        SolvePlumber(plumber, framesBetweenTaps: 10);
         Assert.True(Player.RunUntil(() => GameObject.Find("SlideCarGameClearanceView") != null));
         // The Connect board records its pass through its progress manager.
         ConnectGameProgressManager.Instance.DidPlay(0, 0, 0);
