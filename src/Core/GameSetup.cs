@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The start of the program: the host adds it to a new object. Awake sets up what the start scene
-/// held (instances, the shared hooks object, the store's product list, the network observer) and
-/// opens the loading screen; Start tells the loading screen that the main scene is coming.
+/// held (instances, the shared hooks object, the store's product list, the network observer), signs in
+/// and opens the loading screen, which hears from the sign-in that the main scene is coming.
 /// </summary>
 public class GameSetup : MonoBehaviour
 {
@@ -34,7 +34,7 @@ public class GameSetup : MonoBehaviour
 
     /// <summary>
     /// What every start needs before its first screen: the scene's camera, the instances, the shared
-    /// hooks object and the store's product list.
+    /// hooks object, the store's product list, and the sign-in.
     /// </summary>
     public static void SetUpShared()
     {
@@ -57,13 +57,14 @@ public class GameSetup : MonoBehaviour
                 new AppProduct() { ProductId = "subscription_vipmonth", SKU = "subscription_vipmonth" },
             },
         };
+        SignIn();
     }
 
     /// <summary>
     /// Signs in; the tasks are made either way (a sign-in hands them the server's time) and the
     /// main scene is announced with the outcome.
     /// </summary>
-    void Start()
+    private static void SignIn()
     {
         GiftClient.Client.Login((GiftClient.LoginAPOutput output) => {
             Debug.Log("GiftClient signed in as user " + Singleton<GiftClient.GiftUserInfoCache>.Instance.CurrentUser.user_id);

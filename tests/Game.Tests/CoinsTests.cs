@@ -116,6 +116,8 @@ public class CoinsTests
         ConnectGamingView view = StartConnect();
         Button hint = (Button)typeof(ConnectGamingView).GetField("hintButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
         InstanceHolder.CoinManager.IncreaseCoins(45, "test");
+        // A Slide Car hint raises Slide Car's price, not Connect's.
+        InstanceHolder.CoinManager.DidUseHint(new HintUsageModel() { Game = UserCoinManager.GameTypeForCoin.SliderCar });
 
         hint.onClick.Invoke();
         Assert.Equal(25, Coins);

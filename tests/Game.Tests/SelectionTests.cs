@@ -185,6 +185,26 @@ public class SelectionTests
     }
 
     [Fact]
+    public void AGameFinishedUnderTheChapterViewRefreshesItsChaptersPage()
+    {
+        TestWorld.Fresh();
+        SetUpShared();
+        Player.Frames(1);
+        PlumberGameProgressManager progress = PlumberGameProgressManager.Instance;
+        for (int game = 0; game < 3; game++)
+        {
+            progress.DidPlay(0, 0, game);
+        }
+        WindowManagerV2.ShowView("SlideCarSelectChapterView", 10, true).GetComponent<LetMeOutChapterSelectionView>().GameSelection = progress;
+        Player.Frames(30);
+        Assert.Equal("0/3", StageLook(StageItems()[1]));
+
+        progress.DidPlay(0, 1, 0);
+        Player.Frames(2);
+        Assert.Equal("1/3", StageLook(StageItems()[1]));
+    }
+
+    [Fact]
     public void ClosingTheTrialEndAlertAfterAStartInTheTrialOpensTheChapterView()
     {
         TestWorld.Fresh();

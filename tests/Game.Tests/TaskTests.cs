@@ -67,22 +67,27 @@ public class TaskTests
     [Fact]
     public void AfterTheStartPassingLevelsAndUsingAHintMoveTheTaskCounts()
     {
-        TestWorld.Fresh();
-        StartToHome();
+        // The Plumber start makes the tasks; a hint and a pass move their counts.
+        string data = TestWorld.Fresh();
+        new GameObject("TestGameMain").AddComponent<TestGameMain>();
+        Player.Frames(2);
         Assert.Equal(8, MonoSingleton<TaskManager>.Instance.TaskList.Count);
         Assert.Equal(TaskCompleteStatu.uncomplete, Task("daily_play_games").TaskData.task_statu);
 
         HintDataManager.Instance.AddFreeHints(1);
-        PlumberGameProgressManager.Instance.DidClickGameItem(0, 0, 0);
-        Player.Frames(2);
         GameObject plumber = GameObject.Find("PlumberGamingView");
         plumber.transform.Find("hintButton").GetComponent<Button>().onClick.Invoke();
         Player.Frames(30);
         // Each turn ends (0.1 s) before the next tap, as a player taps.
         SolvePlumber(plumber, framesBetweenTaps: 10);
         Assert.True(Player.RunUntil(() => GameObject.Find("SlideCarGameClearanceView") != null));
-        // The Connect board records its pass through its progress manager.
-        ConnectGameProgressManager.Instance.DidPlay(0, 0, 0);
+
+        // The Connect start, on the same saved data, makes them again and its pass moves them on.
+        TestWorld.Fresh(data);
+        new GameObject("LoadingDate").AddComponent<LoadingDate>();
+        Player.Frames(2);
+        DrawSolution(GameObject.Find("ConnectGamingView").GetComponent<ConnectGamingView>().Gamearea, keepFirstBlockPerIndex: true);
+        Assert.True(Player.RunUntil(() => GameObject.Find("SlideCarGameClearanceView") != null));
 
         Assert.Equal(2, Task("daily_play_games").TaskData.did_complete_count);
         Assert.Equal(TaskCompleteStatu.unreceived, Task("daily_play_games").TaskData.task_statu);
