@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -63,10 +64,15 @@ public static class Program
         return 0;
     }
 
-    /// <summary>The open objects that are views: those with a view prefab.</summary>
+    private static HashSet<string> s_ViewNames;
+
+    /// <summary>The open objects that are views: those with a view prefab (the folder is read once).</summary>
     private static string[] OpenWindows()
     {
-        return Player.OpenObjectNames().Where(name => File.Exists(Path.Combine(Player.ResourcesPath, "Prefabs", "Views", name + ".prefab.json"))).ToArray();
+        if (s_ViewNames == null)
+            s_ViewNames = new HashSet<string>(Directory.GetFiles(Path.Combine(Player.ResourcesPath, "Prefabs", "Views"), "*.prefab.json")
+                .Select(file => Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(file))));
+        return Player.OpenObjectNames().Where(s_ViewNames.Contains).ToArray();
     }
 
     /// <summary>The screen as text: each open window with its bars (and, when asked, its texts).</summary>

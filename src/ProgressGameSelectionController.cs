@@ -10,7 +10,6 @@ using UnityEngine;
 /// </summary>
 public abstract class ProgressGameSelectionController : GameSelectionController
 {
-    private string m_GameName;
     private UserCoinManager.GameTypeForCoin m_CoinGameType;
     private int m_ChapterCount;
     private int m_StageCountPerChapter;
@@ -23,9 +22,8 @@ public abstract class ProgressGameSelectionController : GameSelectionController
     public override event Action<int, int, int> GameFinishHandler;
     public override event Action GameUnlockHandler;
 
-    protected ProgressGameSelectionController(string gameName, UserCoinManager.GameTypeForCoin coinGameType, int chapterCount, int stageCountPerChapter, int gameCountPerStage)
+    protected ProgressGameSelectionController(UserCoinManager.GameTypeForCoin coinGameType, int chapterCount, int stageCountPerChapter, int gameCountPerStage)
     {
-        m_GameName = gameName;
         m_CoinGameType = coinGameType;
         m_ChapterCount = chapterCount;
         m_StageCountPerChapter = stageCountPerChapter;
@@ -44,7 +42,7 @@ public abstract class ProgressGameSelectionController : GameSelectionController
     /// </summary>
     public void InitData()
     {
-        m_Progress = new GameProgressManager(m_GameName);
+        m_Progress = new GameProgressManager(GameName());
         if (m_Progress.GameState(0, 0) == GameCompleteState.future_play)
         {
             m_Progress.UnlockStage(0);
@@ -158,7 +156,12 @@ public abstract class ProgressGameSelectionController : GameSelectionController
 
     public override string GameName()
     {
-        return m_GameName;
+        return m_CoinGameType.ToGameName();
+    }
+
+    public UserCoinManager.GameTypeForCoin CoinGameType
+    {
+        get { return m_CoinGameType; }
     }
 
     public override int ChapterCount()

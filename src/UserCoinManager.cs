@@ -94,19 +94,8 @@ public class UserCoinManager
 
     public GameTypeForCoin GetCoinGameTypeFromGameSelection(GameSelectionController gameSelection)
     {
-        if (gameSelection is SlideCarGame.SlideCarGameProgressManager)
-        {
-            return GameTypeForCoin.SliderCar;
-        }
-        if (gameSelection is PlumberGame.PlumberGameProgressManager)
-        {
-            return GameTypeForCoin.Plumber;
-        }
-        if (gameSelection is ConnectGame.ConnectGameProgressManager)
-        {
-            return GameTypeForCoin.LineLink;
-        }
-        return GameTypeForCoin.Letmeout;
+        ProgressGameSelectionController progress = gameSelection as ProgressGameSelectionController;
+        return progress != null ? progress.CoinGameType : GameTypeForCoin.Letmeout;
     }
 
     public bool CanWatchRewardVideo()

@@ -21,7 +21,7 @@ namespace ConnectGame
         }
 
         private ConnectGameProgressManager()
-            : base("line_link", UserCoinManager.GameTypeForCoin.LineLink, 1, 2, 3)
+            : base(UserCoinManager.GameTypeForCoin.LineLink, 1, 2, 3)
         {
         }
 

@@ -21,7 +21,7 @@ namespace PlumberGame
         }
 
         private PlumberGameProgressManager()
-            : base("plumber_pipe", UserCoinManager.GameTypeForCoin.Plumber, 1, 2, 3)
+            : base(UserCoinManager.GameTypeForCoin.Plumber, 1, 2, 3)
         {
         }
 

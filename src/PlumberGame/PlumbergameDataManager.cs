@@ -44,16 +44,8 @@ namespace PlumberGame
             int line = PlumberGameProgressManager.Instance.GameGlobalIndex(level.chapter, level.stage, level.level) + 1;
             PlumberGameJsonConfig json = JsonMapper.ToObject<PlumberGameJsonConfig>(m_MapLines[line]);
             PlumbergameConfig config = new PlumbergameConfig();
-            config.data = new List<ItemCongfig>();
-            config.successData = new List<ItemCongfig>();
-            foreach (int[] cell in json.data)
-            {
-                config.data.Add(new ItemCongfig(cell));
-            }
-            foreach (int[] cell in json.successData)
-            {
-                config.successData.Add(new ItemCongfig(cell));
-            }
+            config.data = json.data.ConvertAll(cell => new ItemCongfig(cell));
+            config.successData = json.successData.ConvertAll(cell => new ItemCongfig(cell));
             config.widthNum = json.widthNum;
             config.heightNum = json.heightNum;
             PlumberCurrentleveldata = config;

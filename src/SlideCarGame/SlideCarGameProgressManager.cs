@@ -21,7 +21,7 @@ namespace SlideCarGame
         }
 
         private SlideCarGameProgressManager()
-            : base("sysavo", UserCoinManager.GameTypeForCoin.SliderCar, 2, 2, 8)
+            : base(UserCoinManager.GameTypeForCoin.SliderCar, 2, 2, 8)
         {
         }
 

@@ -158,7 +158,7 @@ namespace GameServerStandIn
 
         public static string Str(JsonData obj, string key)
         {
-            if (obj == null || !obj.IsObject || !obj.ContainsKey(key) || obj[key] == null)
+            if (!Has(obj, key))
             {
                 return null;
             }
@@ -168,7 +168,7 @@ namespace GameServerStandIn
 
         public static long Long(JsonData obj, string key)
         {
-            if (obj == null || !obj.IsObject || !obj.ContainsKey(key) || obj[key] == null)
+            if (!Has(obj, key))
             {
                 return 0;
             }
