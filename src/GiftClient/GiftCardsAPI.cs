@@ -72,14 +72,10 @@ namespace GiftClient
         public int card_timestamp;
     }
 
-    public class GiftWalletCardCodeOutput
+    /// <summary>
+    /// The wallet card asked for, with its claim code.
+    /// </summary>
+    public class GiftWalletCardCodeOutput : GiftWalletCardItem
     {
-        public string currency;
-        public string worth;
-        public string card_type;
-        public int card_timestamp;
-        public int cool_down_remain_time;
-        public string status;
-        public string claim_code;
     }
 }
