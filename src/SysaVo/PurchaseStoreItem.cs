@@ -78,7 +78,7 @@ namespace SysaVo
             // show neither.
             m_PurchaseBtnContainer.SetActive(m_PurchaseItemModel.RevenueType == PurchaseType.Coin);
             m_VideoBtnContainer.gameObject.SetActive(m_PurchaseItemModel.RevenueType == PurchaseType.Video);
-            m_PurchaseButton.GetComponentInChildren<Text>().text =  "$ " + m_PurchaseItemModel.Price;
+            m_PurchaseButton.GetComponentInChildren<Text>(true).text =  "$ " + m_PurchaseItemModel.Price;
         }
     }
 }

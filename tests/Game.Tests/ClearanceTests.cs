@@ -67,6 +67,7 @@ public class ClearanceTests
         SlideCarGameClearance clearance = Pass(view);
         TapWhenShown(ButtonOf(clearance, "nextGameBtn"));
         Assert.Equal(0.5f, clearance.GetComponentInChildren<Slider>().value);
+        Assert.Equal("50%", clearance.GetComponentInChildren<Slider>().GetComponentInChildren<Text>().text);
         Player.Frames(2);
         Assert.Equal("Lv. 2", LevelLabel(view));
 

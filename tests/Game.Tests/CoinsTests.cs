@@ -176,10 +176,12 @@ public class CoinsTests
         var rows = shop.GetComponentsInChildren<SysaVo.PurchaseStoreItem>();
         Assert.Equal(5, rows.Length);
         Assert.True(rows[0].transform.Find("VideoBtnContainer").gameObject.activeSelf);
+        Assert.Equal("VideoButton", Assert.Single(rows[0].GetComponentsInChildren<Button>()).name);
+        Assert.Equal("$ 0.99", rows[1].GetComponentInChildren<Button>().GetComponentInChildren<Text>().text);
         Assert.Equal("+200", rows[1].transform.Find("CoinCount").GetComponent<Text>().text);
         Assert.Equal("+5", shop.Find("ScrollView/Content/GiftBag/HintCount").GetComponent<Text>().text);
 
-        Click(rows[1].transform.Find("PurchaseButton"));
+        Click(rows[1].GetComponentInChildren<Button>());
         Assert.NotNull(View("LetMeOutLoadingAlert"));
         Player.Frames(2);
         Assert.Null(View("LetMeOutLoadingAlert"));

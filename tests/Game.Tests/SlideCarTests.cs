@@ -112,6 +112,7 @@ public class SlideCarTests
 
         Button next = clearance.transform.Find("NextContainer/NextButton").GetComponent<Button>();
         Assert.True(Player.RunUntil(() => next.gameObject.activeInHierarchy && next.interactable, 600));
+        Assert.DoesNotContain(clearance.GetComponentsInChildren<Text>(), text => text.text.EndsWith("%"));
         StringWriter log = new StringWriter();
         TextWriter stdout = Console.Out;
         Console.SetOut(log);
