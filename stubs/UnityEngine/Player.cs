@@ -29,13 +29,13 @@ namespace UnityEngine.StandIn
         /// <summary>Raised by Reset (DOTween kills its tweens there).</summary>
         public static event Action ResetHandlers;
 
-        /// <summary>Thread-safe: runs the action on the loop at the start of the next frame.</summary>
+        /// <summary>Thread-safe: runs the action on the loop in the next frame, after its pending Starts.</summary>
         public static void Post(Action action) { s_Posted.Enqueue(action); }
 
         /// <summary>Called every frame with the frame's dt, after coroutines and before LateUpdate.</summary>
         public static void AddTicker(Action<float> tick) { s_Tickers.Add(tick); }
 
-        /// <summary>One frame: posted actions, pending Starts, Update, coroutines, tickers, LateUpdate,
+        /// <summary>One frame: pending Starts, posted actions, Update, coroutines, tickers, LateUpdate,
         /// end-of-frame coroutines, destroys.</summary>
         public static void Frame(float dt = 1f / 60f)
         {
@@ -45,13 +45,13 @@ namespace UnityEngine.StandIn
             Time.s_Time += Time.s_DeltaTime;
             Time.s_UnscaledTime += dt;
 
+            Scene.RunStarts();
             for (int n = s_Posted.Count; n > 0; n--)
             {
                 Action a;
                 if (!s_Posted.TryDequeue(out a)) break;
                 Scene.Guard(a);
             }
-            Scene.RunStarts();
             Scene.RunMessage(false);
             Coroutines.Run(false);
             foreach (Action<float> tick in s_Tickers.ToArray()) Scene.Guard(() => tick(dt));

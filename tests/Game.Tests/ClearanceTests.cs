@@ -26,9 +26,7 @@ public class ClearanceTests
 
     private static ConnectGamingView StartConnect()
     {
-        new GameObject("LoadingDate").AddComponent<LoadingDate>();
-        Player.Frames(2);
-        return View("ConnectGamingView").GetComponent<ConnectGamingView>();
+        return Start<LoadingDate>("ConnectGamingView").GetComponent<ConnectGamingView>();
     }
 
     private static string LevelLabel(ConnectGamingView view)

@@ -29,9 +29,7 @@ public class CoinsTests
 
     private static ConnectGamingView StartConnect()
     {
-        new GameObject("LoadingDate").AddComponent<LoadingDate>();
-        Player.Frames(2);
-        return View("ConnectGamingView").GetComponent<ConnectGamingView>();
+        return Start<LoadingDate>("ConnectGamingView").GetComponent<ConnectGamingView>();
     }
 
     private static int Coins
@@ -286,8 +284,7 @@ public class CoinsTests
     {
         TestWorld.Fresh();
         EnableAdPrivilege(1);
-        new GameObject("TestGameMain").AddComponent<TestGameMain>();
-        Player.Frames(2);
+        Start<TestGameMain>("PlumberGamingView");
         var alert = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", 10, false).GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
         alert.game = "daily_puzzle" + "plumber_pipe";
         Player.Frames(1);

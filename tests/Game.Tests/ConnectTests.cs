@@ -14,9 +14,7 @@ public class ConnectTests
 {
     private static ConnectGamingView OpenConnectStart()
     {
-        new GameObject("LoadingDate").AddComponent<LoadingDate>();
-        Player.Frames(2);
-        return GameObject.Find("ConnectGamingView").GetComponent<ConnectGamingView>();
+        return Finger.Start<LoadingDate>("ConnectGamingView").GetComponent<ConnectGamingView>();
     }
 
     private static ConnectGameBlock Cell(Transform gamearea, int index)

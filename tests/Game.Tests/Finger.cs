@@ -32,6 +32,15 @@ public static class Finger
         return GameObject.Find(name);
     }
 
+    /// <summary>Starts the program from the start object T (as the host does) and waits until the level view it opens once the sign-in has answered has started.</summary>
+    public static GameObject Start<T>(string levelView) where T : MonoBehaviour
+    {
+        new GameObject(typeof(T).Name).AddComponent<T>();
+        WaitFor(() => View(levelView) != null);
+        Player.Frames(2);
+        return View(levelView);
+    }
+
     /// <summary>Taps each Plumber piece until it lies as the solution; framesBetweenTaps lets each turn finish, stopWhenPassed stops once the view's level has passed.</summary>
     public static void SolvePlumber(GameObject board, int framesBetweenTaps = 0, bool stopWhenPassed = false)
     {

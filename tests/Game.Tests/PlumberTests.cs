@@ -14,9 +14,7 @@ public class PlumberTests
 {
     private static GameObject OpenPlumberStart()
     {
-        new GameObject("TestGameMain").AddComponent<TestGameMain>();
-        Player.Frames(2);
-        return GameObject.Find("PlumberGamingView");
+        return Start<TestGameMain>("PlumberGamingView");
     }
 
     /// <summary>What a start sets up before its first screen (TestGameMain does it in Awake).</summary>

@@ -23,16 +23,12 @@ public class SelectionTests
 
     private static GameObject StartPlumber()
     {
-        new GameObject("TestGameMain").AddComponent<TestGameMain>();
-        Player.Frames(2);
-        return View("PlumberGamingView");
+        return Start<TestGameMain>("PlumberGamingView");
     }
 
     private static GameObject StartConnect()
     {
-        new GameObject("LoadingDate").AddComponent<LoadingDate>();
-        Player.Frames(2);
-        return View("ConnectGamingView");
+        return Start<LoadingDate>("ConnectGamingView");
     }
 
     /// <summary>Taps the view's back button and lets the view opened in its place settle.</summary>

@@ -69,8 +69,7 @@ public class TaskTests
     {
         // The Plumber start makes the tasks; a hint and a pass move their counts.
         string data = TestWorld.Fresh();
-        new GameObject("TestGameMain").AddComponent<TestGameMain>();
-        Player.Frames(2);
+        Start<TestGameMain>("PlumberGamingView");
         Assert.Equal(8, MonoSingleton<TaskManager>.Instance.TaskList.Count);
         Assert.Equal(TaskCompleteStatu.uncomplete, Task("daily_play_games").TaskData.task_statu);
 
@@ -84,8 +83,7 @@ public class TaskTests
 
         // The Connect start, on the same saved data, makes them again and its pass moves them on.
         TestWorld.Fresh(data);
-        new GameObject("LoadingDate").AddComponent<LoadingDate>();
-        Player.Frames(2);
+        Start<LoadingDate>("ConnectGamingView");
         DrawSolution(GameObject.Find("ConnectGamingView").GetComponent<ConnectGamingView>().Gamearea, keepFirstBlockPerIndex: true);
         Assert.True(Player.RunUntil(() => GameObject.Find("SlideCarGameClearanceView") != null));
 
