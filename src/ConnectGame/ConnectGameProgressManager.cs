@@ -1,7 +1,7 @@
 namespace ConnectGame
 {
     /// <summary>
-    /// Progress of the Connect (line link) levels: 1 chapter of 2 stages of 3 games, one line of
+    /// Progress of the Connect (line link) levels: 1 chapter of 2 stages of 8 games, one line of
     /// GameData/Connect_puzzle per game.
     /// </summary>
     public class ConnectGameProgressManager : ProgressGameSelectionController
@@ -21,7 +21,7 @@ namespace ConnectGame
         }
 
         private ConnectGameProgressManager()
-            : base(UserCoinManager.GameTypeForCoin.LineLink, 1, 2, 3)
+            : base(UserCoinManager.GameTypeForCoin.LineLink, 1, 2, 8)
         {
         }
 

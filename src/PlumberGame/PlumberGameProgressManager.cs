@@ -1,7 +1,7 @@
 namespace PlumberGame
 {
     /// <summary>
-    /// Progress of the Plumber levels: 1 chapter of 2 stages of 3 games, one line of the
+    /// Progress of the Plumber levels: 1 chapter of 2 stages of 8 games, one line of the
     /// PlumberDataMap asset per game.
     /// </summary>
     public class PlumberGameProgressManager : ProgressGameSelectionController
@@ -21,7 +21,7 @@ namespace PlumberGame
         }
 
         private PlumberGameProgressManager()
-            : base(UserCoinManager.GameTypeForCoin.Plumber, 1, 2, 3)
+            : base(UserCoinManager.GameTypeForCoin.Plumber, 1, 2, 8)
         {
         }
 

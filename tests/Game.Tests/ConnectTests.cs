@@ -208,16 +208,18 @@ public class ConnectTests
     {
         TestWorld.Fresh();
         ConnectGameProgressManager.Instance.InitData();
-        ConnectGameProgressManager.Instance.DidPlay(0, 0, 0);
-        ConnectGameProgressManager.Instance.DidPlay(0, 0, 1);
+        for (int game = 0; game < 7; game++)
+        {
+            ConnectGameProgressManager.Instance.DidPlay(0, 0, game);
+        }
         ConnectGamingView view = OpenConnectStart();
-        Assert.Equal("Lv. 3", LevelLabel(view));
+        Assert.Equal("Lv. 8", LevelLabel(view));
 
         SolveAndNext(view);
 
         Assert.Equal(GameCompleteState.played, ConnectGameProgressManager.Instance.StageState(0, 0));
         Assert.Equal(GameCompleteState.playing, ConnectGameProgressManager.Instance.GameState(0, 1, 0));
-        Assert.Equal("Lv. 4", LevelLabel(view));
+        Assert.Equal("Lv. 9", LevelLabel(view));
         Assert.Equal(25, view.Gamearea.GetComponentsInChildren<ConnectGameBlock>().Length);
     }
 

@@ -120,7 +120,7 @@ public class PlumberTests
         var levels = new List<PlumberGamelevel> { new PlumberGamelevel(0, -1, -1) };
         for (int stage = 0; stage < 2; stage++)
         {
-            for (int game = 0; game < 3; game++)
+            for (int game = 0; game < 8; game++)
             {
                 levels.Add(new PlumberGamelevel(0, stage, game));
             }
@@ -215,22 +215,24 @@ public class PlumberTests
         TestWorld.Fresh();
         SetUpShared();
         var progress = PlumberGameProgressManager.Instance;
-        progress.DidPlay(0, 0, 0);
-        progress.DidPlay(0, 0, 1);
+        for (int game = 0; game < 7; game++)
+        {
+            progress.DidPlay(0, 0, game);
+        }
         Assert.Equal(GameCompleteState.future_play, progress.GameState(0, 1, 0));
 
-        progress.DidClickGameItem(0, 0, 2);
+        progress.DidClickGameItem(0, 0, 7);
         Player.Frames(2);
         GameObject view = GameObject.Find("PlumberGamingView");
-        Assert.Equal("Lv. 3", LevelLabel(view));
+        Assert.Equal("Lv. 8", LevelLabel(view));
         Solve(view);
         WaitForClearance().ProcceedToNextGame(true);
         Player.Frames(5);
 
-        Assert.Equal(GameCompleteState.played, progress.GameState(0, 0, 2));
+        Assert.Equal(GameCompleteState.played, progress.GameState(0, 0, 7));
         Assert.Equal(1, PlumberGameManager.Instance.curlevel.stage);
         Assert.Equal(0, PlumberGameManager.Instance.curlevel.level);
-        Assert.Equal("Lv. 4", LevelLabel(view));
+        Assert.Equal("Lv. 9", LevelLabel(view));
         Assert.NotEqual(GameCompleteState.future_play, progress.GameState(0, 1, 0));
     }
 

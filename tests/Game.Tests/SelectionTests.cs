@@ -97,7 +97,7 @@ public class SelectionTests
         Back(View("PlumberGamingView"), "backButton");
         Assert.Equal("SlideCarSelectGameView", WindowManagerV2.GetTopView().Name);
         Assert.Equal("STAGE 1", View("SlideCarSelectGameView").transform.Find("StageLabel").GetComponent<Text>().text);
-        Assert.Equal(new[] { "1 level_btn_played", "2 level_btn_playing", "3 level_btn_locked" }, GameItems().ConvertAll(Look));
+        Assert.Equal(new[] { "1 level_btn_played", "2 level_btn_playing", "3 level_btn_locked", "4 level_btn_locked", "5 level_btn_locked", "6 level_btn_locked", "7 level_btn_locked", "8 level_btn_locked" }, GameItems().ConvertAll(Look));
 
         // A locked game starts nothing; a playable one opens its level.
         Click(GameItems()[2].transform.Find("Button").GetComponent<Button>());
@@ -115,11 +115,11 @@ public class SelectionTests
         TestWorld.Fresh();
         StartConnect();
         Back(View("ConnectGamingView"), "backButton");
-        Assert.Equal(new[] { "1 level_btn_playing", "2 level_btn_locked", "3 level_btn_locked" }, GameItems().ConvertAll(Look));
+        Assert.Equal(new[] { "1 level_btn_playing", "2 level_btn_locked", "3 level_btn_locked", "4 level_btn_locked", "5 level_btn_locked", "6 level_btn_locked", "7 level_btn_locked", "8 level_btn_locked" }, GameItems().ConvertAll(Look));
 
         Back(View("SlideCarSelectGameView"), "BackButton");
         Assert.Equal("SlideCarSelectChapterView", WindowManagerV2.GetTopView().Name);
-        Assert.Equal(new[] { "0/3", "stage_state_locked" }, StageItems().ConvertAll(StageLook));
+        Assert.Equal(new[] { "0/8", "stage_state_locked" }, StageItems().ConvertAll(StageLook));
 
         TapStage(1);
         Assert.Equal("200", LockAlert("LetMeOutStageLockPopupView").Find("CoinContainer/CoinButton/Value").GetComponent<Text>().text);
@@ -137,7 +137,7 @@ public class SelectionTests
         Player.Frames(30);
         Assert.Equal(50, InstanceHolder.CoinManager.Coins);
         Assert.Equal(GameCompleteState.playing, ConnectGameProgressManager.Instance.GameState(0, 1, 0));
-        Assert.Equal(new[] { "0/3", "0/3" }, StageItems().ConvertAll(StageLook));
+        Assert.Equal(new[] { "0/8", "0/8" }, StageItems().ConvertAll(StageLook));
         Assert.Equal("SlideCarSelectChapterView", WindowManagerV2.GetTopView().Name);
     }
 
@@ -145,7 +145,6 @@ public class SelectionTests
     public void PlumberVideoOpensAFreeTrialWhoseLastPassShowsTheTrialEndAlertThatSellsTheStage()
     {
         TestWorld.Fresh();
-        Singleton<GiftClient.GiftConfigCache>.Instance.RemoteConfig.misc_config.free_trial_unlock_levels = 2;
         StartPlumber();
         Back(View("PlumberGamingView"), "backButton");
         Back(View("SlideCarSelectGameView"), "BackButton");
@@ -159,24 +158,38 @@ public class SelectionTests
         TapStage(1);
         Player.Frames(30);
         Assert.Equal("STAGE 2", View("SlideCarSelectGameView").transform.Find("StageLabel").GetComponent<Text>().text);
-        Assert.Equal(new[] { "4 level_btn_played", "5 level_btn_played", "6 level_btn_locked" }, GameItems().ConvertAll(Look));
+        Assert.Equal(new[] { "9 level_btn_played", "10 level_btn_played", "11 level_btn_played", "12 level_btn_played", "13 level_btn_played", "14 level_btn_locked", "15 level_btn_locked", "16 level_btn_locked" }, GameItems().ConvertAll(Look));
         Click(GameItems()[0].transform.Find("Button").GetComponent<Button>());
         Player.Frames(2);
         Assert.Equal(1, PlumberGameManager.Instance.curlevel.stage);
 
-        PassPlumberLevel();
-        Assert.Null(View("SysaVoFinishTrialAlert"));
+        for (int game = 0; game < 4; game++)
+        {
+            PassPlumberLevel();
+            Assert.Null(View("SysaVoFinishTrialAlert"));
+        }
         PassPlumberLevel();
         Assert.True(Player.RunUntil(() => View("SysaVoFinishTrialAlert") != null, 300));
         Player.Frames(2);
 
-        InstanceHolder.CoinManager.IncreaseCoins(200, "test");
+        // Too few coins: the shop opens over the alert and nothing is taken.
+        InstanceHolder.CoinManager.IncreaseCoins(150, "test");
         Transform alert = View("SysaVoFinishTrialAlert").transform;
         Assert.Equal("200", alert.Find("Container/CoinContainer/CoinButton/Value").GetComponent<Text>().text);
         Click(alert.Find("Container/CoinContainer/CoinButton").GetComponent<Button>());
+        Assert.True(Player.RunUntil(() => View("PurchaseStoreView") != null, 300));
+        Player.Frames(2);
+        Assert.NotNull(View("SysaVoFinishTrialAlert"));
+        Assert.Equal(150, InstanceHolder.CoinManager.Coins);
+        Assert.Equal(GameCompleteState.future_play, PlumberGameProgressManager.Instance.GameState(0, 1, 5));
+        Click(View("PurchaseStoreView").transform.Find("Top/BackButton"));
+        Assert.True(Player.RunUntil(() => View("PurchaseStoreView") == null, 300));
+
+        InstanceHolder.CoinManager.IncreaseCoins(100, "test");
+        Click(alert.Find("Container/CoinContainer/CoinButton").GetComponent<Button>());
         Assert.True(Player.RunUntil(() => View("SysaVoFinishTrialAlert") == null, 300));
-        Assert.Equal(0, InstanceHolder.CoinManager.Coins);
-        Assert.Equal(GameCompleteState.playing, PlumberGameProgressManager.Instance.GameState(0, 1, 2));
+        Assert.Equal(50, InstanceHolder.CoinManager.Coins);
+        Assert.Equal(GameCompleteState.playing, PlumberGameProgressManager.Instance.GameState(0, 1, 5));
         Assert.False(PlumberGameProgressManager.Instance.IsFreeTrialGame(0, 1, 0));
     }
 
@@ -187,33 +200,31 @@ public class SelectionTests
         SetUpShared();
         Player.Frames(1);
         PlumberGameProgressManager progress = PlumberGameProgressManager.Instance;
-        for (int game = 0; game < 3; game++)
+        for (int game = 0; game < 8; game++)
         {
             progress.DidPlay(0, 0, game);
         }
         WindowManagerV2.ShowView("SlideCarSelectChapterView", 10, true).GetComponent<LetMeOutChapterSelectionView>().GameSelection = progress;
         Player.Frames(30);
-        Assert.Equal("0/3", StageLook(StageItems()[1]));
+        Assert.Equal("0/8", StageLook(StageItems()[1]));
 
         progress.DidPlay(0, 1, 0);
         Player.Frames(2);
-        Assert.Equal("1/3", StageLook(StageItems()[1]));
+        Assert.Equal("1/8", StageLook(StageItems()[1]));
     }
 
     [Fact]
     public void ClosingTheTrialEndAlertAfterAStartInTheTrialOpensTheChapterView()
     {
         TestWorld.Fresh();
-        Singleton<GiftClient.GiftConfigCache>.Instance.RemoteConfig.misc_config.free_trial_unlock_levels = 2;
         PlumberGameProgressManager progress = PlumberGameProgressManager.Instance;
         progress.UnlockStagePermanently(0, 1, true);
-        for (int game = 0; game < 3; game++)
+        for (int game = 0; game < 12; game++)
         {
-            progress.DidPlay(0, 0, game);
+            progress.DidPlay(0, game / 8, game % 8);
         }
-        progress.DidPlay(0, 1, 0);
         StartPlumber();
-        Assert.Equal(1, PlumberGameManager.Instance.curlevel.level);
+        Assert.Equal(4, PlumberGameManager.Instance.curlevel.level);
 
         PassPlumberLevel();
         Assert.True(Player.RunUntil(() => View("SysaVoFinishTrialAlert") != null, 300));
