@@ -47,16 +47,6 @@ public class CoinsTests
         GiftConfigCache.Instance.ReloadConfig(config);
     }
 
-    /// <summary>Taps the alert's video button three times, each video paying on the frame after.</summary>
-    private static void WatchThreeVideos(Transform alert)
-    {
-        for (int i = 0; i < 3; i++)
-        {
-            Click(alert.Find("Container/UnlockButton"));
-            Player.Frames(2);
-        }
-    }
-
     [Fact]
     public void CoinsSurviveARestart()
     {

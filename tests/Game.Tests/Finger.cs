@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using ConnectGame;
 using PlumberGame;
@@ -56,6 +57,42 @@ public static class Finger
                 }
             }
         }
+    }
+
+    /// <summary>Turns the open Plumber level's pieces to the solution, one turn at a time, and goes on as Next on the clearance screen does (skipAds: without the ad after a level).</summary>
+    public static void PassPlumberLevel(bool skipAds = true)
+    {
+        SolvePlumber(View("PlumberGamingView"), framesBetweenTaps: 8, stopWhenPassed: true);
+        Assert.True(Player.RunUntil(() => View("SlideCarGameClearanceView") != null));
+        View("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>().ProcceedToNextGame(skipAds);
+        Player.Frames(5);
+    }
+
+    /// <summary>Taps the ad-free alert's video button three times, each video paying on the frame after.</summary>
+    public static void WatchThreeVideos(Transform alert)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Click(alert.Find("Container/UnlockButton"));
+            Player.Frames(2);
+        }
+    }
+
+    /// <summary>What the game wrote to the console while act ran.</summary>
+    public static string Logged(Action act)
+    {
+        StringWriter log = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            act();
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        return log.ToString();
     }
 
     /// <summary>A finger pressed on the first cell of path, dragged over the others in turn and lifted; cellAt gives a cell's block.</summary>

@@ -38,16 +38,6 @@ public class SelectionTests
         Player.Frames(30);
     }
 
-    /// <summary>Turns the Plumber pieces to the solution, one turn at a time, and goes on with Next on the clearance screen.</summary>
-    private static void PassPlumberLevel()
-    {
-        GameObject view = View("PlumberGamingView");
-        SolvePlumber(view, framesBetweenTaps: 8, stopWhenPassed: true);
-        Assert.True(Player.RunUntil(() => View("SlideCarGameClearanceView") != null));
-        View("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>().ProcceedToNextGame(true);
-        Player.Frames(5);
-    }
-
     private static List<LetMeOutGameSelectionItem> GameItems()
     {
         return new List<LetMeOutGameSelectionItem>(View("SlideCarSelectGameView").GetComponentsInChildren<LetMeOutGameSelectionItem>());

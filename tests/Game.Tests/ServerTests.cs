@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using GameServerStandIn;
 using GiftClient;
@@ -195,50 +194,26 @@ public class ServerTests
         TestWorld.Fresh();
         WithServer(new ServerSettings(), () =>
         {
-            StringWriter log = new StringWriter();
-            TextWriter stdout = Console.Out;
-            Console.SetOut(log);
-            try
+            GameObject view = Start<TestGameMain>("PlumberGamingView");
+            // An interstitial may follow a passed level only 30 s after the last.
+            for (int level = 1; level <= 3; level++)
             {
-                GameObject view = Start<TestGameMain>("PlumberGamingView");
-                Func<int> interstitials = () => Regex.Matches(log.ToString(), "XiEvent: interstitial_imp").Count;
-                // Passes a level and goes on as Next does; an interstitial may follow only 30 s after the last.
-                Action passLevel = () =>
-                {
-                    Player.Frame(31f);
-                    SolvePlumber(view, framesBetweenTaps: 8, stopWhenPassed: true);
-                    Assert.True(Player.RunUntil(() => View("SlideCarGameClearanceView") != null));
-                    View("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>().ProcceedToNextGame();
-                    Player.Frames(5);
-                };
-                for (int level = 1; level <= 3; level++)
-                {
-                    passLevel();
-                    Assert.Equal(level, interstitials());
-                }
-
-                // The video task has begun: the float button offers it and opens the alert.
-                Transform floatButton = view.transform.Find("mVideoRemoveAdsButton");
-                Assert.True(floatButton.gameObject.activeSelf);
-                Click(floatButton);
-                Player.Frames(1);
-                Transform alert = View("LetMeOutAdsPrivilegeProgressAlert").transform;
-                for (int i = 0; i < 3; i++)
-                {
-                    Click(alert.Find("Container/UnlockButton"));
-                    Player.Frames(2);
-                }
-                Assert.True(Player.RunUntil(() => LetMeOutInterstitialsPrivilegeManager.Instance.ShouldBeFreeOfAds(), 300));
-                Text countdown = view.transform.Find("mCountDownText").GetComponent<Text>();
-                Assert.True(Player.RunUntil(() => countdown.text.StartsWith("29:"), 300));
-
-                passLevel();
-                Assert.Equal(3, interstitials());
+                Player.Frame(31f);
+                Assert.Single(Regex.Matches(Logged(() => PassPlumberLevel(skipAds: false)), "XiEvent: interstitial_imp"));
             }
-            finally
-            {
-                Console.SetOut(stdout);
-            }
+
+            // The video task has begun: the float button offers it and opens the alert.
+            Transform floatButton = view.transform.Find("mVideoRemoveAdsButton");
+            Assert.True(floatButton.gameObject.activeSelf);
+            Click(floatButton);
+            Player.Frames(1);
+            WatchThreeVideos(View("LetMeOutAdsPrivilegeProgressAlert").transform);
+            Assert.True(Player.RunUntil(() => LetMeOutInterstitialsPrivilegeManager.Instance.ShouldBeFreeOfAds(), 300));
+            Text countdown = view.transform.Find("mCountDownText").GetComponent<Text>();
+            Assert.True(Player.RunUntil(() => countdown.text.StartsWith("29:"), 300));
+
+            Player.Frame(31f);
+            Assert.DoesNotContain("XiEvent: interstitial_imp", Logged(() => PassPlumberLevel(skipAds: false)));
         });
     }
 }

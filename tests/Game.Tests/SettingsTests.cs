@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using GameServerStandIn;
 using GiftClient;
 using UnityEngine;
@@ -39,21 +38,12 @@ public class SettingsTests
         Assert.True(TopIs("SliderCarSettingView"));
     }
 
+    /// <summary>What the game logged while act ran, which held no exception.</summary>
     private static string Logged(Action act)
     {
-        StringWriter log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            act();
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        Assert.DoesNotContain("Exception:", log.ToString());
-        return log.ToString();
+        string log = Finger.Logged(act);
+        Assert.DoesNotContain("Exception:", log);
+        return log;
     }
 
     [Fact]

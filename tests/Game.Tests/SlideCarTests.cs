@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using SlideCarGame;
 using UnityEngine;
@@ -113,23 +112,16 @@ public class SlideCarTests
         Button next = clearance.transform.Find("NextContainer/NextButton").GetComponent<Button>();
         Assert.True(Player.RunUntil(() => next.gameObject.activeInHierarchy && next.interactable, 600));
         Assert.DoesNotContain(clearance.GetComponentsInChildren<Text>(), text => text.text.EndsWith("%"));
-        StringWriter log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
-        try
+        string log = Logged(() =>
         {
             Click(next.gameObject);
             Player.Frames(2);
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
+        });
 
         Assert.Equal("Completed", PlayerPrefs.GetString("LetMeOutGuide", ""));
         Assert.False(ViewIsOpen("SlideCarGuidingView"));
         Assert.Equal("SlideCarGamingView", WindowManagerV2.GetTopView().Name);
-        Assert.Contains("SCGameDataManager.LoadGameData", log.ToString());
+        Assert.Contains("SCGameDataManager.LoadGameData", log);
     }
 
     [Fact]

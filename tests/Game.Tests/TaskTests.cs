@@ -83,8 +83,7 @@ public class TaskTests
 
         // The Connect start, on the same saved data, makes them again and its pass moves them on.
         TestWorld.Fresh(data);
-        Start<LoadingDate>("ConnectGamingView");
-        DrawSolution(GameObject.Find("ConnectGamingView").GetComponent<ConnectGamingView>().Gamearea, keepFirstBlockPerIndex: true);
+        DrawSolution(Start<LoadingDate>("ConnectGamingView").GetComponent<ConnectGamingView>().Gamearea, keepFirstBlockPerIndex: true);
         Assert.True(Player.RunUntil(() => GameObject.Find("SlideCarGameClearanceView") != null));
 
         Assert.Equal(2, Task("daily_play_games").TaskData.did_complete_count);
