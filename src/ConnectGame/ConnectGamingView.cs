@@ -212,7 +212,7 @@ namespace ConnectGame
                 SysaVoRemoveAdsAlert alert = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", 10).GetComponent<SysaVoRemoveAdsAlert>();
                 alert.game = gameName;
                 ConnectGameLevel curLevel = MonoSingleton<ConnectGameManager>.Instance.curlevel;
-                int levelIndex = ConnectGameProgressManager.Instance.GameGlobalIndex(0, curLevel.stage, curLevel.level);
+                int levelIndex = ConnectGameProgressManager.Instance.GameGlobalIndex(curLevel.chapter, curLevel.stage, curLevel.level);
                 CarPuzzlesBehaviorEventsHelper.LogShowNoAdsAlert(gameName, levelIndex);
             }
         }
@@ -487,6 +487,7 @@ namespace ConnectGame
                     // within 0–59, so 3725 seconds displays as "02:05".
                     mCountDownText.text = string.Format("{0:D2}:{1:D2}", timeSpan.Minutes, timeSpan.Seconds);
                     mCountDownText.GetComponent<CountDownUtil>().StartCountDown(leftSeconds);
+                    mCountDownText.GetComponent<CountDownUtil>().OnCountDown -= OnCountDown;
                     mCountDownText.GetComponent<CountDownUtil>().OnCountDown += OnCountDown;
                 } else {
                     mProgressBar.gameObject.SetActive(true);
@@ -534,6 +535,7 @@ namespace ConnectGame
                 System.TimeSpan timeSpan = System.TimeSpan.FromSeconds(leftSeconds);
                 mCountDownText.text = string.Format("{0:D2}:{1:D2}", timeSpan.Minutes, timeSpan.Seconds);
                 mCountDownText.GetComponent<CountDownUtil>().StartCountDown(leftSeconds);
+                mCountDownText.GetComponent<CountDownUtil>().OnCountDown -= OnCountDown;
                 mCountDownText.GetComponent<CountDownUtil>().OnCountDown += OnCountDown;
             }, 0.6f);
             
@@ -595,7 +597,7 @@ namespace ConnectGame
                 System.TimeSpan timeSpan = System.TimeSpan.FromSeconds(seconds);
                 mCountDownText.text = string.Format("{0:D2}:{1:D2}", timeSpan.Minutes, timeSpan.Seconds);
                 // At zero, the button fades out and this handler unsubscribes after 0.1 s.
-                if (timeSpan.Minutes <= 0 && timeSpan.Seconds <= 0) {
+                if (seconds <= 0) {
                     MonoSingleton<DelayInvokeUtils>.Instance.DelayInvoke(()=>{
                         mVideoRemoveAdsButton.GetComponent<CanvasGroup>().DOFade(0, 0.2f);
                         mCountDownText.GetComponent<CountDownUtil>().OnCountDown -= OnCountDown;

@@ -196,6 +196,7 @@ namespace PlumberGame
             }
 
             Roads = new List<GameObject>();
+            RoadItems = new List<PlumberGameItem>();
 
             for (int i = 0; i < Grids.Count; i++)
             {
@@ -203,11 +204,12 @@ namespace PlumberGame
             }
 
             Grids = new List<GameObject>();
-            // Cars are destroyed but the list is not replaced here.
+            allitem = new List<GameObject>();
             for (int i = 0; i < Cars.Count; i++)
             {
                 GameObject.DestroyImmediate(Cars[i].gameObject);
             }
+            Cars = new List<GameObject>();
             for (int i = 0; i < blocks.Count; i++)
             {
                 GameObject.DestroyImmediate(blocks[i].gameObject);

@@ -530,6 +530,7 @@ namespace PlumberGame
                     // which shows as "01:40".
                     mCountDownText.text = string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
                     mCountDownText.GetComponent<CountDownUtil>().StartCountDown(leftTime);
+                    mCountDownText.GetComponent<CountDownUtil>().OnCountDown -= OnCountDown;
                     mCountDownText.GetComponent<CountDownUtil>().OnCountDown += OnCountDown;
                 }
                 else
@@ -599,6 +600,7 @@ namespace PlumberGame
                 System.TimeSpan ts = System.TimeSpan.FromSeconds(leftTime);
                 mCountDownText.text = string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
                 mCountDownText.GetComponent<CountDownUtil>().StartCountDown(leftTime);
+                mCountDownText.GetComponent<CountDownUtil>().OnCountDown -= OnCountDown;
                 mCountDownText.GetComponent<CountDownUtil>().OnCountDown += OnCountDown;
             }, 0.6f);
         }
@@ -679,7 +681,7 @@ namespace PlumberGame
                 mCountDownText.text = string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
                 // At zero the button fades out after 0.1 s. This handler then unsubscribes itself
                 // so later ticks do nothing.
-                if (ts.Minutes <= 0 && ts.Seconds <= 0)
+                if (seconds <= 0)
                 {
                     MonoSingleton<DelayInvokeUtils>.Instance.DelayInvoke(() =>
                     {

@@ -115,7 +115,7 @@ namespace PlumberGame
 				if (item == null) {
 					// A cell with no item ends the walk, unless a RoadsId 4 tile still has an
 					// unused branch, in which case the walk restarts from the head.
-					if (index4 > 0 && foundable) {
+					if (index4 >= 0 && foundable) {
 						indexOfNextItem = GetNextBlockByOutlet (currItem.index, startOutlet);
 						Outlet = startOutlet;
 						path = new PlumberGamePath (index);
@@ -236,7 +236,7 @@ namespace PlumberGame
 
 				// When a branching walk ends, another pass is needed only while some joined branch
 				// is still unused.
-				if (indexOfNextItem == -1 && index4 > 0) {
+				if (indexOfNextItem == -1 && index4 >= 0) {
 					foundable = false;
 					if (item4Stack.Count > 0 && !item4Backupback){
 						item4Stack.Pop ().accupy = true;
@@ -251,7 +251,7 @@ namespace PlumberGame
 
 
 
-				if (index4 > 0 && foundable && indexOfNextItem == -1) {
+				if (index4 >= 0 && foundable && indexOfNextItem == -1) {
 					indexOfNextItem = GetNextBlockByOutlet (currItem.index, startOutlet);
 					Outlet = startOutlet;
 					path = new PlumberGamePath (index);
