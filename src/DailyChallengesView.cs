@@ -136,6 +136,7 @@ public class DailyChallengesView : WindowViewController
         };
         // Holds the 1-based global level number; for example, a global index of 4 gives 5.
         var curindex = SlideCarGameProgressManager.Instance.GameGlobalIndex(curlevelconfig.chapter, curlevelconfig.stage, curlevelconfig.game) + 1;
+        CarPuzzlesBehaviorEventsHelper.LogStartLevelGame("slider_car", "daily_puzzle_page", curindex, "daily_puzzle", InstanceHolder.CoinManager.Coins);
     }
 
     /// <summary>

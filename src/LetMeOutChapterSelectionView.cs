@@ -208,7 +208,7 @@ public class LetMeOutChapterSelectionView : MonoBehaviour
         CarPuzzlesBehaviorEventsHelper.LogShowStageUnlockVIP(GameSelection.GameName(), "click_next_chapter", 0, index);
         if (GameSelection.StageState(index + 1, 0) == GameCompleteState.future_play)
         {
-            CarPuzzlesBehaviorEventsHelper.LogShowStageUnlockVIP(GameSelection.GameName(), "click_previoud_chapter", 0, index + 1);
+            CarPuzzlesBehaviorEventsHelper.LogShowStageUnlockVIP(GameSelection.GameName(), "click_next_chapter", 0, index + 1);
         }
     }
 

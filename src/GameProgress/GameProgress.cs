@@ -111,8 +111,8 @@ namespace GameProgress
 					fixKV[k] = v;
 					if (v > 0) {
 						MaxPlayableGame = i + 1;
-						// Min keeps LastPlayedGame at -1 or lower whenever it was already -1.
-						LastPlayedGame = Math.Min(LastPlayedGame, i);
+						// Ends on the last finished game of the kept run.
+						LastPlayedGame = i;
 					}
 					i++;
 				} else {

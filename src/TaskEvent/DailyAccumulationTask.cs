@@ -73,16 +73,16 @@ namespace TaskEvent
             // start.
             if(String.IsNullOrEmpty(startTime))
             {
-                startTime = DateTime.Today.ToString();
+                startTime = DateTime.Today.ToString("s");
                 AdvancedPlayerPrefs.Save(DailyTaskStoreParamKey(s_TaskStartTimeKey), startTime);
             }
             m_TaskStartTime = DateTime.Parse(startTime);
 
             m_TaskIndex = AdvancedPlayerPrefs.GetValue(DailyTaskStoreParamKey(s_TaskIndexKey), 0);
 
-            // Only the day of month is compared, so a start on the 5th seen again on the 5th of a
-            // later month counts as the same day.
-            if(m_TaskStartTime.Day != DateTime.Now.Day)
+            // The whole date is compared, so a start on the 5th seen again on the 5th of a later
+            // month counts as a new day.
+            if(m_TaskStartTime.Date != DateTime.Today)
             {
                 //the accumulation condition has not be meeted, start new task.
                 int curAccumulateCondition = -1;
@@ -110,7 +110,7 @@ namespace TaskEvent
         protected void StartNewTask()
         {
             m_TaskStartTime = DateTime.Today;
-            AdvancedPlayerPrefs.Save(DailyTaskStoreParamKey(s_TaskStartTimeKey), m_TaskStartTime.ToString());
+            AdvancedPlayerPrefs.Save(DailyTaskStoreParamKey(s_TaskStartTimeKey), m_TaskStartTime.ToString("s"));
             m_TaskIndex = 0;
             AdvancedPlayerPrefs.Save(DailyTaskStoreParamKey(s_TaskIndexKey), m_TaskIndex);
             ResetAccumulatonCount();

@@ -160,9 +160,9 @@ namespace TaskEvent
             {
                 collectReward = TaskData.task_reward;
                 m_LastGetRewardTime = DateTime.Now;
-                // The collection time is saved as a string with DateTime.ToString and read back
-                // with DateTime.Parse, so both use the current culture format.
-                AdvancedPlayerPrefs.Save(LastGetRewardTimeKey(), m_LastGetRewardTime.ToString());
+                // The collection time is saved in the sortable "s" format, which DateTime.Parse
+                // reads back the same under any device language or region.
+                AdvancedPlayerPrefs.Save(LastGetRewardTimeKey(), m_LastGetRewardTime.ToString("s"));
                 SetTaskData();
             }
             return collectReward;

@@ -168,9 +168,9 @@ namespace TaskEvent
 
         private bool CurrentTimeIsValid()
         {
-            // Compares the device clock with login time plus time since startup; only the Hours
-            // component is used, so a drift under one hour passes, e.g. 59 minutes.
-            return Mathf.Abs((DateTime.Now - m_CurrentLoginTime - System.TimeSpan.FromSeconds(Time.realtimeSinceStartup)).Hours) < s_TimeValidHours;
+            // Compares the device clock with login time plus time since startup; a drift under one
+            // hour in total passes, e.g. 59 minutes, and a day and 30 minutes does not.
+            return Mathf.Abs((float)(DateTime.Now - m_CurrentLoginTime - System.TimeSpan.FromSeconds(Time.realtimeSinceStartup)).TotalHours) < s_TimeValidHours;
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace TaskEvent
                 var currentTimeZone = System.TimeZone.CurrentTimeZone;
                 DateTime origin = currentTimeZone.ToLocalTime(new System.DateTime(1970,1,1));
                 m_CurrentLoginTime = origin.AddMilliseconds(loginTime);;
-                AdvancedPlayerPrefs.Save(LoginRewardTaskKey(s_LastLoginDateKey), m_CurrentLoginTime.ToString());
+                AdvancedPlayerPrefs.Save(LoginRewardTaskKey(s_LastLoginDateKey), m_CurrentLoginTime.ToString("s"));
             }
         }
         
@@ -223,7 +223,7 @@ namespace TaskEvent
                 needCoins = TaskData.task_reward;
                 
                 m_LastGetRewardTime = DateTime.Now;
-                AdvancedPlayerPrefs.Save(LoginRewardTaskKey(s_LastGetRewardTimeKey), m_LastGetRewardTime.ToString());
+                AdvancedPlayerPrefs.Save(LoginRewardTaskKey(s_LastGetRewardTimeKey), m_LastGetRewardTime.ToString("s"));
             
                 m_GetRewardCount++;
                 AdvancedPlayerPrefs.Save(LoginRewardTaskKey(s_GetRewardCountKey), m_GetRewardCount);

@@ -151,4 +151,18 @@ public class ProgressManagerTests
         Assert.Equal(1, Singleton<SCGamingManager>.Instance.currentGameInfo.Chapter);
         Assert.Equal(16, manager.GameGlobalIndex(1, 0, 0));
     }
+
+    [Fact]
+    public void RepairingAStageKeepsItsUnbrokenRunAndEndsOnItsLastFinishedGame()
+    {
+        TestWorld.Fresh();
+        GameProgressManager progress = new GameProgressManager("sysavo");
+        progress.DidFinishGame(1, 0);
+        progress.DidFinishGame(1, 1);
+        progress.DidFinishGame(1, 3);
+
+        progress.FixGameProgress(0);
+        Assert.Equal(1, progress.LastPlayedGame(1));
+        Assert.Equal(GameCompleteState.future_play, progress.GameState(1, 3));
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading;
 using ConnectGame;
 using GameServerStandIn;
@@ -269,6 +270,10 @@ public class TaskTests
         TaskEventDispatcher.Login(Milliseconds(DateTime.Now.AddHours(-3)));
         TaskEventDispatcher.TimeDidUpdate();
         Assert.Equal(TaskCompleteStatu.uncomplete, login.TaskData.task_statu);
+        // Nor a day and 30 minutes off.
+        TaskEventDispatcher.Login(Milliseconds(DateTime.Now.AddDays(-1).AddMinutes(-30)));
+        TaskEventDispatcher.TimeDidUpdate();
+        Assert.Equal(TaskCompleteStatu.uncomplete, login.TaskData.task_statu);
 
         TaskEventDispatcher.Login(Milliseconds(DateTime.Now));
         TaskEventDispatcher.TimeDidUpdate();
@@ -285,5 +290,32 @@ public class TaskTests
         TimeSpan wait = DateTime.Today.AddSeconds(86399) - DateTime.Now;
         Assert.True(Math.Abs((TimeSpan.Parse(later.TaskData.count_down_time) - wait).TotalSeconds) < 5);
         Assert.Equal(0, TaskEventDispatcher.CollectReward("later"));
+    }
+
+    [Fact]
+    public void ACollectedLoginRewardStaysCollectedAfterTheDeviceLanguageChanges()
+    {
+        TestWorld.Fresh();
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            AddLoginReward("login", "20", "00:00:00-23:59:59");
+            TaskEventDispatcher.Login(Milliseconds(DateTime.Now));
+            TaskEventDispatcher.TimeDidUpdate();
+            Assert.Equal(20, TaskEventDispatcher.CollectReward("login"));
+
+            // The next start reads the saved times under another language.
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            MonoSingleton<TaskManager>.Instance.TaskList.Clear();
+            LoginRewardTask login = AddLoginReward("login", "20", "00:00:00-23:59:59");
+            TaskEventDispatcher.Login(Milliseconds(DateTime.Now));
+            TaskEventDispatcher.TimeDidUpdate();
+            Assert.Equal(TaskCompleteStatu.uncomplete, login.TaskData.task_statu);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
