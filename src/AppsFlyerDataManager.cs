@@ -87,23 +87,23 @@ public class AppsFlyerDataManager : Singleton<AppsFlyerDataManager> {
         if (conversionData != null) {
             IDictionary conversionDictionary = (IDictionary)JsonMapper.ToObject(conversionData);
             if (conversionDictionary != null) { 
-                if (conversionDictionary.Contains("af_status")) {
+                if (conversionDictionary.Contains("af_status") && conversionDictionary["af_status"] != null) {
                     conversionInfo.UserCategory = (conversionDictionary["af_status"]).ToString();
                 }
 
-                if (conversionDictionary.Contains("af_channel")) {
+                if (conversionDictionary.Contains("af_channel") && conversionDictionary["af_channel"] != null) {
                     conversionInfo.AFChannel = (conversionDictionary["af_channel"]).ToString();
                 }
 
-                if (conversionDictionary.Contains("media_source")) {
+                if (conversionDictionary.Contains("media_source") && conversionDictionary["media_source"] != null) {
                     conversionInfo.MediaSource = (conversionDictionary["media_source"]).ToString();
                 }
 
-                if (conversionDictionary.Contains("campaign_id")) {
+                if (conversionDictionary.Contains("campaign_id") && conversionDictionary["campaign_id"] != null) {
                     conversionInfo.CampaignID = (conversionDictionary["campaign_id"]).ToString();
                 }
 
-                if (conversionDictionary.Contains("af_siteid")) {
+                if (conversionDictionary.Contains("af_siteid") && conversionDictionary["af_siteid"] != null) {
                     conversionInfo.AFSiteId = (conversionDictionary["af_siteid"]).ToString();
                 }
             }

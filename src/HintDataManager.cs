@@ -98,7 +98,7 @@ public class HintDataManager : Singleton<HintDataManager>
             m_CurrentFreeHintCount += hints;
             if (HintsDidUpdate != null)
             {
-                HintsDidUpdate(hints);
+                HintsDidUpdate(m_CurrentFreeHintCount);
             }
             PlayerPrefs.SetInt(kFreeHintCountKey, m_CurrentFreeHintCount);
             PlayerPrefs.Save();

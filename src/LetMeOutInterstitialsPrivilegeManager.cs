@@ -119,8 +119,9 @@ public class LetMeOutInterstitialsPrivilegeManager : Singleton<LetMeOutInterstit
             PlayerPrefs.SetString(PRIVILEGE_VIDEO_TASK_BEGIN_KEY, curTime.ToString());
             PlayerPrefs.Save();
 
-            // Resets only the in-memory count; the stored count is left as is.
+            // Resets the count, in memory and stored, so a new task starts from none.
             mVideoImpressionCount = 0;
+            SaveVideosImpressionCountToLocal();
 
             return true;
         }

@@ -167,8 +167,9 @@ public class MemberShipView : WindowViewController
 	/// </summary>
 	private bool ConfigureMembershipButtonTitle()
 	{
-		// This reads misc_config without the null checks used a few lines below.
-		LetMeConfigVIPConfig vipConfig = Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.vip_config;
+		LetMeConfigVIPConfig vipConfig = Singleton<GiftConfigCache>.Instance.RemoteConfig != null
+		                                 && Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config != null
+		                                 ? Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.vip_config : null;
 		bool isShowSceneButtonTitle = vipConfig != null
 		                              && vipConfig.show_membership_scene_button_title
 		                              && !string.IsNullOrEmpty(SceneButtonTitle)

@@ -48,6 +48,7 @@ public class VideoDoubleRewardControl : MonoBehaviour {
         // When the offer is unavailable the caller still gets playAction(false, false), so the
         // flow continues without a video.
         if (!ShouldShowDoubleReward()) {
+            InPlayMode = false;
             DoubleRewardAction(false, false);
             return;
         }

@@ -152,7 +152,7 @@ namespace GiftClient {
                                                   string sub_event_id = null)
         {
             GiftClientRequest<EventSpecificAPIOperation, EventSpecificAPInput, EventSpecificAPIOutput> request = new GiftClientRequest<EventSpecificAPIOperation, EventSpecificAPInput, EventSpecificAPIOutput>();
-            request.API.operation.ConfigLeaderBoardPath(event_id);
+            request.API.operation.ConfigLeaderBoardPath(event_id, sub_event_id);
             RequestSuccess<EventSpecificAPIOutput> success = (EventSpecificAPIOutput output) => {
                 if (onSuccess != null) {
                     onSuccess(output);

@@ -41,9 +41,13 @@ namespace GiftClient
 
     public class EventSpecificAPIOperation : GiftAPIOperation
     {
-        public void ConfigLeaderBoardPath(string event_id)
+        public void ConfigLeaderBoardPath(string event_id, string sub_event_id)
         {
             Path = "/api/event/info/" + Uri.EscapeDataString(event_id ?? string.Empty);
+            if (sub_event_id != null)
+            {
+                Path += "/" + Uri.EscapeDataString(sub_event_id);
+            }
         }
     }
 

@@ -309,10 +309,10 @@ namespace GameServerStandIn
                 default:
                 {
                     string[] parts = path.Split('/');
-                    if (path.StartsWith("/api/event/info/") && parts.Length == 5)
+                    if (path.StartsWith("/api/event/info/") && (parts.Length == 5 || parts.Length == 6))
                     {
                         GameEvent gameEvent = s_Settings.events.Find(e => e.event_id == Uri.UnescapeDataString(parts[4]));
-                        if (gameEvent == null)
+                        if (gameEvent == null || (parts.Length == 6 && !gameEvent.sub_event_ids.Contains(Uri.UnescapeDataString(parts[5]))))
                         {
                             status = 404;
                             return Error("no such event");

@@ -25,6 +25,7 @@ namespace GameServerStandIn
     public class GameEvent
     {
         public string event_id;
+        public List<string> sub_event_ids = new List<string>();
     }
 
     public class ServerSettings

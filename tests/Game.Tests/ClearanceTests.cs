@@ -63,6 +63,12 @@ public class ClearanceTests
         ConnectGamingView view = StartConnect();
 
         SlideCarGameClearance clearance = Pass(view);
+        // Offline the double-reward video is not offered: asked to play, it answers at once and is not left playing.
+        VideoDoubleRewardControl doubleReward = clearance.GetComponent<VideoDoubleRewardControl>();
+        bool? played = null;
+        doubleReward.PlayVideo(null, (success, reward) => played = success);
+        Assert.False(played);
+        Assert.False(doubleReward.InPlayMode);
         TapWhenShown(ButtonOf(clearance, "nextGameBtn"));
         Assert.Equal(0.5f, clearance.GetComponentInChildren<Slider>().value);
         Assert.Equal("50%", clearance.GetComponentInChildren<Slider>().GetComponentInChildren<Text>().text);

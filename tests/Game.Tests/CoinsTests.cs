@@ -150,6 +150,12 @@ public class CoinsTests
         hints.UseHintByCoins(model);
         Assert.Equal(1, hints.CurrentFreeHintCount());
         Assert.Equal(70, Coins);
+
+        // Listeners are told the new count, as when a hint is used.
+        int told = 0;
+        hints.HintsDidUpdate += count => told = count;
+        hints.AddFreeHints(2);
+        Assert.Equal(3, told);
     }
 
     [Fact]

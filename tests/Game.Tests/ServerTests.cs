@@ -153,7 +153,7 @@ public class ServerTests
         TestWorld.Fresh();
         ServerSettings settings = new ServerSettings { starting_coins = 500 };
         settings.card_offers.Add(new CardOffer { card_type = "amazon", worth = "5", currency = "USD", coins_cost = 300 });
-        settings.events.Add(new GameEvent { event_id = "weekly" });
+        settings.events.Add(new GameEvent { event_id = "weekly", sub_event_ids = { "round1" } });
         WithServer(settings, () =>
         {
             int answers = 0;
@@ -185,6 +185,15 @@ public class ServerTests
             Client.RedeemCard("amazon", "5", "USD", output => answers++, fail);
             WaitFor(() => error != null);
             Assert.Equal(200, Singleton<GiftUserInfoCache>.Instance.CurrentUser.coins);
+
+            // A sub-event's info is asked of that sub-event: the server runs round1 but not round2.
+            error = null;
+            Client.FetchSpecificEventInfo("weekly", output => answers++, fail, "round1");
+            WaitFor(() => answers == 15 || error != null);
+            Assert.Null(error);
+            Client.FetchSpecificEventInfo("weekly", output => answers++, fail, "round2");
+            WaitFor(() => answers == 16 || error != null);
+            Assert.Equal(404, error.code);
         });
     }
 

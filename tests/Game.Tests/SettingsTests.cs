@@ -213,9 +213,14 @@ public class SettingsTests
         Assert.Equal("Non-organic", data.UserCategory);
         Assert.Equal("42", data.CampaignID);
         Assert.Equal("s9", data.AFSiteId);
+        // A null entry keeps that field's default; the rest is still taken, kept and announced.
+        data.onConversionDataReceived(conversion.Replace("\"s9\"", "null"));
+        Assert.Equal(3, loaded);
+        Assert.Equal("", data.AFSiteId);
 
         // A restart reads the kept value, and the sign-in sends it.
         TestWorld.Fresh(dir);
+        Assert.Equal("", AppsFlyerDataManager.Instance.AFSiteId);
         Environment.SetEnvironmentVariable("GIFT_SERVER_URL", Server.Start(0, new ServerSettings()));
         try
         {
