@@ -17,7 +17,7 @@ public class StageItemScaleAnimation : GameSelectionItemAnimation
     /// </summary>
     IEnumerator PlayRowSpringEffect()
     {
-        m_StageItemContainer.transform.localScale = new Vector2(1f, 0.5714286f);
+        m_StageItemContainer.transform.localScale = new Vector3(1f, 0.5714286f, 1f);
         m_StageItemContainer.transform.DOScaleY(1.0612245f, 1 / 7.5f);
         // Waits for the overshoot tween to finish before starting the settle tween, so the two
         // never overlap.

@@ -15,6 +15,7 @@ public class SysaVoAlertEffect : MonoBehaviour
         Image m_BackgroundImage = bg;
         GameObject m_Container = content;
         float originAlpha = m_BackgroundImage.color.a;
+        m_BackgroundImage.color = new Color(m_BackgroundImage.color.r, m_BackgroundImage.color.g, m_BackgroundImage.color.b, 0);
         // Half the screen plus half the container height puts its lower edge at the top of the
         // screen. Example: 1920 high screen and 600 high container gives 960 + 300 = 1260.
         float originPosition = Screen.height / 2 + m_Container.GetComponent<RectTransform>().sizeDelta.y / 2;
@@ -34,8 +35,7 @@ public class SysaVoAlertEffect : MonoBehaviour
         GameObject m_Container = content;
 
         m_BackgroundImage.DOFade(0, 0.35f * 2 / 3);
-        // DOMoveY takes world space, unlike the local moves used elsewhere in this class.
-        m_Container.transform.DOMoveY(195, 0.06f).SetEase(Ease.OutQuart);
+        m_Container.transform.DOLocalMoveY(195, 0.06f).SetEase(Ease.OutQuart);
         yield return new WaitForSeconds(0.06f);
         float finalPosition = -Screen.height / 2 - m_Container.GetComponent<RectTransform>().sizeDelta.y / 2 - 50;
         m_Container.transform.DOLocalMoveY(finalPosition, 0.1f).SetEase(Ease.InSine);

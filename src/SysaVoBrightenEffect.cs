@@ -24,6 +24,7 @@ public class SysaVoBrightenEffect : MonoBehaviour
     private float postTime;
 
     private float currentBrightness;
+    private Sequence mySequence;
 
     // Use this for initialization
     void Start()
@@ -40,7 +41,7 @@ public class SysaVoBrightenEffect : MonoBehaviour
 
     void startTweenBrightValue()
     {
-        Sequence mySequence = DOTween.Sequence();
+        mySequence = DOTween.Sequence();
 
         mySequence.AppendInterval(preTime);
 
@@ -48,15 +49,22 @@ public class SysaVoBrightenEffect : MonoBehaviour
         // runs three pulses.
         for (int i = 0; i < animationCount; i++)
         {
-            // SetEase applies to the returned sequence, not to the inner tween, so the last call
-            // sets the ease for the whole sequence.
-            mySequence.Append(DOTween.To(() => currentBrightness, x => currentBrightness = x, brightnessTo, 0.40f)).SetEase(Ease.OutQuart);
-            mySequence.Append(DOTween.To(() => currentBrightness, x => currentBrightness = x, brightnessFrom, 0.2f)).SetEase(Ease.Linear);
+            mySequence.Append(DOTween.To(() => currentBrightness, x => currentBrightness = x, brightnessTo, 0.40f).SetEase(Ease.OutQuart));
+            mySequence.Append(DOTween.To(() => currentBrightness, x => currentBrightness = x, brightnessFrom, 0.2f).SetEase(Ease.Linear));
         }
 
         mySequence.AppendInterval(postTime);
         // -1 loops forever. Each loop runs preTime, the pulses, and then postTime.
         mySequence.SetLoops(-1);
+    }
+
+    // The endless sequence would outlive the object; Start may not have run, so it can be null.
+    void OnDestroy()
+    {
+        if (mySequence != null)
+        {
+            mySequence.Kill();
+        }
     }
 
     // Update is called once per frame

@@ -16,6 +16,7 @@ public class SysaVoPressedScaleEffect : CommonPressedEffect, IPointerDownHandler
     [SerializeField]
     private Transform m_Shadow;  // 缩放阴影的Transform
     private Vector3 m_OriginScale;  // 原始Content状态的缩放Vector3
+    private Vector3 m_ShadowOriginScale;  // 原始Shadow状态的缩放Vector3
     [SerializeField]
     private float m_PressedScale = 0.96f;   // 按下时的缩放值(仅支持 <= 1)
     [SerializeField]
@@ -58,6 +59,10 @@ public class SysaVoPressedScaleEffect : CommonPressedEffect, IPointerDownHandler
 			m_OriginPositionY = m_Content.localPosition.y ; //这里加入了位置初始判断
 
 		}
+        if (m_Shadow != null)
+        {
+            m_ShadowOriginScale = m_Shadow.localScale;
+        }
 		AddPressedEffectImage();
 	}
 
@@ -159,14 +164,18 @@ public class SysaVoPressedScaleEffect : CommonPressedEffect, IPointerDownHandler
     // 松开动画
 	 void PlayUnPressedAnimation()
     {
+        // A quick tap releases before the press tweens end; they are killed so they can't finish last.
+        m_Content.DOKill();
         m_Content.DOScale(m_OriginScale, m_UnpressedAniDuration).SetAutoKill();
 		m_Content.DOLocalMoveY(m_OriginPositionY, m_UnpressedAniDuration).SetAutoKill();
 		if (m_Shadow != null)
         {
-			m_Shadow.DOScale(m_OriginScale, m_UnpressedAniDuration).SetAutoKill();
+			m_Shadow.DOKill();
+			m_Shadow.DOScale(m_ShadowOriginScale, m_UnpressedAniDuration).SetAutoKill();
 		}
         if (m_PressedEffectImage != null)
         {
+            m_PressedEffectImage.DOKill();
             m_PressedEffectImage.DOColor(m_OriginColor, m_UnpressedAniDuration).SetAutoKill();
         }
      }

@@ -170,7 +170,7 @@ namespace UIEffect
 						helper.PopulateUIVertex(ref vert, i);
 						// Example: left=-50, diff=100, x=0 and Offset 0 sample the gradient at
 						// 0.5.
-						vert.color = EffectGradient.Evaluate((vert.position.x - left) * 1 / diff - Offset);
+						vert.color = BlendColor(vert.color, EffectGradient.Evaluate((vert.position.x - left) * 1 / diff - Offset));
 						helper.SetUIVertex(vert, i);
 					}
 

@@ -3,6 +3,7 @@ using ConnectGame;
 using PlumberGame;
 using SlideCarGame;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -89,6 +90,16 @@ public class SelectionTests
         Assert.Equal("STAGE 1", View("SlideCarSelectGameView").transform.Find("StageLabel").GetComponent<Text>().text);
         Assert.Equal(new[] { "1 level_btn_played", "2 level_btn_playing", "3 level_btn_locked", "4 level_btn_locked", "5 level_btn_locked", "6 level_btn_locked", "7 level_btn_locked", "8 level_btn_locked" }, GameItems().ConvertAll(Look));
 
+        // A quick tap (up a frame after down) leaves the played tile as it was, not pressed.
+        Transform button = GameItems()[0].transform.Find("Button");
+        Vector3 rest = button.Find("Content").localPosition;
+        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+        Player.Frames(1);
+        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
+        Player.Frames(10);
+        Assert.Equal(1f, button.Find("Content").localScale.x);
+        Assert.Equal(rest.y, button.Find("Content").localPosition.y);
+
         // A locked game starts nothing; a playable one opens its level.
         Click(GameItems()[2].transform.Find("Button").GetComponent<Button>());
         Player.Frames(2);
@@ -110,6 +121,8 @@ public class SelectionTests
         Back(View("SlideCarSelectGameView"), "BackButton");
         Assert.Equal("SlideCarSelectChapterView", WindowManagerV2.GetTopView().Name);
         Assert.Equal(new[] { "0/8", "stage_state_locked" }, StageItems().ConvertAll(StageLook));
+        // The stage tiles' spring leaves their content at its full scale on every axis.
+        Assert.All(StageItems(), s => Assert.Equal(1f, s.transform.Find("Content").localScale.z));
 
         TapStage(1);
         Assert.Equal("200", LockAlert("LetMeOutStageLockPopupView").Find("CoinContainer/CoinButton/Value").GetComponent<Text>().text);
