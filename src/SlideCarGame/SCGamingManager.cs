@@ -653,14 +653,14 @@ public void DoSuccessMove(float delayTime, Action OnCompleteAction = null) {
           curCubeModel.cubeTransform.Find ("LightPipeImage").GetComponent<Image> ().fillClockwise = fillClockwise;
         }
 
-        // Each cell starts filling after the one before it (delay = 0.06 × i), so the light runs
-        // along the path. With 10 cells it finishes at about 0.6 s.
-        curCubeModel.cubeTransform.Find ("LightPipeImage").GetComponent<Image> ().DOFillAmount (1, singleFillTime).SetDelay (singleFillTime * i).SetEase (Ease.Linear);
+        // Each cell starts filling after the one before it (delay = delayTime + 0.06 × i), so the
+        // light runs along the path. With 10 cells and no delay it finishes at about 0.6 s.
+        curCubeModel.cubeTransform.Find ("LightPipeImage").GetComponent<Image> ().DOFillAmount (1, singleFillTime).SetDelay (delayTime + singleFillTime * i).SetEase (Ease.Linear);
 
       }
       // The car waits 0.2 s after the whole fill before it starts. For example, a 10-cell path
-      // gives a delay of 0.2 + 0.06 × 10 = 0.8 s.
-      DoCarMoveFromStartToFinishLine(0.2f + singleFillTime * mSuccPathList.Count, OnCompleteAction);
+      // with no delay gives a delay of 0.2 + 0.06 × 10 = 0.8 s.
+      DoCarMoveFromStartToFinishLine(delayTime + 0.2f + singleFillTime * mSuccPathList.Count, OnCompleteAction);
     }
 
     private void DoCarMoveFromStartToFinishLine(float delayTime, Action OnCompleteAction=null) {
@@ -705,6 +705,9 @@ public void DoSuccessMove(float delayTime, Action OnCompleteAction = null) {
           }
           
           TargetCar.transform.GetComponent<SCCarMovement>().EndMovementAnimation();
+          if (OnCompleteAction != null) {
+            OnCompleteAction ();
+          }
         });
 
         TargetCar.transform.GetComponent<SCCarMovement>().StartMovementAnimation(mSuccPathList);

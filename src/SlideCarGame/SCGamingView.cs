@@ -701,6 +701,7 @@ namespace SlideCarGame
 					// 3700 seconds displays as 01:40.
 					mCountDownText.text = string.Format("{0:D2}:{1:D2}", duration.Minutes, duration.Seconds);
 					mCountDownText.GetComponent<CountDownUtil>().StartCountDown(remainSeconds);
+					mCountDownText.GetComponent<CountDownUtil>().OnCountDown -= OnCountDown;
 					mCountDownText.GetComponent<CountDownUtil>().OnCountDown += OnCountDown;
 				}
 				else
@@ -760,6 +761,7 @@ namespace SlideCarGame
 				System.TimeSpan duration = System.TimeSpan.FromSeconds((double)remainSeconds);
 				mCountDownText.text = string.Format("{0:D2}:{1:D2}", duration.Minutes, duration.Seconds);
 				mCountDownText.GetComponent<CountDownUtil>().StartCountDown(remainSeconds);
+				mCountDownText.GetComponent<CountDownUtil>().OnCountDown -= OnCountDown;
 				mCountDownText.GetComponent<CountDownUtil>().OnCountDown += OnCountDown;
 			}, 0.6f);
 		}

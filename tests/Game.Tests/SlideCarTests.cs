@@ -40,14 +40,14 @@ public class SlideCarTests
         ((Dictionary<int, SCGameDataConfig>)cache.GetValue(Singleton<SCGameDataManager>.Instance))[puzzleIndex] = config;
     }
 
-    private static GameObject OpenTestLevel()
+    private static GameObject OpenTestLevel(int puzzleIndex = 1, string viewName = "SlideCarGamingView")
     {
         PlayerPrefs.SetString("LetMeOutGuide", "Completed");
         GameSetup.SetUpShared();
         Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PreloadAndroidNativeSound();
         Player.Frames(1);
-        GiveLevel(1, TestLevel());
-        GameObject view = WindowManagerV2.ShowView("SlideCarGamingView");
+        GiveLevel(puzzleIndex, TestLevel());
+        GameObject view = WindowManagerV2.ShowView(viewName);
         Player.Frames(30);
         return view;
     }
@@ -142,6 +142,21 @@ public class SlideCarTests
         Assert.Equal(GameCompleteState.played, SlideCarGameProgressManager.Instance.GameState(0, 0, 0));
         Assert.Equal(GameCompleteState.playing, SlideCarGameProgressManager.Instance.GameState(0, 0, 1));
         Assert.Equal(0, GameObject.Find("SlideCarGameClearanceView").GetComponent<SlideCarGameClearance>().GameGlobalIndex);
+    }
+
+    [Fact]
+    public void ADailyPassGivesItsClearanceTheDailySlideCarLevel()
+    {
+        TestWorld.Fresh();
+        // Today's second slide-car level is (0,1,3): global index 11, line 12 of the level file.
+        PlayerPrefs.SetInt("SysaVo_DailyPuzzle_SliderCarProgress", 1);
+        GameObject hub = OpenTestLevel(12, "DailyChallengesView");
+        Click(hub.transform.Find("Content/SlideCarButton").GetComponent<Button>());
+        Player.Frames(30);
+
+        Drag(5, 0, Singleton<SCGamingManager>.Instance.CubeWidth);
+        Assert.True(Player.RunUntil(() => ViewIsOpen("SlideCarGameDailyPuzzleClearanceView"), 600));
+        Assert.Equal(12, GameObject.Find("SlideCarGameDailyPuzzleClearanceView").GetComponent<DailyPuzzleClearanceView>().GameGlobalIndex);
     }
 
     [Fact]
