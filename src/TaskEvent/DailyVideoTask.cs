@@ -136,7 +136,7 @@ namespace TaskEvent
         /// </summary>
         bool ShouldStartNewTask()
         {
-            return m_TaskStartTime.Day != DateTime.Now.Day && TaskData.task_statu != TaskCompleteStatu.unreceived;
+            return m_TaskStartTime.Date != DateTime.Today && TaskData.task_statu != TaskCompleteStatu.unreceived;
         }
     }
 }
