@@ -50,12 +50,9 @@ public class AlertEffectHolder : MonoSingleton<AlertEffectHolder> {
 
 	public IEnumerator ScaleAppearAnimation(Image bg,GameObject content)
 	{
-        Image m_BackgroundImage=bg;
-
-        GameObject m_Container = content;
-        float originAlpha= m_BackgroundImage.color.a;
-        m_BackgroundImage.color = new Color(m_BackgroundImage.color.r,m_BackgroundImage.color.g,m_BackgroundImage.color.b,0);
-        m_Container.transform.localScale = new Vector2(0, 0);
+        float originAlpha= bg.color.a;
+        bg.color = new Color(bg.color.r,bg.color.g,bg.color.b,0);
+        content.transform.localScale = new Vector2(0, 0);
         // Screen height comes from the sizeDelta of the root's RectTransform.
         float screenHeight = content.transform.root.GetComponent<RectTransform>().sizeDelta.y;
 		float alertHeight = content.GetComponent<RectTransform>().sizeDelta.y;
@@ -67,8 +64,8 @@ public class AlertEffectHolder : MonoSingleton<AlertEffectHolder> {
 		content.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, alertEndPositionY);
 		// The tweens start one frame after the alert is hidden and placed.
 		yield return null;
-		m_BackgroundImage.DOFade(originAlpha, 0.23333333f);
-        m_Container.transform.DOScale(1f, 0.23333333f).SetEase(Ease.OutBack);
+		bg.DOFade(originAlpha, 0.23333333f);
+        content.transform.DOScale(1f, 0.23333333f).SetEase(Ease.OutBack);
 
 		AlertEffectPlayer.ResetTopOffsetRatio();
 
@@ -76,10 +73,8 @@ public class AlertEffectHolder : MonoSingleton<AlertEffectHolder> {
 
 	public IEnumerator ScaleDisappearAnimation(Image bg, GameObject content,Action complete)
 	{
-        Image m_BackgroundImage=bg;
-        GameObject m_Container = content;
-        m_BackgroundImage.DOFade(0, 0.23333333f);
-        m_Container.transform.DOScale(0, 0.23333333f).SetEase(Ease.InBack);
+        bg.DOFade(0, 0.23333333f);
+        content.transform.DOScale(0, 0.23333333f).SetEase(Ease.InBack);
 
         // complete is called once the duration has passed, not from a tween callback.
         yield return new WaitForSeconds(0.23333333f);
@@ -102,38 +97,34 @@ public class AlertEffectHolder : MonoSingleton<AlertEffectHolder> {
 
 
 
-		Image m_BackgroundImage = bg;
-		GameObject m_Container = content;
-		float originAlpha = m_BackgroundImage.color.a;
+		float originAlpha = bg.color.a;
 		// Starts just past the top edge: half the screen plus half the alert.
-		float originPosition = screenHeight / 2 + m_Container.GetComponent<RectTransform>().sizeDelta.y / 2;
-		m_Container.GetComponent<RectTransform>().localPosition = new Vector2(0, originPosition);
-		m_BackgroundImage.color = new Color(m_BackgroundImage.color.r, m_BackgroundImage.color.g, m_BackgroundImage.color.b, 0);
-		m_BackgroundImage.DOFade(originAlpha, 0.23333333f);
+		float originPosition = screenHeight / 2 + content.GetComponent<RectTransform>().sizeDelta.y / 2;
+		content.GetComponent<RectTransform>().localPosition = new Vector2(0, originPosition);
+		bg.color = new Color(bg.color.r, bg.color.g, bg.color.b, 0);
+		bg.DOFade(originAlpha, 0.23333333f);
 
 		yield return new WaitForSeconds(0.01f);
 
 		// Overshoots 150 below the resting point, then settles back up.
-		m_Container.transform.DOLocalMoveY(alertEndPositionY - maxPositionOffset, 0.1f).SetEase(Ease.OutQuart);
+		content.transform.DOLocalMoveY(alertEndPositionY - maxPositionOffset, 0.1f).SetEase(Ease.OutQuart);
 
 		yield return new WaitForSeconds(0.1f);
-		m_Container.transform.DOLocalMoveY(alertEndPositionY, 0.1f).SetEase(Ease.OutQuart);
+		content.transform.DOLocalMoveY(alertEndPositionY, 0.1f).SetEase(Ease.OutQuart);
 	}
 
 	public IEnumerator PlayMoveDisappearAnimation(Image bg, GameObject content, Action complete)
 	{
 		float screenHeight = content.transform.root.GetComponent<RectTransform>().sizeDelta.y;
 
-		Image m_BackgroundImage = bg;
-		GameObject m_Container = content;
 		// Ends 50 past the bottom edge, so the alert is fully off screen.
-		float finalPosition =  - screenHeight / 2 - m_Container.GetComponent<RectTransform>().sizeDelta.y / 2 -50;
-		m_BackgroundImage.DOFade(0, 0.23333333f);
+		float finalPosition =  - screenHeight / 2 - content.GetComponent<RectTransform>().sizeDelta.y / 2 -50;
+		bg.DOFade(0, 0.23333333f);
 		// First a relative hop of 160 upward, then the fall.
-		m_Container.transform.DOLocalMoveY(160, 0.06f).SetRelative(true).SetEase(Ease.OutQuart); ;
+		content.transform.DOLocalMoveY(160, 0.06f).SetRelative(true).SetEase(Ease.OutQuart); ;
 		yield return new WaitForSeconds(0.06f);
 
-		m_Container.transform.DOLocalMoveY(finalPosition, 0.1f).SetEase(Ease.InSine); ;
+		content.transform.DOLocalMoveY(finalPosition, 0.1f).SetEase(Ease.InSine); ;
 		yield return new WaitForSeconds(0.1f);
 
 		if (complete != null)

@@ -12,33 +12,28 @@ public class SysaVoAlertEffect : MonoBehaviour
     /// </summary>
     public static IEnumerator PlayMoveAppearAnimation(Image bg, GameObject content)
     {
-        Image m_BackgroundImage = bg;
-        GameObject m_Container = content;
-        float originAlpha = m_BackgroundImage.color.a;
-        m_BackgroundImage.color = new Color(m_BackgroundImage.color.r, m_BackgroundImage.color.g, m_BackgroundImage.color.b, 0);
+        float originAlpha = bg.color.a;
+        bg.color = new Color(bg.color.r, bg.color.g, bg.color.b, 0);
         // Half the screen plus half the container height puts its lower edge at the top of the
         // screen. Example: 1920 high screen and 600 high container gives 960 + 300 = 1260.
-        float originPosition = Screen.height / 2 + m_Container.GetComponent<RectTransform>().sizeDelta.y / 2;
+        float originPosition = Screen.height / 2 + content.GetComponent<RectTransform>().sizeDelta.y / 2;
 
-        m_Container.GetComponent<RectTransform>().localPosition = new Vector2(0, originPosition);
+        content.GetComponent<RectTransform>().localPosition = new Vector2(0, originPosition);
         // A short wait after repositioning, before the tweens begin.
         yield return new WaitForSeconds(0.01f);
-        m_BackgroundImage.DOFade(originAlpha, 0.35f * 2 / 3);
-        m_Container.transform.DOLocalMoveY(-125, 0.1f).SetEase(Ease.OutQuart);
+        bg.DOFade(originAlpha, 0.35f * 2 / 3);
+        content.transform.DOLocalMoveY(-125, 0.1f).SetEase(Ease.OutQuart);
         yield return new WaitForSeconds(0.1f);
-        m_Container.transform.DOLocalMoveY(35, 0.1f).SetEase(Ease.OutQuart);
+        content.transform.DOLocalMoveY(35, 0.1f).SetEase(Ease.OutQuart);
     }
 
     public static IEnumerator PlayMoveDisappearAnimation(Image bg, GameObject content, Action complete)
     {
-        Image m_BackgroundImage = bg;
-        GameObject m_Container = content;
-
-        m_BackgroundImage.DOFade(0, 0.35f * 2 / 3);
-        m_Container.transform.DOLocalMoveY(195, 0.06f).SetEase(Ease.OutQuart);
+        bg.DOFade(0, 0.35f * 2 / 3);
+        content.transform.DOLocalMoveY(195, 0.06f).SetEase(Ease.OutQuart);
         yield return new WaitForSeconds(0.06f);
-        float finalPosition = -Screen.height / 2 - m_Container.GetComponent<RectTransform>().sizeDelta.y / 2 - 50;
-        m_Container.transform.DOLocalMoveY(finalPosition, 0.1f).SetEase(Ease.InSine);
+        float finalPosition = -Screen.height / 2 - content.GetComponent<RectTransform>().sizeDelta.y / 2 - 50;
+        content.transform.DOLocalMoveY(finalPosition, 0.1f).SetEase(Ease.InSine);
         // The callback runs as soon as the final drop starts, about 0.1 s before the container
         // leaves the screen.
         if (complete != null)
