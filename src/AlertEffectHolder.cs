@@ -121,10 +121,10 @@ public class AlertEffectHolder : MonoSingleton<AlertEffectHolder> {
 		float finalPosition =  - screenHeight / 2 - content.GetComponent<RectTransform>().sizeDelta.y / 2 -50;
 		bg.DOFade(0, 0.23333333f);
 		// First a relative hop of 160 upward, then the fall.
-		content.transform.DOLocalMoveY(160, 0.06f).SetRelative(true).SetEase(Ease.OutQuart); ;
+		content.transform.DOLocalMoveY(160, 0.06f).SetRelative(true).SetEase(Ease.OutQuart);
 		yield return new WaitForSeconds(0.06f);
 
-		content.transform.DOLocalMoveY(finalPosition, 0.1f).SetEase(Ease.InSine); ;
+		content.transform.DOLocalMoveY(finalPosition, 0.1f).SetEase(Ease.InSine);
 		yield return new WaitForSeconds(0.1f);
 
 		if (complete != null)
