@@ -63,19 +63,19 @@ namespace SlideCarGame
 		{
 			// This scales the graphic by the ratio of container width to graphic width, so the car
 			// fits tiles of any size.
-			float offset = transform.GetComponent<RectTransform>().sizeDelta.x / m_Graphic.GetComponent<RectTransform>().sizeDelta.x;			
-			m_Graphic.transform.localScale = m_OriginScale * offset;
-			m_Graphic.transform.localPosition = m_OriginPosition * offset;
+			float scaleRatio = transform.GetComponent<RectTransform>().sizeDelta.x / m_Graphic.GetComponent<RectTransform>().sizeDelta.x;			
+			m_Graphic.transform.localScale = m_OriginScale * scaleRatio;
+			m_Graphic.transform.localPosition = m_OriginPosition * scaleRatio;
 			
 			Vector2 originPosition = new Vector2(cubeModel.xIndex, cubeModel.yIndex);
-			int n = Singleton<SCGamingManager>.Instance.mHeightNum;
-			int matrix = Mathf.CeilToInt(n * 0.5f);
+			int matrix = Singleton<SCGamingManager>.Instance.mHeightNum;
+			int maxMovementPhase = Mathf.CeilToInt(matrix * 0.5f);
 			// Vector2.zero is used only as the next node. Start and finish tiles and straight
 			// tiles ignore it.
-			SCCarMovementPhase phase = this.GetCurrentPhase(originPosition, Vector2.zero, matrix, n);
+			SCCarMovementPhase phase = this.GetCurrentPhase(originPosition, Vector2.zero, maxMovementPhase, matrix);
 			m_Graphic.AnimationState.ClearTrack(0);
-            int i = (int)phase;
-			float tempPhaseDuration = i * 1f / s_MovementPhaseCount * m_AnimationDuration;
+            int phaseIndex = (int)phase;
+			float tempPhaseDuration = phaseIndex * 1f / s_MovementPhaseCount * m_AnimationDuration;
 			m_TrackEntry = m_Graphic.AnimationState.SetAnimation(0, "clockwise", false);
 			m_TrackEntry.TrackTime = this.RemapTrackTime(tempPhaseDuration);
 			// A zero time scale freezes the clip on the pose for this phase. Update(0) applies
@@ -175,8 +175,8 @@ namespace SlideCarGame
 		void BuildMovementModels(List<Vector2> path)
 		{
 			m_Movements.Clear();
-			int n = Singleton<SCGamingManager>.Instance.mHeightNum;
-			int matrix = Mathf.CeilToInt(n * 0.5f);
+			int matrix = Singleton<SCGamingManager>.Instance.mHeightNum;
+			int maxMovementPhase = Mathf.CeilToInt(matrix * 0.5f);
 			float pathDistance = this.GetCubeRoadPathUnitDistance(path);
 			// The whole trip lasts 0.25 s per node, shared in proportion to tile length. For
 			// start, straight, curve, end, the lengths sum to 2.785 and the trip lasts 1.0 s, so
@@ -184,7 +184,7 @@ namespace SlideCarGame
 			float moveDuration = m_DurationForPhase * path.Count;
 			SCCarMovementModel model = new SCCarMovementModel();
 
-			model.CurrentPhase = this.GetCurrentPhase(path[0], path[0], matrix, n);
+			model.CurrentPhase = this.GetCurrentPhase(path[0], path[0], maxMovementPhase, matrix);
 			model.NextPhase = model.CurrentPhase;
 			model.Duration = this.GetAnimationClipDuration(pathDistance, moveDuration, path[0]);
 			m_Movements.Add(model);
@@ -198,13 +198,13 @@ namespace SlideCarGame
 				tempModel.CurrentPhase = m_Movements[i - 1].NextPhase;
 				// Straight tiles keep the current heading. Any other tile takes the phase for the
 				// direction toward the next node.
-				tempModel.NextPhase = this.IsStraightawayMovement(curNode) ? tempModel.CurrentPhase : this.GetCurrentPhase(curNode, nextNode, matrix, n);
+				tempModel.NextPhase = this.IsStraightawayMovement(curNode) ? tempModel.CurrentPhase : this.GetCurrentPhase(curNode, nextNode, maxMovementPhase, matrix);
 				tempModel.Duration = this.GetAnimationClipDuration(pathDistance, moveDuration, curNode);
 				m_Movements.Add(tempModel);
 			}
 
 			SCCarMovementModel lastModel = new SCCarMovementModel();
-			lastModel.CurrentPhase = this.GetCurrentPhase(path[path.Count - 1], path[path.Count - 1], matrix, n);
+			lastModel.CurrentPhase = this.GetCurrentPhase(path[path.Count - 1], path[path.Count - 1], maxMovementPhase, matrix);
 			lastModel.NextPhase = lastModel.CurrentPhase;
 			lastModel.Duration = this.GetAnimationClipDuration(pathDistance, moveDuration, path[path.Count - 1]);
 			m_Movements.Add(lastModel);
