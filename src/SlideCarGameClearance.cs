@@ -230,7 +230,7 @@ public class SlideCarGameClearance : WindowViewController
     }
     void onOpenChestBtnClicked()
     {
-        GameObject obj = WindowManagerV2.ShowView("SysaVoLuckDrawView", 10, false);
+        WindowManagerV2.ShowView("SysaVoLuckDrawView", 10, false);
     }
     void onNextGameClicked()
     {

@@ -308,7 +308,7 @@ namespace SlideCarGame
 				{
 					// The opposite heading mirrors the coordinate, so reversed travel looks up the
 					// phase from the far side.
-					calculatePoint = (float)(matrix - 1 - calculatePoint);
+					calculatePoint = matrix - 1 - calculatePoint;
 					phase = this.GetPhase(calculatePoint, maxMovementPhase, matrix);
 				}
 			}
@@ -320,7 +320,7 @@ namespace SlideCarGame
 				}
 				else
 				{
-					calculatePoint = (float)(matrix - 1 - calculatePoint);
+					calculatePoint = matrix - 1 - calculatePoint;
 					phase = this.GetPhase(calculatePoint, maxMovementPhase, matrix);
 				}
 			}
@@ -338,7 +338,7 @@ namespace SlideCarGame
 			{
 				// Positions past the threshold are counted back from the far edge. With a
 				// threshold of 3 and matrix 6, point 4 gives 4 - (6 - 1 - 4) = 3.
-				phase = (SCCarMovementPhase)(s_MovementPhaseCount - (float)(matrix - 1 - calculatePoint));
+				phase = (SCCarMovementPhase)(s_MovementPhaseCount - (matrix - 1 - calculatePoint));
 			}
 			return phase;
 		}

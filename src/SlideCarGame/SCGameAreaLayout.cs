@@ -74,7 +74,7 @@ namespace SlideCarGame
             float cubesContainerHeight = this.mCubesContainer.GetComponent<RectTransform>().sizeDelta.y;
             // Cubes are square and sized by container width alone, so a container that is not
             // square leaves rows out of proportion.
-            float cubeWidth = cubesContainerWidth / (float)mWidthNum;
+            float cubeWidth = cubesContainerWidth / mWidthNum;
             float rotation = 0f;
             string cubeImageName = string.Empty;
             string pipeImageName = string.Empty;

@@ -135,8 +135,7 @@ public void CreateCubesByConfig(
 public SCCubeModel GetCubeModelAtAxis(int xIndex, int yIndex) {
 
       if (xIndex < mWidthNum && yIndex < mHeightNum && xIndex >= 0 && yIndex >= 0) {
-        SCCubeModel rt = mCubeIndicator[xIndex, yIndex];
-        return rt;
+        return mCubeIndicator[xIndex, yIndex];
       } else {
         return null;
       }
@@ -496,7 +495,7 @@ public void SetCubeAtAxis(SCCubeModel cubeModel, int xIndex, int yIndex, Transfo
       // Waypoint offsets are worked out in the cell's local size and then scaled by the root
       // canvas scale, so they match the world-space positions of the cell.
       float scaleFactor = WindowManagerV2.GetTopView(10).View.transform.root.localScale.x;
-      float moveRadius = ((RectTransform)curCubeTransform.GetComponent<RectTransform> ()).sizeDelta.x * 0.5f;
+      float moveRadius = curCubeTransform.GetComponent<RectTransform> ().sizeDelta.x * 0.5f;
 
       // 转过的度数
       float moveDegree = isHorizontalMove ? 60 : 30;
