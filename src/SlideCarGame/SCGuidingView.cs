@@ -42,12 +42,12 @@ namespace SlideCarGame
 			currentGuideCubeID = 3;
 
 			// Holds xSize * ySize = 3 * 4 = 12 entries.
-			List<int> basebrickList = new List<int>() { 12, 4, 22, 11, 9, 14, 0, 13, 22, 22, 5, 22 };
-			List<int> squareBrickList = new List<int>() { 1, 0, 3, 6, 7, 10 };
+			List<int> layoutList = new List<int>() { 12, 4, 22, 11, 9, 14, 0, 13, 22, 22, 5, 22 };
+			List<int> succPathList = new List<int>() { 1, 0, 3, 6, 7, 10 };
 			int xSize = 3;
 			int ySize = 4;
 
-			mGameArea.GetComponent<SCGameAreaLayout>().InitWithLayoutData(basebrickList, xSize, ySize, squareBrickList);
+			mGameArea.GetComponent<SCGameAreaLayout>().InitWithLayoutData(layoutList, xSize, ySize, succPathList);
 
 			// Finger related
 			GameObject fingerRes = Resources.Load("Prefabs/View/SlideCarGuideFinger") as GameObject;
@@ -134,16 +134,16 @@ namespace SlideCarGame
 			for (int i = 0; i < Singleton<SCGamingManager>.Instance.GameModel.Cubes.Count; i++)
 			{
 				SCCubeModel item = Singleton<SCGamingManager>.Instance.GameModel.Cubes[i];
-				bool mCubeActivated = false;
+				bool cubeActivated = false;
 				// Only the guided cube keeps its drag handler enabled. Every other movable cube
 				// stays locked until the step changes.
 				if (item.CubeID == currentGuideCubeID)
 				{
-					mCubeActivated = true;
+					cubeActivated = true;
 				}
 				if (item.Movable)
 				{
-					item.cubeTransform.GetComponent<SCCubeOnFingerDrag>().enabled = mCubeActivated;
+					item.cubeTransform.GetComponent<SCCubeOnFingerDrag>().enabled = cubeActivated;
 				}
 			}
 			
@@ -179,17 +179,17 @@ namespace SlideCarGame
 		{
 			// A step only advances when the cube reaches its target cell: cube 3 at (0,2), cube 4
 			// at (0,1). Any other position keeps the current step.
-			SCCubeModel mCubeModel = Singleton<SCGamingManager>.Instance.GetCubeModelByCubeID(currentGuideCubeID);
+			SCCubeModel cubeModel = Singleton<SCGamingManager>.Instance.GetCubeModelByCubeID(currentGuideCubeID);
 			if (currentGuideCubeID == 3)
 			{
-				if (mCubeModel.xIndex == 0 && mCubeModel.yIndex == 2)
+				if (cubeModel.xIndex == 0 && cubeModel.yIndex == 2)
 				{
 					currentGuideCubeID = 4;
 				}
 			}
 			else if (currentGuideCubeID == 4)
 			{
-				if (mCubeModel.xIndex == 0 && mCubeModel.yIndex == 1)
+				if (cubeModel.xIndex == 0 && cubeModel.yIndex == 1)
 				{
 					currentGuideCubeID = -1;
 				}
@@ -198,7 +198,7 @@ namespace SlideCarGame
 		
 		IEnumerator MoveGuideFinger()
 		{
-			SCCubeModel mCubeModel = Singleton<SCGamingManager>.Instance.GetCubeModelByCubeID(currentGuideCubeID);
+			SCCubeModel cubeModel = Singleton<SCGamingManager>.Instance.GetCubeModelByCubeID(currentGuideCubeID);
 			int fromX = 0;
 			int fromY = 0;
 			int toX = 0;
@@ -218,11 +218,11 @@ namespace SlideCarGame
 					animator.enabled = true;
 					animator.Play("LetMeOutGuideFingerAnimation", 0, 0f);
 				}
-				fromY = mCubeModel.yIndex;
-				toY = mCubeModel.yIndex + 1;
+				fromY = cubeModel.yIndex;
+				toY = cubeModel.yIndex + 1;
 				// The quarter-cube offset keeps the finger inside the cell. y is subtracted
 				// because rows grow downward.
-				fingerObject.transform.localPosition = new Vector3(startX + cubeRealWidth * (mCubeModel.xIndex + 0.25f), startY - cubeRealWidth * (mCubeModel.yIndex + 0.25f));
+				fingerObject.transform.localPosition = new Vector3(startX + cubeRealWidth * (cubeModel.xIndex + 0.25f), startY - cubeRealWidth * (cubeModel.yIndex + 0.25f));
 				yield return new WaitForSeconds(1f);
 				
 				// close animator
@@ -247,9 +247,9 @@ namespace SlideCarGame
 					animator.enabled = true;
 					animator.Play("LetMeOutGuideFingerAnimation", 0, 0f);
 				}
-				fromX = mCubeModel.xIndex;
-				toX = mCubeModel.xIndex - 1;
-				fingerObject.transform.localPosition = new Vector3(startX + cubeRealWidth * (mCubeModel.xIndex + 0.25f), startY - cubeRealWidth * (mCubeModel.yIndex + 0.25f));
+				fromX = cubeModel.xIndex;
+				toX = cubeModel.xIndex - 1;
+				fingerObject.transform.localPosition = new Vector3(startX + cubeRealWidth * (cubeModel.xIndex + 0.25f), startY - cubeRealWidth * (cubeModel.yIndex + 0.25f));
 				yield return new WaitForSeconds(1f);
 				
 				// close animator
