@@ -165,10 +165,10 @@ namespace SlideCarGame
 			Singleton<SCGamingManager>.Instance.TargetCar.transform.DOScale(0.8f, 0);
 			for (var i = 0; i < Singleton<SCGamingManager>.Instance.GameModel.Cubes.Count; i++)
 			{
-				SCCubeModel car = Singleton<SCGamingManager>.Instance.GameModel.Cubes[i];
-				if (car.Movable)
+				SCCubeModel cube = Singleton<SCGamingManager>.Instance.GameModel.Cubes[i];
+				if (cube.Movable)
 				{
-					car.cubeTransform.DOScale(0f, 0f).SetAutoKill();
+					cube.cubeTransform.DOScale(0f, 0f).SetAutoKill();
 				}
 			}
 			// One frame passes so the zero scales are applied before the pop-in sequence is built
@@ -186,15 +186,15 @@ namespace SlideCarGame
 			int delayFactor = 0;
 			for (var i = 0; i < Singleton<SCGamingManager>.Instance.GameModel.Cubes.Count; i++)
 			{
-				SCCubeModel car = Singleton<SCGamingManager>.Instance.GameModel.Cubes[i];
-				if (car.Movable)
+				SCCubeModel cube = Singleton<SCGamingManager>.Instance.GameModel.Cubes[i];
+				if (cube.Movable)
 				{
 					// Cubes pop in as a diagonal wave keyed on xIndex + yIndex. For example, a
 					// cube at x=2, y=3 gets factor 5 and starts at 0.25s. Cubes on the same
 					// diagonal start together.
-					delayFactor = car.xIndex + car.yIndex;
+					delayFactor = cube.xIndex + cube.yIndex;
 					cubeAppearanceDelay = delayFactor * 0.05f;
-					cubeSeq.Insert(cubeAppearanceDelay, car.cubeTransform.DOScale(1.08f, 0.06f)).Append(car.cubeTransform.DOScale(1.0f, 0.02f));
+					cubeSeq.Insert(cubeAppearanceDelay, cube.cubeTransform.DOScale(1.08f, 0.06f)).Append(cube.cubeTransform.DOScale(1.0f, 0.02f));
 				}
 			}
 
@@ -295,8 +295,8 @@ namespace SlideCarGame
 				AfterFinishGameAdControl.ResetContinuousAdShowAfterLevelPass();
 
 				// 弹出去除广告提示
-				GameObject gauntlet = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", 10, false);
-				var removeAdsAlert = gauntlet.GetComponent<SysaVo.SysaVoRemoveAdsAlert>();
+				GameObject removeAdsAlertView = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", 10, false);
+				var removeAdsAlert = removeAdsAlertView.GetComponent<SysaVo.SysaVoRemoveAdsAlert>();
 
 				removeAdsAlert.game = "slide_car";
 
