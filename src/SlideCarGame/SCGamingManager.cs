@@ -187,11 +187,11 @@ public SCCubeModel GetCubeModelAtAxis(int xIndex, int yIndex) {
         mDoesGamePass = true;
 
         if(!Singleton<SCGamingManager>.Instance.IsDuringGuide()) {
-            GameObject gameresView = GameObject.Find("SlideCarGamingView");
-            gameresView.GetComponent<SCGamingView>().ActivateNoTouch(true);
+            GameObject gamingView = GameObject.Find("SlideCarGamingView");
+            gamingView.GetComponent<SCGamingView>().ActivateNoTouch(true);
         } else {
-            GameObject gameresView = GameObject.Find("SlideCarGuidingView");
-            gameresView.GetComponent<SCGuidingView>().ActivateNoTouch(true);
+            GameObject guidingView = GameObject.Find("SlideCarGuidingView");
+            guidingView.GetComponent<SCGuidingView>().ActivateNoTouch(true);
         }
       }
       else
@@ -852,9 +852,9 @@ public void DoSuccessMove(float delayTime, Action OnCompleteAction = null) {
     }
 
     private GraphicRaycaster GetGameViewGraphicRaycaster() {
-      var gameresView = GameObject.Find("SlideCarGamingView");
-      if(gameresView != null) {
-        return gameresView.GetComponent<GraphicRaycaster>();
+      var gamingView = GameObject.Find("SlideCarGamingView");
+      if(gamingView != null) {
+        return gamingView.GetComponent<GraphicRaycaster>();
       }
       return null;
     }
