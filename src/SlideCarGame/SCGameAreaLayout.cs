@@ -35,8 +35,8 @@ namespace SlideCarGame
             mHeightNum = heightNum;
 
             this.mThemeSerial = Singleton<SCGamingManager>.Instance.GenerateThemeSerial();
-            string mGameAreaBgImageName = "gaming_road_background_" + this.mThemeSerial;
-            this.mGameArea.GetComponent<Image>().sprite = Singleton<UGUIAtlasSpriteLoader>.Instance.Load(mGameAreaBgImageName, "Gaming");
+            string gameAreaBgImageName = "gaming_road_background_" + this.mThemeSerial;
+            this.mGameArea.GetComponent<Image>().sprite = Singleton<UGUIAtlasSpriteLoader>.Instance.Load(gameAreaBgImageName, "Gaming");
 
             // Order matters: ResetGameArea sets the cube width and origin that resetHintSuccPath
             // then reads.
@@ -81,7 +81,7 @@ namespace SlideCarGame
             string lightPipeImageName = string.Empty;
             // Holds the last non-blank transform, so blank cells are registered with the previous
             // cube's transform, or null before the first one.
-            Transform ahaCubeTransform = null;
+            Transform lastCubeTransform = null;
 
 
             for (int i = 0; i < Singleton<SCGamingManager>.Instance.GameModel.Cubes.Count; i++)
@@ -146,10 +146,10 @@ namespace SlideCarGame
                         Singleton<SCGamingManager>.Instance.TargetCar.GetComponent<SCCarMovement>().SetIdleStatus(cubeModel);
                     }
 
-                    ahaCubeTransform = newCube.transform;
+                    lastCubeTransform = newCube.transform;
                 }
 
-                Singleton<SCGamingManager>.Instance.SetCubeAtAxis(cubeModel, cubeModel.xIndex, cubeModel.yIndex, ahaCubeTransform);
+                Singleton<SCGamingManager>.Instance.SetCubeAtAxis(cubeModel, cubeModel.xIndex, cubeModel.yIndex, lastCubeTransform);
             }
 
         }

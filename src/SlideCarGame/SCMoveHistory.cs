@@ -67,12 +67,12 @@ namespace SlideCarGame
 		/// </summary>
 		public SCMoveActionModel GetLatestRedoStep()
 		{
-			SCMoveActionModel mLatestAction = null;
+			SCMoveActionModel latestAction = null;
 			if (this.m_RedoSteps.Count > 0)
 			{
-				mLatestAction = this.m_RedoSteps[this.m_RedoSteps.Count - 1];
+				latestAction = this.m_RedoSteps[this.m_RedoSteps.Count - 1];
 			}
-			return mLatestAction;
+			return latestAction;
 		}
 
 		public void ClearRedoHistory()
@@ -116,12 +116,12 @@ namespace SlideCarGame
 		/// </summary>
 		public SCMoveActionModel GetLatestUndoStep()
 		{
-			SCMoveActionModel mLatestAction = null;
+			SCMoveActionModel latestAction = null;
 			if (this.m_UndoSteps.Count > 0)
 			{
-				mLatestAction = this.m_UndoSteps[this.m_UndoSteps.Count - 1];
+				latestAction = this.m_UndoSteps[this.m_UndoSteps.Count - 1];
 			}
-			return mLatestAction;
+			return latestAction;
 		}
 
 		public void ClearUndoHistory()
