@@ -230,7 +230,7 @@ public class SlideCarGameClearance : WindowViewController
     }
     void onOpenChestBtnClicked()
     {
-        WindowManagerV2.ShowView("SysaVoLuckDrawView", 10, false);
+        WindowManagerV2.ShowView("SysaVoLuckDrawView", (int)WindowLayerV2.Window, false);
     }
     void onNextGameClicked()
     {

@@ -39,7 +39,7 @@ public class SlideCarGameEvaluationView : MonoBehaviour
     public void onClickExit()
     {
         AlertEffectPlayer.PlayDisappearAnimation(bg, closeBtn.transform.parent.gameObject, () => {
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         });
 
         CarPuzzlesBehaviorEventsHelper.LogClickRatepage("close");

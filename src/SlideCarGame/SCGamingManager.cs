@@ -494,7 +494,7 @@ public void SetCubeAtAxis(SCCubeModel cubeModel, int xIndex, int yIndex, Transfo
 
       // Waypoint offsets are worked out in the cell's local size and then scaled by the root
       // canvas scale, so they match the world-space positions of the cell.
-      float scaleFactor = WindowManagerV2.GetTopView(10).View.transform.root.localScale.x;
+      float scaleFactor = WindowManagerV2.GetTopView((int)WindowLayerV2.Window).View.transform.root.localScale.x;
       float moveRadius = curCubeTransform.GetComponent<RectTransform> ().sizeDelta.x * 0.5f;
 
       // 转过的度数
@@ -733,7 +733,7 @@ public void DoSuccessMove(float delayTime, Action OnCompleteAction = null) {
         if (isDailyPuzzle) {
           DailyPuzzlePassedAction.Invoke();
           
-          DailyPuzzleClearanceView clearanceScript = WindowManagerV2.ShowView ("SlideCarGameDailyPuzzleClearanceView", 10, false, true, true, 0).GetComponent<DailyPuzzleClearanceView> ();
+          DailyPuzzleClearanceView clearanceScript = WindowManagerV2.ShowView ("SlideCarGameDailyPuzzleClearanceView", (int)WindowLayerV2.Window, false, true, true, 0).GetComponent<DailyPuzzleClearanceView> ();
           clearanceScript.gameObject.SetActive (true);
           clearanceScript.GameSelection = SlideCarGameProgressManager.Instance;
           clearanceScript.from="daily_slidercar";
@@ -761,7 +761,7 @@ public void DoSuccessMove(float delayTime, Action OnCompleteAction = null) {
             gameIdx = -1;
           }
 
-          GameObject clearanceView = WindowManagerV2.ShowView (Config.ViewName.SlideCarGameClearanceView.ToString(), 10, false, true, true, 0);
+          GameObject clearanceView = WindowManagerV2.ShowView (Config.ViewName.SlideCarGameClearanceView.ToString(), (int)WindowLayerV2.Window, false, true, true, 0);
           clearanceView.SetActive (true);
           SlideCarGameClearance clearanceScript = clearanceView.GetComponent<SlideCarGameClearance> ();
 
@@ -789,7 +789,7 @@ public void DoSuccessMove(float delayTime, Action OnCompleteAction = null) {
       // After three daily slider-car games the challenge is counted as passed, and no further
       // level is loaded.
       if (Singleton<DailyChallengesManager>.Instance.SliderCarProgress>=3) {
-        WindowManagerV2.CloseView(10);
+        WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         Singleton<DailyChallengesManager>.Instance.ChallengePassedAction(UserCoinManager.GameTypeForCoin.SliderCar);
       } else {
         SliderCarlevelconfig item = Singleton<DailyChallengesManager>.Instance.CurSliderCar;
@@ -809,8 +809,8 @@ public void DoSuccessMove(float delayTime, Action OnCompleteAction = null) {
         // marked as done.
         var gameInfo = SlideCarGameProgressManager.Instance.MinPlayableButNotPlayedGame ();
         Singleton<SCGamingManager>.Instance.currentGameInfo = gameInfo;
-        WindowManagerV2.CloseView (10);
-        WindowManagerV2.ShowView (Config.ViewName.SlideCarGamingView.ToString(), 10, true, true, true, 0);
+        WindowManagerV2.CloseView ((int)WindowLayerV2.Window);
+        WindowManagerV2.ShowView (Config.ViewName.SlideCarGamingView.ToString(), (int)WindowLayerV2.Window, true, true, true, 0);
         int gameIndex = SlideCarGameProgressManager.Instance.GameGlobalIndex(gameInfo.Chapter, gameInfo.Stage, gameInfo.Game);
         CarPuzzlesBehaviorEventsHelper.LogStartLevelGame ("sysavo", "home_page", gameIndex, "main_game", InstanceHolder.CoinManager.Coins);
         CarPuzzlesBehaviorEventsHelper.LogClickHomePage ("sysavo");

@@ -244,7 +244,7 @@ namespace SlideCarGame
 				else if (Singleton<LetMeOutRateManager>.Instance.CanShowLikeAlert() && !Singleton<SCGamingManager>.Instance.isDailyPuzzle)
 				{
 					Singleton<LetMeOutRateManager>.Instance.DidShowLikeAlert();
-					GameObject go = WindowManagerV2.ShowView("SysaVoLikeUsAlert", 10, false);
+					GameObject go = WindowManagerV2.ShowView("SysaVoLikeUsAlert", (int)WindowLayerV2.Window, false);
 					CarPuzzlesBehaviorEventsHelper.LogShowratepage("slide_car", gameIndex);
 					EventLogger.Instance.LogEvent ("show_rate_page");
 
@@ -295,7 +295,7 @@ namespace SlideCarGame
 				AfterFinishGameAdControl.ResetContinuousAdShowAfterLevelPass();
 
 				// 弹出去除广告提示
-				GameObject removeAdsAlertView = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", 10, false);
+				GameObject removeAdsAlertView = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", (int)WindowLayerV2.Window, false);
 				var removeAdsAlert = removeAdsAlertView.GetComponent<SysaVo.SysaVoRemoveAdsAlert>();
 
 				removeAdsAlert.game = "slide_car";
@@ -370,7 +370,7 @@ namespace SlideCarGame
 
 		void mShowHintAlert(string scenario)
 		{
-			GameObject go = WindowManagerV2.ShowView("SysaVoHintView", 10, false);
+			GameObject go = WindowManagerV2.ShowView("SysaVoHintView", (int)WindowLayerV2.Window, false);
 			SysaVoHintView view = go.GetComponent<SysaVoHintView>();
 			view.scenario = scenario;
 			view.game = GameConstants.Game.slide_car.ToString();
@@ -387,7 +387,7 @@ namespace SlideCarGame
 			// The hint is shown only when the video result is true. Closing the alert with false
 			// does nothing else.
 			view.HintAlertResult = delegate(bool result) {
-				WindowManagerV2.CloseView(10);
+				WindowManagerV2.CloseView((int)WindowLayerV2.Window);
 				if (result) {
 					ExcuteHintAction();
 					Singleton<HintDataManager>.Instance.UseHintByVideo(GetHintUsageModel());
@@ -423,7 +423,7 @@ namespace SlideCarGame
 		{
 			SysaVoSoundPlayer.Instance.PlayButtonClickSound();
 
-			WindowManagerV2.CloseView(10);
+			WindowManagerV2.CloseView((int)WindowLayerV2.Window);
 
 
 
@@ -431,9 +431,9 @@ namespace SlideCarGame
 			{//每日一题的时候，直接返回 LetMeOutHome
 				// The selection view is created only if it is not already in the stack, so going
 				// back does not push a duplicate.
-				if (WindowManagerV2.GetViewIndex("SlideCarSelectGameView", 10) < 0)
+				if (WindowManagerV2.GetViewIndex("SlideCarSelectGameView", (int)WindowLayerV2.Window) < 0)
 				{
-					GameObject selectView = WindowManagerV2.ShowView("SlideCarSelectGameView", 10, true);
+					GameObject selectView = WindowManagerV2.ShowView("SlideCarSelectGameView", (int)WindowLayerV2.Window, true);
 					LetMeOutGameSelectionView gameSelectView = selectView.GetComponent<LetMeOutGameSelectionView>();
 					gameSelectView.GameSelection = SlideCarGameProgressManager.Instance;
 					gameSelectView.from = "click_return_in_game_page";
@@ -623,7 +623,7 @@ namespace SlideCarGame
 		{
 			SysaVoSoundPlayer.Instance.PlayButtonClickSound();
 
-			WindowManagerV2.CloseToView("SliderCarHomeView", 10);
+			WindowManagerV2.CloseToView("SliderCarHomeView", (int)WindowLayerV2.Window);
 
 			if (SCGamePlayInfos.DidGamePlayed(Singleton<SCGamingManager>.Instance.currentGameInfo.Chapter,
 				Singleton<SCGamingManager>.Instance.currentGameInfo.Stage,
@@ -737,7 +737,7 @@ namespace SlideCarGame
 			// This runs whether or not the floating button is visible.
 			if (Singleton<LetMeOutInterstitialsPrivilegeManager>.Instance.ShouldPopPrivilegeAlert())
 			{
-				GameObject progressWindow = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", 10, false);
+				GameObject progressWindow = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", (int)WindowLayerV2.Window, false);
 				var progressAlert = progressWindow.GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
 				progressAlert.game = gameName;
 			}
@@ -824,7 +824,7 @@ namespace SlideCarGame
 				return;
 			}
 
-			GameObject progressWindow = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", 10, false);
+			GameObject progressWindow = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", (int)WindowLayerV2.Window, false);
 			var progressAlert = progressWindow.GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
 			progressAlert.game = gameName;
 		}

@@ -28,7 +28,7 @@ namespace SlideCarGame
         protected override void StartGame(int chapter, int stage, int game)
         {
             Singleton<SCGamingManager>.Instance.currentGameInfo = new GameSelectionInfo() { Chapter = chapter, Stage = stage, Game = game };
-            WindowManagerV2.ShowView("SlideCarGamingView", 10, true);
+            WindowManagerV2.ShowView("SlideCarGamingView", (int)WindowLayerV2.Window, true);
         }
     }
 }

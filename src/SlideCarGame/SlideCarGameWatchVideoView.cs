@@ -23,7 +23,7 @@ public class SlideCarGameWatchVideoView : MonoBehaviour
     /// </summary>
     public static void ShowVideoAddCoinsView(int addCoins)
     {
-        GameObject obj = WindowManagerV2.ShowView("SlideCarGameWatchVideoView", 10, false);
+        GameObject obj = WindowManagerV2.ShowView("SlideCarGameWatchVideoView", (int)WindowLayerV2.Window, false);
         SlideCarGameWatchVideoView v = obj.GetComponent<SlideCarGameWatchVideoView>();
         v.AddCoins = addCoins;
     }
