@@ -969,7 +969,7 @@ public int CalculateMinIndex(SCCubeModel cubeModel, CubeMoveAxis moveAxis) {
 
         // Stored values 16–21 stand for the same shapes as 9–14, so 7 is taken off before
         // comparing. For example, a stored 18 matches an expected 11.
-        if (curCubeModel.CubeValue >= 16 && curCubeModel.CubeValue <= 21) {
+        if (curCubeModel.CubeValue >= (int)SCCubeType.FixedPipeV && curCubeModel.CubeValue <= (int)SCCubeType.FixedPipeLeftTop) {
 
           // 替换 16，17，18，19，20，21
           if (value != curCubeModel.CubeValue - 7) {
@@ -1006,9 +1006,9 @@ public int CalculateMinIndex(SCCubeModel cubeModel, CubeMoveAxis moveAxis) {
       int secondValue = mSuccPathList[1];
       int diff = firstValue - secondValue;
       if (mWidthNum == Math.Abs (diff)) {
-        transValue = diff > 0 ? 1 : 3;
+        transValue = diff > 0 ? (int)SCCubeType.StartPipeTop : (int)SCCubeType.StartPipeBottom;
       } else {
-        transValue = diff > 0 ? 4 : 2;
+        transValue = diff > 0 ? (int)SCCubeType.StartPipeLeft : (int)SCCubeType.StartPipeRight;
       }
       mSuccPathValueList.Add (transValue);
 
@@ -1029,17 +1029,17 @@ public int CalculateMinIndex(SCCubeModel cubeModel, CubeMoveAxis moveAxis) {
         diffNext = curValue - nextValue;
 
         if (mWidthNum == Math.Abs (diffPre) && mWidthNum == Math.Abs (diffNext)) {
-          transValue = 9;
+          transValue = (int)SCCubeType.MovablePipeV;
         } else if (Math.Abs (diffPre) == 1 && Math.Abs (diffNext) == 1) {
-          transValue = 10;
+          transValue = (int)SCCubeType.MovablePipeH;
         } else if (diffPre > 0 && diffNext > 0) {
-          transValue = 14;
+          transValue = (int)SCCubeType.MovablePipeLeftTop;
         } else if (diffPre < 0 && diffNext < 0) {
-          transValue = 12;
+          transValue = (int)SCCubeType.MovablePipeRightBottom;
         } else if (Math.Max (diffPre, diffNext) == 1) {
-          transValue = 13;
+          transValue = (int)SCCubeType.MovablePipeLeftBottom;
         } else if (mWidthNum == Math.Max (diffPre, diffNext)) {
-          transValue = 11;
+          transValue = (int)SCCubeType.MovablePipeRightTop;
         }
 
         mSuccPathValueList.Add (transValue);
@@ -1051,9 +1051,9 @@ public int CalculateMinIndex(SCCubeModel cubeModel, CubeMoveAxis moveAxis) {
       int lastButValue = mSuccPathList[count - 2];
       int diffLast = lastValue - lastButValue;
       if (mWidthNum == Math.Abs (diffLast)) {
-        transValue = diffLast > 0 ? 5 : 7;
+        transValue = diffLast > 0 ? (int)SCCubeType.FinishPipeTop : (int)SCCubeType.FinishPipeBottom;
       } else {
-        transValue = diffLast > 0 ? 8 : 6;
+        transValue = diffLast > 0 ? (int)SCCubeType.FinishPipeLeft : (int)SCCubeType.FinishPipeRight;
       }
       mSuccPathValueList.Add (transValue);
     }
