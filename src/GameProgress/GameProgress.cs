@@ -174,8 +174,7 @@ namespace GameProgress
 		public GameCompleteState GameState(int stage, int game)
 		{
 			var stageProgress = GetStageProgress(stage);
-			var state = stageProgress.GameState(game);
-			return state;
+			return stageProgress.GameState(game);
 		}
 			
 		public void DidFinishGame(int stage, int game)

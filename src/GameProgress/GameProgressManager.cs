@@ -59,8 +59,7 @@ namespace GameProgress {
         /// <param name="game">游戏索引</param>
         /// <returns>游戏结果</returns>
         public GameCompleteState GameState (int stage, int game) {
-            GameCompleteState state = progress.GameState (stage, game);
-            return state;
+            return progress.GameState (stage, game);
         }
 
         /// <summary>
