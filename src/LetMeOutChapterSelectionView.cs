@@ -128,7 +128,7 @@ public class LetMeOutChapterSelectionView : MonoBehaviour
     {
         if (backGroundBg == null)
         {
-            backGroundBg = GameObject.Instantiate(GameSelection.ConfigObject().ChapterSelectionViewBg, transform) as GameObject;
+            backGroundBg = GameObject.Instantiate(GameSelection.ConfigObject().ChapterSelectionViewBg, transform);
             backGroundBg.transform.SetAsFirstSibling();
         }
         nextChapterButton.GetComponent<Image>().sprite = GameSelection.ConfigObject().NextChapterButtonSprite;
