@@ -189,7 +189,7 @@ public class LetMeOutGameSelectionView : WindowViewController
         mSelectionCanvasGroup.alpha = 1;
         // Scrolls to two rows above the last played level's row, e.g. level 21 gives row 5 and
         // scroll target row 3, clamped to 0.
-        int row = GameSelection.LatestPlayedGameIndex(chapter, stage)/4;
+        int row = GameSelection.LatestPlayedGameIndex(chapter, stage)/ItemsCountPerRow;
         row = Mathf.Max(row-2, 0);
         itemListView.MovePanelToItemIndex(row, 0f);
 
