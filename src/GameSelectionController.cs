@@ -194,7 +194,6 @@ public abstract class GameSelectionController{
     public virtual int GameGlobalIndex(int chapter, int stage, int game){
         // Adds every game of earlier chapters and earlier stages, then the game offset; with
         // stages of 5 and 3 games, chapter 0 stage 1 game 2 gives 7.
-        var chapterCount = ChapterCount();
         int total = 0;
         for (int i = 0; i < chapter; i++){
             var stageCount = ChapterStageCount(i);

@@ -360,8 +360,6 @@ public class LetMeOutChapterSelectionView : MonoBehaviour
         item.GetComponent<RectTransform>().sizeDelta = new Vector2(WindowManagerV2.GetWindow(WindowManagerV2.WindowType.Letmeout_StageSelection_Page, true, 0).GetComponent<RectTransform>().sizeDelta.x, windowHeight);
         LetMeOutStageSelectionView stageSelectionView = item.GetComponent<LetMeOutStageSelectionView>();
 
-        int count = GameSelection.ChapterStageCount(index);
-
         stageSelectionView.GameSelection = GameSelection;
         stageSelectionView.FillStageList(index);
 
