@@ -101,15 +101,15 @@ public class GameSelectionConfigObject : ScriptableObject {
     /// A null or empty array gives null, and an index past the end gives the first sprite. A
     /// negative index is not guarded and throws.
     /// </summary>
-    Sprite GetSpriteAtIndex(int stageIndex, Sprite[] sprites){
+    Sprite GetSpriteAtIndex(int index, Sprite[] sprites){
         if(sprites == null){
             return null;
         }
-        if(stageIndex < sprites.Length){
-            return sprites[stageIndex];
+        if(index < sprites.Length){
+            return sprites[index];
         }else if(sprites.Length == 0){
             return null;
-        }else if(stageIndex >= sprites.Length){
+        }else if(index >= sprites.Length){
             return sprites[0];
         }
         return null;
