@@ -52,11 +52,11 @@ public class LetMeOutGameSelectionItem : MonoBehaviour
         actionButton.onClick.AddListener(onGameSelected);
         if (buttonStateListener != null)
         {
-            buttonStateListener.pressStateChanged = onStageButtonStageChange;
+            buttonStateListener.pressStateChanged = onPressStateChanged;
         }
     }
 
-    private void onStageButtonStageChange(bool isPressed)
+    private void onPressStateChanged(bool isPressed)
     {
         if (freeTrialIcon != null)
         {

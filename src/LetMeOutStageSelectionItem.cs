@@ -42,11 +42,11 @@ public class LetMeOutStageSelectionItem : MonoBehaviour
         if (buttonStateListener != null)
         {
             // Swaps the free-trial badge sprite while the button is held.
-            buttonStateListener.pressStateChanged = onStageButtonStageChange;
+            buttonStateListener.pressStateChanged = onPressStateChanged;
         }
     }
 
-    void onStageButtonStageChange(bool isPressed)
+    void onPressStateChanged(bool isPressed)
     {
         if (freeTrialIcon != null)
         {
