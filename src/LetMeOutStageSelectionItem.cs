@@ -66,7 +66,7 @@ public class LetMeOutStageSelectionItem : MonoBehaviour
         // Sprites follow the controller's StageState, not the state argument, so the two may
         // disagree.
         stagebackground.sprite = getStageBackground(stageIndex);
-        getStagePressedBackground(stageIndex);
+        setStagePressedBackground(stageIndex);
         // States other than these three leave the progress and status widgets as they were.
         switch (state)
         {
@@ -114,7 +114,7 @@ public class LetMeOutStageSelectionItem : MonoBehaviour
     /// <summary>
     /// Only future_play counts as locked; every other state uses the unlocked pressed sprite.
     /// </summary>
-    void getStagePressedBackground(int stageIndex)
+    void setStagePressedBackground(int stageIndex)
     {
         if (this.GameSelection.StageState(this.chapter, this.stage) != GameCompleteState.future_play)
         {
