@@ -239,9 +239,9 @@ public class LetMeOutStageSelectionView : MonoBehaviour
     
     public GameSelectionController GameSelection;
     
-    private IEnumerator PlaySpringEffect(int stage, LetMeOutStageSelectionItem item)
+    private IEnumerator PlaySpringEffect(int shownIndex, LetMeOutStageSelectionItem item)
     {
-        var delay = stage == 0 ? 0 : (stage + 1) * 2 / 60f;
+        var delay = shownIndex == 0 ? 0 : (shownIndex + 1) * 2 / 60f;
         item.gameObject.SetActive(false);
         yield return new WaitForSeconds(delay);
         item.gameObject.SetActive(true);
