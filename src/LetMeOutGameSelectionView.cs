@@ -32,7 +32,7 @@ public class LetMeOutGameSelectionView : WindowViewController
     public GameSelectionController GameSelection;
     public string from;
 
-    private SpriteState state;
+    private SpriteState spriteState;
     /// <summary>
     /// Replays the appear animation when a view above closes, but only once the list exists; before
     /// FillGames there are no rows.
@@ -175,8 +175,8 @@ public class LetMeOutGameSelectionView : WindowViewController
             backGroundBg.transform.SetAsFirstSibling();
         }
         this.backBtn.GetComponent<Image>().sprite = GameSelection.ConfigObject().ChapterSelectionViewBackBttonSprite;
-        state.pressedSprite = GameSelection.ConfigObject().ChapterSelectionViewBackBttonPressedSprite;;
-        this.backBtn.spriteState = state;
+        spriteState.pressedSprite = GameSelection.ConfigObject().ChapterSelectionViewBackBttonPressedSprite;;
+        this.backBtn.spriteState = spriteState;
     }
 
     /// <summary>
