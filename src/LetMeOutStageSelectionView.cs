@@ -82,7 +82,7 @@ public class LetMeOutStageSelectionView : MonoBehaviour
 
     private string MakeWordFirstCharUpper(string originString)
     {
-        var targetWordsSplit = originString[0].ToString().ToUpper();
+        var upperFirstWords = originString[0].ToString().ToUpper();
         for (int i = 1; i < originString.Length; i++)
         {
             var current = originString[i].ToString().ToLower();
@@ -91,10 +91,10 @@ public class LetMeOutStageSelectionView : MonoBehaviour
                 current = originString[i].ToString().ToUpper();
             }
 
-            targetWordsSplit += current;
+            upperFirstWords += current;
         }
 
-        return targetWordsSplit;
+        return upperFirstWords;
     }
 
     private void mAddLockAlertIfNeeded()
