@@ -128,7 +128,7 @@ public class LetMeOutAdsPrivilegeProgressAlert : WindowViewController
             {
                 MonoSingleton<DelayInvokeUtils>.Instance.DelayInvoke(delegate ()
                 {
-                    WindowManagerV2.CloseView(10);
+                    WindowManagerV2.CloseView((int)WindowLayerV2.Window);
                     MonoSingleton<DelayInvokeUtils>.Instance.DelayInvoke(delegate ()
                     {
                         PlayCountdownBeginningAnimationOfFloatWindow();
@@ -215,7 +215,7 @@ public class LetMeOutAdsPrivilegeProgressAlert : WindowViewController
         m_WatchVideoControl.ClearToast();
         AlertEffectPlayer.PlayDisappearAnimation(m_Background, m_Container, delegate ()
         {
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         });
         Singleton<EventLogger>.Instance.LogEvent("click_remove_ads_by_video",
             "action", game + "_remove_ads_close");

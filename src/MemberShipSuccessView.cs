@@ -36,7 +36,7 @@ public class MemberShipSuccessView : MonoBehaviour
     public void OnClickClose()
     {
         Singleton<SysaVoSoundPlayer>.Instance.PlayButtonClickSound();
-        WindowManagerV2.CloseWindow(10);
+        WindowManagerV2.CloseWindow((int)WindowLayerV2.Window);
     }
 
     public void OnClickPrivacy()

@@ -73,7 +73,7 @@ public class MemberShipView : WindowViewController
 	public const string s_BuySubscription_FromNoAds = "buy_subscription_from_no_ads";
 	private string m_SubscriptionFrom;
 	private string m_SubscriptionGame;
-	int windowType = 10;
+	int windowType = (int)WindowLayerV2.Window;
 
 
 	private List<string> m_GameUnlockEvents = new List<string>(){ s_BuySubscription_FromUnlockGame, s_BuySubscription_FromUnlockChapter, s_BuySubscription_FromUnlockStage };
@@ -85,14 +85,14 @@ public class MemberShipView : WindowViewController
 	/// </summary>
 	public static void ShowMemberShipView(MembershipShowPosition showPosition,string from,
 										string subscriptionFrom,string subscriptionGame = null ,
-										bool animation = true,string sceneButtonTitle=null,int windowDistance = 10)
+										bool animation = true,string sceneButtonTitle=null,int windowDistance = (int)WindowLayerV2.Window)
 	{
 		GameObject newGameObject = null;
 
 		if (MonoSingleton<PurchaseManager>.Instance.Is_Vip)
 		{
 			newGameObject = WindowManagerV2.ShowView("MembershipSuccessView" ,
-				10, false, true, true, 0);
+				(int)WindowLayerV2.Window, false, true, true, 0);
 		}
 		else
 		{

@@ -89,8 +89,8 @@ public class SysaVoHintView : WindowViewController
     /// <param name="didGetHint"></param> 
     void mShowMemberShipView(bool didGetHint)
     {
-        WindowManagerV2.CloseView(10);
-        MemberShipView.ShowMemberShipView(MemberShipView.MembershipShowPosition.in_game, "click_hint_unlock_vip", "buy_subscription_from_unlimited_hint", null, true, "UNLIMITED FREE HINT", 10);
+        WindowManagerV2.CloseView((int)WindowLayerV2.Window);
+        MemberShipView.ShowMemberShipView(MemberShipView.MembershipShowPosition.in_game, "click_hint_unlock_vip", "buy_subscription_from_unlimited_hint", null, true, "UNLIMITED FREE HINT", (int)WindowLayerV2.Window);
         Singleton<EventLogger>.Instance.LogEvent("click_hint_window", "action", "vip");
 
     }

@@ -17,7 +17,7 @@ namespace SlideCarGame
         /// </summary>
         public static void ShowShopView(string from)
         {
-            GameObject shopView = WindowManagerV2.ShowView("PurchaseStoreView", 10, true, true, true, 0);
+            GameObject shopView = WindowManagerV2.ShowView("PurchaseStoreView", (int)WindowLayerV2.Window, true, true, true, 0);
             PurchaseStoreView storeView = shopView.GetComponent<PurchaseStoreView>();
             storeView.From = from;
         }
@@ -132,7 +132,7 @@ namespace SlideCarGame
 
         void OnBackButtonClick() {
             Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PlayButtonClickSound();
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
 			Singleton<EventLogger>.Instance.LogEvent("click_coins_shop", "action", "close");
 			CarPuzzlesBehaviorEventsHelper.LogClickCoinShop("close");
 

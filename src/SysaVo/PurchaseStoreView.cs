@@ -45,7 +45,7 @@ namespace SysaVo
         public static void ShowShopView(string from, bool isPopupWindow = false){
             PurchaseStoreView storeView = null;
             if(!isPopupWindow){
-                storeView = WindowManagerV2.ShowView("PurchaseStoreView", 10).GetComponent<PurchaseStoreView>();
+                storeView = WindowManagerV2.ShowView("PurchaseStoreView", (int)WindowLayerV2.Window).GetComponent<PurchaseStoreView>();
             }else{
                 storeView = WindowManagerV2.ShowPopUpView("PurchaseStoreView").GetComponent<PurchaseStoreView>();
             }
@@ -152,7 +152,7 @@ namespace SysaVo
             if(!isOnPopupWindow){
                 WindowManagerV2.CloseView();
             }else{
-                WindowManagerV2.CloseView(-1);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Popup);
             }
             Singleton<EventLogger>.Instance.LogEvent("click_coins_shop", "action", "close");
             CarPuzzlesBehaviorEventsHelper.LogClickCoinShop("close");

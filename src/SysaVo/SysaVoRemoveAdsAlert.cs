@@ -38,13 +38,13 @@ namespace SysaVo
             // finishes. The membership view opens after this alert is closed.
             AlertEffectPlayer.PlayDisappearAnimation(m_Background, m_Container, delegate
             {
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
                 CarPuzzlesBehaviorEventsHelper.LogClickNoAdsAlert(game, "ok");
                 MemberShipView.ShowMemberShipView(MemberShipView.MembershipShowPosition.in_game,
                         "click_no_ads_ok",
                         "buy_subscription_from_no_ads", null,
                         true, "START (NO ADS)",
-                        10);
+                        (int)WindowLayerV2.Window);
             });
         }
         private void OnClickCloseButton()
@@ -52,7 +52,7 @@ namespace SysaVo
             AlertEffectPlayer.PlayDisappearAnimation(m_Background, m_Container, delegate
             {
                 CarPuzzlesBehaviorEventsHelper.LogClickNoAdsAlert(game, "no_thanks");
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
             });
         }
     }

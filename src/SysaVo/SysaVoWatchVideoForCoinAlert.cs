@@ -52,7 +52,7 @@ namespace SysaVo {
 
         void OnClickCloseButton() {
             AlertEffectPlayer.PlayDisappearAnimation(m_Bg, m_Container, ()=>{
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
             });
             Singleton<EventLogger>.Instance.LogEvent("click_get_free_coins_page", "action", "close");
             CarPuzzlesBehaviorEventsHelper.LogClickGetFreeCoinsAction("close");
@@ -61,10 +61,10 @@ namespace SysaVo {
         void watchVideoResult(bool success) {
             if(success){
                 AlertEffectPlayer.PlayDisappearAnimation(m_Bg, m_Container, ()=>{
-                    WindowManagerV2.CloseView(10);
+                    WindowManagerV2.CloseView((int)WindowLayerV2.Window);
                     // The view on top after this alert closes must contain a CoinIconView; if it
                     // has none, no coins are granted.
-                    var topView = WindowManagerV2.GetTopView(10);
+                    var topView = WindowManagerV2.GetTopView((int)WindowLayerV2.Window);
                     var coinIconView = topView.View.GetComponentInChildren<CoinIconView>();
                     if(coinIconView != null){
                         // Auto update is paused so the animation counts up to the new total rather

@@ -13,7 +13,7 @@ namespace SysaVo
 		/// </summary>
 		public static void ShowVideoAddCoinsView(int addCoins, Action<bool> addCoinsResult, VideoDoubleRewardView.VideoDidFinishResult finishResult, string @where, string closeReason, string playReason)
 		{
-			GameObject viewObject = WindowManagerV2.ShowView("VideoDoubleRewardView", 10, false, true, true, 0);
+			GameObject viewObject = WindowManagerV2.ShowView("VideoDoubleRewardView", (int)WindowLayerV2.Window, false, true, true, 0);
 			VideoDoubleRewardView view = viewObject.GetComponent<VideoDoubleRewardView>();
 			view.AddCoins = addCoins;
 			view.FinishResult = finishResult;
@@ -56,7 +56,7 @@ namespace SysaVo
 			{
 				// Read before CloseView, which may destroy this view.
 				Action<bool> addCoinsResult = this.AddCoinsResult;
-				WindowManagerV2.CloseView(10);
+				WindowManagerV2.CloseView((int)WindowLayerV2.Window);
 				if (addCoinsResult != null)
 				{
 					addCoinsResult(false);
@@ -76,7 +76,7 @@ namespace SysaVo
 				AlertEffectPlayer.PlayDisappearAnimation(this.m_Bg, this.m_Container, delegate()
 				{
 					Action<bool> addCoinsResult = this.AddCoinsResult;
-					WindowManagerV2.CloseView(10);
+					WindowManagerV2.CloseView((int)WindowLayerV2.Window);
 					if (addCoinsResult != null)
 					{
 						addCoinsResult(true);
