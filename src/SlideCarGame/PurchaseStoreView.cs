@@ -125,7 +125,6 @@ namespace SlideCarGame
         {
             if(m_ScrollContentHeight != m_VerticalLayoutGroup.preferredHeight) {
                 m_ScrollContentHeight = m_VerticalLayoutGroup.preferredHeight;
-                VerticalLayoutGroup verticalLayout = m_ScrollRect.content.GetComponent<VerticalLayoutGroup>();
                 m_ScrollRect.content.sizeDelta = new Vector2(m_ScrollRect.content.sizeDelta.x, m_ScrollContentHeight);
             }
         }

@@ -141,7 +141,6 @@ namespace SysaVo
             if (m_ScrollContentHeight != m_VerticalLayoutGroup.preferredHeight)
             {
                 m_ScrollContentHeight = m_VerticalLayoutGroup.preferredHeight;
-                VerticalLayoutGroup verticalLayoutGroup = m_ScrollRect.content.GetComponent<VerticalLayoutGroup>();
                 m_ScrollRect.content.sizeDelta = new Vector2(m_ScrollRect.content.sizeDelta.x, m_ScrollContentHeight);
             }
         }
@@ -245,7 +244,6 @@ namespace SysaVo
         {
             if (hasReward)
             {
-                int coinForNextWatchVideo = InstanceHolder.CoinManager.GetReward();
                 Singleton<EventLogger>.Instance.LogWatchVideo(platform.ToString(), placementId, "shop_free_coins");
             }
         }
