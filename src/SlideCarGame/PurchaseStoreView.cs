@@ -103,7 +103,7 @@ namespace SlideCarGame
                 // Coin packs are sorted by their position field.
                 GiftClient.GiftIAPInfo[] iapInfoArray = coinsConfig.OrderBy(iapInfo => iapInfo.position).ToArray();
                 foreach (GiftClient.GiftIAPInfo coinInfo in iapInfoArray) {
-                    PurchaseStoreItemModel giftBagItem = new PurchaseStoreItemModel()
+                    PurchaseStoreItemModel coinPackItem = new PurchaseStoreItemModel()
                     {
                         RevenueType = PurchaseType.Coin,
                         SKU = coinInfo.sku,
@@ -111,7 +111,7 @@ namespace SlideCarGame
                         HintCount = 0,
                         Price = coinInfo.price
                     };
-                    itemList.Add(giftBagItem);
+                    itemList.Add(coinPackItem);
                 }
             }
             return itemList;
