@@ -1,7 +1,6 @@
 using System;
 using TaskEvent;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace SysaVo
@@ -26,8 +25,8 @@ namespace SysaVo
 		private void Start()
 		{
 			this.m_CoinCountText.text = "+" + this.AddCoins;
-			this.m_PlayButton.onClick.AddListener(new UnityAction(this.OnClickPlayButton));
-			this.m_CloseButton.onClick.AddListener(new UnityAction(this.OnClickCloseButton));
+			this.m_PlayButton.onClick.AddListener(this.OnClickPlayButton);
+			this.m_CloseButton.onClick.AddListener(this.OnClickCloseButton);
 			AlertEffectPlayer.PlayAppearAnimation(this.m_Bg, this.m_Container);
 		}
 
@@ -40,8 +39,8 @@ namespace SysaVo
 			}
 			this.m_WatchVideoControl.where = this.Where;
 			// Wires results before starting the video so no callback is missed.
-			this.m_WatchVideoControl.WatchVideoCallback = new Action<bool>(this.watchVideoResult);
-			this.m_WatchVideoControl.VideoDidFinishCallback = new GiftVideoAds.GiftVideoDidFinishHandler(this.LogVideoDidFinish);
+			this.m_WatchVideoControl.WatchVideoCallback = this.watchVideoResult;
+			this.m_WatchVideoControl.VideoDidFinishCallback = this.LogVideoDidFinish;
 			this.m_WatchVideoControl.WatchVideo();
 			Singleton<EventLogger>.Instance.LogEvent("click_task_reward_double_page", "action", this.PlayReason, null);
 			CarPuzzlesBehaviorEventsHelper.LogClickDoubleRwardPage("double_reward");
