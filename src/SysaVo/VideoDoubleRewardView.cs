@@ -10,14 +10,14 @@ namespace SysaVo
 		/// <summary>
 		/// Opens the offer on layer 10 and passes the amount, callbacks and log labels.
 		/// </summary>
-		public static void ShowVideoAddCoinsView(int addCoins, Action<bool> addCoinsResult, VideoDoubleRewardView.VideoDidFinishResult finishResult, string @where, string closeReason, string playReason)
+		public static void ShowVideoAddCoinsView(int addCoins, Action<bool> addCoinsResult, VideoDoubleRewardView.VideoDidFinishResult finishResult, string where, string closeReason, string playReason)
 		{
 			GameObject viewObject = WindowManagerV2.ShowView("VideoDoubleRewardView", (int)WindowLayerV2.Window, false, true, true, 0);
 			VideoDoubleRewardView view = viewObject.GetComponent<VideoDoubleRewardView>();
 			view.AddCoins = addCoins;
 			view.FinishResult = finishResult;
 			view.AddCoinsResult = addCoinsResult;
-			view.Where = @where;
+			view.Where = where;
 			view.CloseReason = closeReason;
 			view.PlayReason = playReason;
 		}
