@@ -25,11 +25,9 @@ public class MemberShipSuccessView : MonoBehaviour
 
     string PrivacyContentString()
     {
-        string storeContent = null;
         // Fills the {0} slot in the terms text; non-breaking spaces in the text keep those phrases
         // on one line.
-        storeContent = string.Format(sPrivacyContent, "Google Play");
-        return storeContent;
+        return string.Format(sPrivacyContent, "Google Play");
     }
     /* what's inside of MemberShip end */
 

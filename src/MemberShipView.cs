@@ -153,8 +153,7 @@ public class MemberShipView : WindowViewController
 		bool isShowSceneButtonTitle = ConfigureMembershipButtonTitle ();
         // The close button is hidden and delayed only when a custom title is configured. Otherwise
         // it keeps whatever state the prefab gives it.
-        bool isNeedShowCloseButton = isShowSceneButtonTitle;
-        if (isNeedShowCloseButton)
+        if (isShowSceneButtonTitle)
         {
             mCloseButton.SetActive(false);
             StartCoroutine(DelayToShowCloseButton());
@@ -363,10 +362,8 @@ public class MemberShipView : WindowViewController
 
 	private string PrivacyContentString()
 	{
-		string result = null;
 		// Fills the {0} slot in the terms with the store name.
-		result = string.Format(sPrivacyContent, "Google Play");
-		return result;
+		return string.Format(sPrivacyContent, "Google Play");
 	}
 
 	/// <summary>
@@ -401,8 +398,7 @@ public class MemberShipView : WindowViewController
                                    m_SubscriptionFrom != s_BuySubscription_FromStartForceShow;
         if (isNeedShowBuyReport)
 		{
-            string subscriptionType = ShouldShowWeekVip() ? "week" : "month";
-            string result = subscriptionType;
+            string result = ShouldShowWeekVip() ? "week" : "month";
             result += success ? "_ok" : ("_" + errorMessage);
 			if (m_GameUnlockEvents.Contains (m_SubscriptionFrom)) {
 				// For unlock sources the game name is prefixed. For example, a game "x" gives

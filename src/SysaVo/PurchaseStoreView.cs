@@ -78,8 +78,7 @@ namespace SysaVo
             if (m_IAPConfig.gift_bag_iap_list == null || m_IAPConfig.coins_iap_list == null)
             {
                 TextAsset textAsset = Resources.Load<TextAsset>("PurchasData/PurchaseLocalData");
-                string str = textAsset.text;
-                m_IAPConfig = LitJson.JsonMapper.ToObject<GiftIAPConfig>(str);
+                m_IAPConfig = LitJson.JsonMapper.ToObject<GiftIAPConfig>(textAsset.text);
             }
 
             // Only the first gift bag entry is shown; an empty gift_bag_iap_list throws here. Its

@@ -139,8 +139,7 @@ namespace SysaVo
             get
             {
                 // Missing preference defaults to 1, so music is on for a new install.
-                bool result = PlayerPrefs.GetInt("CanPlayBGM", 1) > 0;
-                return result;
+                return PlayerPrefs.GetInt("CanPlayBGM", 1) > 0;
             }
             set
             {
@@ -153,8 +152,7 @@ namespace SysaVo
         {
             get
             {
-                bool result = PlayerPrefs.GetInt("CanPlaySound", 1) > 0;
-                return result;
+                return PlayerPrefs.GetInt("CanPlaySound", 1) > 0;
             }
             set
             {
