@@ -189,8 +189,8 @@ namespace SysaVo
 
         protected override void GotoStoreViewActionAtChapterUnlock(string gameName)
         {
-            var fromInfo1 = string.Format("click_unlcok_{0}_chapter_by_coins", gameName);
-            PurchaseStoreView.ShowShopView(fromInfo1);
+            var fromInfo = string.Format("click_unlcok_{0}_chapter_by_coins", gameName);
+            PurchaseStoreView.ShowShopView(fromInfo);
         }
 
         //gotovipview at stageunlock
