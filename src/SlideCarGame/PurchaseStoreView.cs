@@ -66,8 +66,8 @@ namespace SlideCarGame
             m_IAPConfig = Singleton<GiftClient.GiftConfigCache>.Instance.RemoteConfig.iap_config;
             if (m_IAPConfig.gift_bag_iap_list == null || m_IAPConfig.coins_iap_list == null)
             {
-                var jsonString = Resources.Load<TextAsset>("PurchasData/PurchaseLocalData");
-                m_IAPConfig = LitJson.JsonMapper.ToObject<GiftClient.GiftIAPConfig>(jsonString.text);
+                var textAsset = Resources.Load<TextAsset>("PurchasData/PurchaseLocalData");
+                m_IAPConfig = LitJson.JsonMapper.ToObject<GiftClient.GiftIAPConfig>(textAsset.text);
             }
 
             PurchaseStoreItemModel giftBagItem = new PurchaseStoreItemModel()
