@@ -51,10 +51,10 @@ public class DailyChallengesManager : Singleton<DailyChallengesManager>
         {
             // Both indices are clamped to the last entry; progress 3 with three levels picks index
             // 2. An empty list gives index -1 and throws.
-            int index = Mathf.Min(CurDailyChallengeIndex, alldailychallenges.configlist.Count - 1);
-            List<SliderCarlevelconfig> cars= alldailychallenges.configlist[index].SliderCarlevels;
-            int index2 = Mathf.Min(SliderCarProgress, cars.Count - 1);
-            return cars[index2];
+            int dayIndex = Mathf.Min(CurDailyChallengeIndex, alldailychallenges.configlist.Count - 1);
+            List<SliderCarlevelconfig> cars= alldailychallenges.configlist[dayIndex].SliderCarlevels;
+            int levelIndex = Mathf.Min(SliderCarProgress, cars.Count - 1);
+            return cars[levelIndex];
         }
     }
 
@@ -62,10 +62,10 @@ public class DailyChallengesManager : Singleton<DailyChallengesManager>
     {
         get
         {
-            int index = Mathf.Min(CurDailyChallengeIndex, alldailychallenges.configlist.Count - 1);
-            List<Plumberlevelconfig> SliderCar = alldailychallenges.configlist[index].Plumberlevels;
-            int index2 = Mathf.Min(plumbergameProgress, SliderCar.Count - 1);
-            return SliderCar[index2];
+            int dayIndex = Mathf.Min(CurDailyChallengeIndex, alldailychallenges.configlist.Count - 1);
+            List<Plumberlevelconfig> plumbers = alldailychallenges.configlist[dayIndex].Plumberlevels;
+            int levelIndex = Mathf.Min(plumbergameProgress, plumbers.Count - 1);
+            return plumbers[levelIndex];
         }
     }
 
@@ -73,10 +73,10 @@ public class DailyChallengesManager : Singleton<DailyChallengesManager>
     {
         get
         {
-            int index = Mathf.Min(CurDailyChallengeIndex, alldailychallenges.configlist.Count - 1);
-            List<LineLinklevelconfig> SliderCar = alldailychallenges.configlist[index].linelinklevels;
-            int index2 = Mathf.Min(LineLinkProgress, SliderCar.Count - 1);
-            return SliderCar[index2];
+            int dayIndex = Mathf.Min(CurDailyChallengeIndex, alldailychallenges.configlist.Count - 1);
+            List<LineLinklevelconfig> lineLinks = alldailychallenges.configlist[dayIndex].linelinklevels;
+            int levelIndex = Mathf.Min(LineLinkProgress, lineLinks.Count - 1);
+            return lineLinks[levelIndex];
         }
     }
     private void SaveProgress()
