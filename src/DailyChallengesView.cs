@@ -90,7 +90,7 @@ public class DailyChallengesView : WindowViewController
     /// <summary>
     /// After a daily puzzle is passed, the next unfinished game opens in the fixed order plumber,
     /// slider car, line link, whatever game type was passed in. Once all three reach 3, the window
-    /// closes back to SysaVoHomeView.
+    /// closes back to SliderCarHomeView.
     /// </summary>
     private void DailyChallengePassed(UserCoinManager.GameTypeForCoin gameType)
     {
