@@ -79,8 +79,8 @@ public class DailyPuzzleClearanceView : WindowViewController
         Singleton<SysaVoSoundPlayer>.Instance.PlayBGM();
 
         // Coins spent during the level, measured from the StartCoin the caller supplied.
-        int needCoins = StartCoin - InstanceHolder.CoinManager.Coins;
-        CarPuzzlesBehaviorEventsHelper.LogDidFinishGame(GameSelection.GameName(), GameGlobalIndex, HintsUsed, "daily_puzzle", needCoins, InstanceHolder.CoinManager.Coins);
+        int consumeCoins = StartCoin - InstanceHolder.CoinManager.Coins;
+        CarPuzzlesBehaviorEventsHelper.LogDidFinishGame(GameSelection.GameName(), GameGlobalIndex, HintsUsed, "daily_puzzle", consumeCoins, InstanceHolder.CoinManager.Coins);
     }
 
     public override bool IsOpaque()
