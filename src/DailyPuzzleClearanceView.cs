@@ -201,7 +201,6 @@ public class DailyPuzzleClearanceView : WindowViewController
     public void ProcceedToNextGame(bool skipAdsShow = false)
     {
         WindowManagerV2.CloseView();
-        bool hasClickRatePage = (PlayerPrefs.GetInt("HaveClickRatePage", 0) == 1);
         if (NextGameAction != null)
         {
             NextGameAction(skipAdsShow);
