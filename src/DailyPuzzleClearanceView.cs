@@ -189,7 +189,7 @@ public class DailyPuzzleClearanceView : WindowViewController
 
     void onOpenChestBtnClicked()
     {
-        var openChestPanel = WindowManagerV2.ShowView("SysaVoLuckDrawView", 10, false, true, true, 0).GetComponent<SysaVoLuckDrawView>();
+        var openChestPanel = WindowManagerV2.ShowView("SysaVoLuckDrawView", (int)WindowLayerV2.Window, false, true, true, 0).GetComponent<SysaVoLuckDrawView>();
         openChestPanel.gameObject.SetActive(true);
         openChestPanel.isDailyPuzzle = true;
     }

@@ -166,7 +166,7 @@ public class SysaVoLuckDrawView : MonoBehaviour
 
         // GetTopView runs after CloseView, so it reads the view now on top, which must hold the
         // coin icon.
-        WindowManagerV2.CloseView(10);
+        WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         if (isDailyPuzzle) {
             DailyPuzzleClearanceView dailyPuzzleClearanceView = GameObject.Find("SlideCarGameDailyPuzzleClearanceView").GetComponent<DailyPuzzleClearanceView>();
             dailyPuzzleClearanceView.ProcceedToNextGame(false);
@@ -181,7 +181,7 @@ public class SysaVoLuckDrawView : MonoBehaviour
 
     private void clickCloseBtnAfterFlyCoinsAnimation() {
         // If no CoinIconView is found, no coins are added at all.
-        WindowViewInfo viewInfo = WindowManagerV2.GetTopView(10);
+        WindowViewInfo viewInfo = WindowManagerV2.GetTopView((int)WindowLayerV2.Window);
         CoinIconView coinView = viewInfo.View.GetComponentInChildren<CoinIconView>();
         if (coinView != null) {
             coinView.ShouldUpdateCoinValueAuto = false;
@@ -212,7 +212,7 @@ public class SysaVoLuckDrawView : MonoBehaviour
     {
         // Disabled first so the reward cannot be collected a second time through close.
         mCloseBtn.interactable = false;
-        WindowManagerV2.CloseView(10);
+        WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         if (isDailyPuzzle) {
             DailyPuzzleClearanceView dailyPuzzleClearanceView = GameObject.Find("SlideCarGameDailyPuzzleClearanceView").GetComponent<DailyPuzzleClearanceView>();
             dailyPuzzleClearanceView.ProcceedToNextGame(success);
@@ -222,7 +222,7 @@ public class SysaVoLuckDrawView : MonoBehaviour
             slideCarGameClearance.ProcceedToNextGame(success);
         }
 
-        WindowViewInfo viewInfo = WindowManagerV2.GetTopView(10);
+        WindowViewInfo viewInfo = WindowManagerV2.GetTopView((int)WindowLayerV2.Window);
         CoinIconView coinView = viewInfo.View.GetComponentInChildren<CoinIconView>();
         // A watched ad doubles the prize, so 50 becomes 100. Otherwise the base amount is granted
         // and the counter updates without the delay.

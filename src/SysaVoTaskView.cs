@@ -48,7 +48,7 @@ public class SysaVoTaskView : MonoBehaviour
 	private void OnBackClick()
 	{
 		Singleton<SysaVo.SysaVoSoundPlayer>.Instance.PlayButtonClickSound();
-		WindowManagerV2.CloseView(10);
+		WindowManagerV2.CloseView((int)WindowLayerV2.Window);
 	}
 
 	/// <summary>
