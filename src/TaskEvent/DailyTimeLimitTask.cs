@@ -93,7 +93,7 @@ namespace TaskEvent
             int currentTimeIndex = TaskDataHelper.TimeIndexInTimeListScope(DateTime.Now, m_TaskTimeList);
             // A last collection time later than now (clock moved back) blocks collecting.
             bool shouldSetTaskStatuToCompleted = (m_LastGetRewardTime <= DateTime.Now) && (currentTimeIndex > timeIndexOfLastGetRewardTime);
-            TaskData.task_statu = (TaskCompleteStatu)(shouldSetTaskStatuToCompleted ? 1 : 0);
+            TaskData.task_statu = shouldSetTaskStatuToCompleted ? TaskCompleteStatu.unreceived : TaskCompleteStatu.uncomplete;
 
             if (TaskData.task_statu == TaskCompleteStatu.unreceived) {
                 TaskData.did_complete_count = 1;

@@ -33,8 +33,8 @@ namespace TaskEvent
         
         void SetTaskData() {
             TaskData.did_complete_count = m_UnreceivedRewardCount;
-            // Any pending count above zero makes the status unreceived (0); zero makes it 1.
-            TaskData.task_statu = (TaskCompleteStatu)((m_UnreceivedRewardCount > 0) ? 0 : 1);
+            // Any pending count above zero makes the status uncomplete; zero makes it unreceived.
+            TaskData.task_statu = (m_UnreceivedRewardCount > 0) ? TaskCompleteStatu.uncomplete : TaskCompleteStatu.unreceived;
         }
 
         string PermanentRewardCountKey()
