@@ -79,8 +79,7 @@ namespace TaskEvent
         }
 
         string LastGetRewardTimeKey() {
-            string key = TaskData.task_id + "_" + s_LastGetRewardTimeKey;
-            return key;
+            return TaskData.task_id + "_" + s_LastGetRewardTimeKey;
         }
 
         /// <summary>
