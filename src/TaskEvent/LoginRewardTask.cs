@@ -216,11 +216,11 @@ namespace TaskEvent
 
         private int CollectRewardAndUpdateData()
         {
-            var needCoins = 0;
+            var collectReward = 0;
             // Only an unreceived task pays out, so repeated calls give 0 coins.
             if( TaskData.task_statu == TaskCompleteStatu.unreceived )
             {
-                needCoins = TaskData.task_reward;
+                collectReward = TaskData.task_reward;
                 
                 m_LastGetRewardTime = DateTime.Now;
                 AdvancedPlayerPrefs.Save(LoginRewardTaskKey(s_LastGetRewardTimeKey), m_LastGetRewardTime.ToString("s"));
@@ -230,7 +230,7 @@ namespace TaskEvent
             
                 SetTaskData();
             }
-            return needCoins;
+            return collectReward;
         }
     }
 
