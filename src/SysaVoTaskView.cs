@@ -12,7 +12,7 @@ public class SysaVoTaskView : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		this.m_BackButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnBackClick));
+		this.m_BackButton.onClick.AddListener(this.OnBackClick);
 		this.m_CellPrefabDic = new Dictionary<string, GameObject>();
 		this.m_TaskCellList = new List<SysaVoTaskCell>();
 		foreach (BaseTask baseTask in MonoSingleton<TaskManager>.Instance.TaskList)
@@ -33,7 +33,7 @@ public class SysaVoTaskView : MonoBehaviour
 			cellObject.transform.SetParent(this.m_ScrollContent);
 			cellObject.GetComponent<RectTransform>().localScale = Vector3.one;
 			SysaVoTaskCell taskCell = cellObject.GetComponent<SysaVoTaskCell>();
-			taskCell.SetTask(baseTask, new Action<BaseTask>(this.TaskGetReward));
+			taskCell.SetTask(baseTask, this.TaskGetReward);
 			this.m_TaskCellList.Add(taskCell);
 		}
 		Singleton<EventLogger>.Instance.LogEvent("enter_task_page", string.Empty, string.Empty, null);
@@ -42,7 +42,7 @@ public class SysaVoTaskView : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		this.m_BackButton.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.OnBackClick));
+		this.m_BackButton.onClick.RemoveListener(this.OnBackClick);
 	}
 
 	private void OnBackClick()
@@ -85,7 +85,7 @@ public class SysaVoTaskView : MonoBehaviour
 				this.m_CoinView.ShouldUpdateCoinValueAuto = true;
 				Singleton<EventLogger>.Instance.LogEvent("get_task_reward", "from", task.TaskData.task_id + "_" + finalReward, null);
 				CarPuzzlesBehaviorEventsHelper.LogGetTaskReward(task.TaskData.task_id, finalReward, InstanceHolder.CoinManager.Coins);
-			}, new VideoDoubleRewardView.VideoDidFinishResult(this.DoubleRewardVideoDidFinish), "task_double_reward", task.TaskData.task_id + "_close", task.TaskData.task_id + "_double_reward ");
+			}, this.DoubleRewardVideoDidFinish, "task_double_reward", task.TaskData.task_id + "_close", task.TaskData.task_id + "_double_reward ");
 		}
 	}
 
