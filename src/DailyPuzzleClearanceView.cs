@@ -57,9 +57,9 @@ public class DailyPuzzleClearanceView : WindowViewController
         openChestBtn.GetComponent<Image>().DOFade(0f, 0f);
         nextGameBtn.interactable = false;
         openChestBtn.interactable = false;
-        nextBtnDisabaleImg.GetComponent<Image>().DOFade(0f, 0f);
-        openBtnDisabaleImg.GetComponent<Image>().DOFade(0f, 0f);
-        nextBtnShadowImg.GetComponent<Image>().DOFade(0f, 0f);
+        nextBtnDisabaleImg.DOFade(0f, 0f);
+        openBtnDisabaleImg.DOFade(0f, 0f);
+        nextBtnShadowImg.DOFade(0f, 0f);
         chestPogress.interactable = false;
 
         nextGameBtnContent.isDailyPuzzle = true;
@@ -67,7 +67,7 @@ public class DailyPuzzleClearanceView : WindowViewController
         // The bar starts one step behind, so the fill animation shows this win. For example,
         // progress 2 starts at 1/3 and animates to 2/3.
         chestPogress.value = (CurGameProgress - 1) / 3f;
-        nextGameBtn.GetComponent<Button>().interactable = true;
+        nextGameBtn.interactable = true;
         nextGameBtn.GetComponent<Image>().raycastTarget = true;
         nextGameBtn.gameObject.SetActive(false);
 
@@ -142,8 +142,8 @@ public class DailyPuzzleClearanceView : WindowViewController
         nextGameBtn.transform.parent.GetComponent<RectTransform>().localPosition = new Vector2(0, nextBtnOriginY);
         nextGameBtn.transform.parent.gameObject.SetActive(true);
         nextGameBtn.GetComponent<Image>().DOFade(1f, 0.2f);
-        nextBtnDisabaleImg.GetComponent<Image>().DOFade(1f, 0.2f);
-        nextBtnShadowImg.GetComponent<Image>().DOFade(1f, 0.2f);
+        nextBtnDisabaleImg.DOFade(1f, 0.2f);
+        nextBtnShadowImg.DOFade(1f, 0.2f);
         nextGameBtn.transform.parent.DOLocalMoveY(-550f, 0.2f).SetEase(Ease.OutQuart);
 
         yield return new WaitForSeconds(0.4f);
