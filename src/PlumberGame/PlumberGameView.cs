@@ -312,20 +312,20 @@ namespace PlumberGame
         private void mShowHintAlert(string scenario)
         {
             GameObject view = WindowManagerV2.ShowView("SysaVoHintView", 10, false, true, true);
-            SysaVoHintView cashwheelinterstitialal = view.GetComponent<SysaVoHintView>();
-            cashwheelinterstitialal.scenario = scenario;
-            cashwheelinterstitialal.game = "plumber_pipe";
-            cashwheelinterstitialal.WatchvideoLogGameinfo = "plumber";
+            SysaVoHintView alert = view.GetComponent<SysaVoHintView>();
+            alert.scenario = scenario;
+            alert.game = "plumber_pipe";
+            alert.WatchvideoLogGameinfo = "plumber";
             if (isDailyChallenge)
             {
-                cashwheelinterstitialal.WatchvideoLogGameinfo = "daily_plumber";
+                alert.WatchvideoLogGameinfo = "daily_plumber";
             }
             PlumberGamelevel curLevel = PlumberGameManager.Instance.curlevel;
             // In daily puzzles this logged index still comes from the regular current level.
             int id = PlumberGameProgressManager.Instance.GameGlobalIndex(curLevel.chapter, curLevel.stage, curLevel.level);
             CarPuzzlesBehaviorEventsHelper.LogShowUseHintAlert("plumber_pipe", id, scenario);
             // The alert closes first. A hint is played and counted only when the video succeeded.
-            cashwheelinterstitialal.HintAlertResult = result => {
+            alert.HintAlertResult = result => {
                 WindowManagerV2.CloseView();
                 if (result) {
                     SceneBuilder.GameHint();
