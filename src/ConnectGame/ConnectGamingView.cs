@@ -247,10 +247,10 @@ namespace ConnectGame
             // negative index means absent.
             if (!isDailyChallenge && WindowManagerV2.GetViewIndex("SlideCarSelectGameView", 10) < 0) {
                 var gameSelectionView = WindowManagerV2.ShowView("SlideCarSelectGameView", 10, true);
-                LetMeOutGameSelectionView selece = gameSelectionView.GetComponent<LetMeOutGameSelectionView>();
-                selece.GameSelection = ConnectGameProgressManager.Instance;
-                selece.from = "click_return_in_game_page";
-                selece.FillGames(MonoSingleton<ConnectGameManager>.Instance.curlevel.chapter, MonoSingleton<ConnectGameManager>.Instance.curlevel.stage);
+                LetMeOutGameSelectionView selection = gameSelectionView.GetComponent<LetMeOutGameSelectionView>();
+                selection.GameSelection = ConnectGameProgressManager.Instance;
+                selection.from = "click_return_in_game_page";
+                selection.FillGames(MonoSingleton<ConnectGameManager>.Instance.curlevel.chapter, MonoSingleton<ConnectGameManager>.Instance.curlevel.stage);
             }
         }
         

@@ -236,11 +236,11 @@ namespace PlumberGame
                 if (WindowManagerV2.GetViewIndex("SlideCarSelectGameView") < 0)
                 {
                     GameObject view = WindowManagerV2.ShowView("SlideCarSelectGameView", 10, true, true, true);
-                    LetMeOutGameSelectionView carChooser = view.GetComponent<LetMeOutGameSelectionView>();
-                    carChooser.GameSelection = PlumberGameProgressManager.Instance;
-                    carChooser.from = "click_return_in_game_page";
+                    LetMeOutGameSelectionView selection = view.GetComponent<LetMeOutGameSelectionView>();
+                    selection.GameSelection = PlumberGameProgressManager.Instance;
+                    selection.from = "click_return_in_game_page";
                     // The chooser opens on the stage of the current level.
-                    carChooser.FillGames(0, PlumberGameManager.Instance.curlevel.stage);
+                    selection.FillGames(0, PlumberGameManager.Instance.curlevel.stage);
                 }
             }
 
