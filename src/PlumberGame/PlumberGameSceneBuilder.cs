@@ -90,22 +90,22 @@ namespace PlumberGame
             // Set the parent object of the generated matrix
             Transform gameArea = view.Find("gameArea").transform;
             // size of each cubeitem
-            GameObject Grid = m_GridItem;
+            GameObject prefab = m_GridItem;
             // This changes the loaded prefab asset itself, so every instance created below
             // inherits the cell size.
-            Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemWidth, ItemHeight);
+            prefab.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemWidth, ItemHeight);
             // Generate all square grids
             for (int i = 0; i < widthnum * heightNum; i++)
             {
-                GameObject pp = GameObject.Instantiate(Grid, gameArea);
+                GameObject cell = GameObject.Instantiate(prefab, gameArea);
                 // Cells are laid out row by row from the bottom-left anchor: with widthnum 4, i =
                 // 6 sits at column 2, row 1.
-                pp.GetComponent<RectTransform>().anchoredPosition = new Vector3((i % widthnum) * ItemWidth, (i / widthnum) * ItemHeight, 0);
+                cell.GetComponent<RectTransform>().anchoredPosition = new Vector3((i % widthnum) * ItemWidth, (i / widthnum) * ItemHeight, 0);
 
                 // adjust the scale to 1
-                pp.transform.localScale = Vector3.one;
+                cell.transform.localScale = Vector3.one;
 
-                Grids.Add(pp);
+                Grids.Add(cell);
             }
 
             // Get the current Roads layout information
@@ -118,50 +118,50 @@ namespace PlumberGame
 
                     // Road prefabs are named by RoadsId with the "_0" variant; the rotation from
                     // the level data is applied after instantiation.
-                    Grid = Resources.Load<GameObject>("Gameitem/Road" + Roadsitems[i].RoadsId + "_" + 0);
+                    prefab = Resources.Load<GameObject>("Gameitem/Road" + Roadsitems[i].RoadsId + "_" + 0);
 
-                    RectTransform roadrect = Grid.GetComponent<RectTransform>();
+                    RectTransform roadrect = prefab.GetComponent<RectTransform>();
                     roadrect.sizeDelta = new Vector2(ItemWidth, ItemHeight);
                     roadrect.pivot = new Vector2(0.5f, 0.5f);
                     // Roads are created at the world position of the matching grid cell, so the
                     // Grids list must be fully built before this loop.
-                    GameObject pp = GameObject.Instantiate(Grid, Grids[i].transform.position, Quaternion.identity);
-                    PlumberGameItem roaditem = pp.GetComponent<PlumberGameItem>();
+                    GameObject road = GameObject.Instantiate(prefab, Grids[i].transform.position, Quaternion.identity);
+                    PlumberGameItem roaditem = road.GetComponent<PlumberGameItem>();
                     roaditem.Road = Roadsitems[i].clone();
-                    pp.transform.localRotation = Quaternion.Euler(Roadsitems[i].Rotation);
+                    road.transform.localRotation = Quaternion.Euler(Roadsitems[i].Rotation);
                     // Crossroads and exits are moved under their own parents after this, so they
                     // draw on separate layers from ordinary roads.
-                    pp.transform.SetParent(view.Find("Roads").transform);
+                    road.transform.SetParent(view.Find("Roads").transform);
                     if (roaditem.Road.RoadsId == 6)
                     {
-                        pp.transform.SetParent(view.Find("CrossRoads").transform);
+                        road.transform.SetParent(view.Find("CrossRoads").transform);
                     }
                     if (roaditem.Road.RoadsId == 2)
                     {
-                        pp.transform.SetParent(view.Find("Exit").transform);
+                        road.transform.SetParent(view.Find("Exit").transform);
                     }
                     // Grid cells are pivoted at a corner while roads use a centre pivot, so the
                     // road is shifted by half a cell to sit centred in its cell.
-                    pp.GetComponent<RectTransform>().anchoredPosition = new Vector2(pp.GetComponent<RectTransform>().anchoredPosition.x + ItemWidth / 2,
-                    pp.GetComponent<RectTransform>().anchoredPosition.y + ItemHeight / 2);
+                    road.GetComponent<RectTransform>().anchoredPosition = new Vector2(road.GetComponent<RectTransform>().anchoredPosition.x + ItemWidth / 2,
+                    road.GetComponent<RectTransform>().anchoredPosition.y + ItemHeight / 2);
                     //// adjust the scale to 1
-                    pp.transform.localScale = Vector3.one;            
+                    road.transform.localScale = Vector3.one;            
                     // Every rotation of a road re-runs the win check and recolours connected
                     // routes through these callbacks.
                     roaditem.CheckWin += CheckPlumberGameWin;
                     roaditem.CheckConnect += makeAllRoadChangeColor;
                     roaditem.index = i;
                     roaditem.setOutletPairs();
-                    ChangeColor(pp, roaditem.Road.color);
+                    ChangeColor(road, roaditem.Road.color);
                     RoadItems.Add(roaditem);
                     //set roads
-                    Roads.Add(pp);
+                    Roads.Add(road);
 
-                    allitem.Add(pp);
+                    allitem.Add(road);
                     //and set car in road
                     if(Roadsitems[i].RoadsId ==1)
                     {
-                        CreateCar(pp.transform, view);
+                        CreateCar(road.transform, view);
                     }
                 }
                 else
