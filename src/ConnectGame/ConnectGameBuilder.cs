@@ -599,8 +599,7 @@ namespace ConnectGame
             ColorRoadsDic[HintColor] = new List<ConnectGameBlock>();
             for (int i = 0; i < ColorList.Count; i++)
             {
-                var task = BlocksDic[ColorList[i]];
-                var block = task.GetComponent<ConnectGameBlock>();
+                var block = BlocksDic[ColorList[i]].GetComponent<ConnectGameBlock>();
                 if (block.ColorIndex != HintColor && block.ColorIndex != nullColor)
                 {
                     RemoveExtraRoads(block.ColorIndex, block, true);
@@ -631,8 +630,7 @@ namespace ConnectGame
             var ColorList = ConnectGameDataManager.Instance.DataModel.successPathList[HintColor];
             for (int i = 0; i < ColorList.Count; i++)
             {
-                var task = BlocksDic[ColorList[i]];
-                var block = task.GetComponent<ConnectGameBlock>();
+                var block = BlocksDic[ColorList[i]].GetComponent<ConnectGameBlock>();
                 if (block.ColorIndex != HintColor)
                 {
                     return false;
@@ -953,7 +951,7 @@ namespace ConnectGame
         {
             this.GuideView.CloseView();
             MonoSingleton<ConnectGameManager>.Instance.loadLeveldata();
-            var gamingView = WindowManagerV2.ShowView("ConnectGamingView", (int)WindowLayerV2.Window, true, true, true, 0).GetComponent<ConnectGamingView>();
+            WindowManagerV2.ShowView("ConnectGamingView", (int)WindowLayerV2.Window, true, true, true, 0);
         }
     }
 }

@@ -92,7 +92,6 @@ namespace ConnectGame
             {
                 puzzleAsset = Resources.Load<TextAsset>("GameData/Connect_puzzle");
             }
-            int currentLevel = level;
             ConnectGameDataModel model = new ConnectGameDataModel();
             using (StreamReader sr = new StreamReader(new MemoryStream(puzzleAsset.bytes)))
             {
@@ -105,7 +104,7 @@ namespace ConnectGame
                     {
                         // Since index starts at 1, a level of 0 or less reads line 1; past the end
                         // an empty model comes back.
-                        if (index >= currentLevel)
+                        if (index >= level)
                         {
                             model = JsonMapper.ToObject<ConnectGameDataModel>(jsonString);
                             break;

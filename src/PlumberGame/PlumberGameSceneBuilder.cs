@@ -109,8 +109,7 @@ namespace PlumberGame
             }
 
             // Get the current Roads layout information
-            List<ItemCongfig> Roadsitems = new List<ItemCongfig>();
-            Roadsitems = Singleton<PlumbergameDataManager>.Instance.Itemdatas;
+            List<ItemCongfig> Roadsitems = Singleton<PlumbergameDataManager>.Instance.Itemdatas;
             for (int i = 0; i < Roadsitems.Count; i++)
             {
                 if (Roadsitems[i].RoadsId != 0)
@@ -325,8 +324,7 @@ namespace PlumberGame
             isplayHint = true;
             GamingView.Notouch.SetActive(true);
             var hasCheck = false;
-            List<ItemCongfig> configs = new List<ItemCongfig>();
-            configs = Singleton<PlumbergameDataManager>.Instance.successdatas;
+            List<ItemCongfig> configs = Singleton<PlumbergameDataManager>.Instance.successdatas;
             var incorrectItems  = new List<PlumberGameItem>();
             foreach (var item in RoadItems)
             {

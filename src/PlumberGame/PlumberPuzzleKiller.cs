@@ -346,9 +346,7 @@ namespace PlumberGame
 		/// </summary>
 		public bool CheckPlumberGameWin ()
 		{
-			List<ItemCongfig> allSuccessData = new List<ItemCongfig> ();
- 
-			allSuccessData = Singleton<PlumbergameDataManager>.Instance.successdatas;
+			List<ItemCongfig> allSuccessData = Singleton<PlumbergameDataManager>.Instance.successdatas;
 
 		
 
