@@ -96,28 +96,28 @@ namespace PlumberGame
 			AllPathInGame.Add (path);
 			PlumberGameItem currItem = startBlock.GetComponent<PlumberGameItem> ();
 			int indexOfNextItem = GetNextBlockByOutlet (currItem.index, startOutlet);
-			int Outlet = startOutlet;
+			int outlet = startOutlet;
 
 			bool foundable = true;
 			bool item4Backupback = false;
 			Stack<Outlet> item4Stack = new Stack<Outlet> ();
 			List<Outlet> outlet4Conect = new List<Outlet> ();
 			ResetItem4 ();
-			int index4 = -1;
-			int Outlet4 = -1;
+			int branchIndex = -1;
+			int branchOutlet = -1;
 			int color= currItem.Road.color;
 			while (indexOfNextItem >= 0) {
 				
 				PlumberGameItem item = allitem [indexOfNextItem].GetComponent<PlumberGameItem> ();
-				bool is4 = false;
+				bool isBranch = false;
 				item4Backupback = false;
 				GameObject nextBlock = null;
 				if (item == null) {
 					// A cell with no item ends the walk, unless a RoadsId 4 tile still has an
 					// unused branch, in which case the walk restarts from the head.
-					if (index4 >= 0 && foundable) {
+					if (branchIndex >= 0 && foundable) {
 						indexOfNextItem = GetNextBlockByOutlet (currItem.index, startOutlet);
-						Outlet = startOutlet;
+						outlet = startOutlet;
 						path = new PlumberGamePath (index);
 						AllPathInGame.Add (path);
 						item4Stack.Pop ().accupy = true;
@@ -132,24 +132,24 @@ namespace PlumberGame
 				}
 
 				if (item.Road.RoadsId == 4) {
-					index4 = indexOfNextItem;
-					Outlet4 = Outlet;
-					is4 = true;
+					branchIndex = indexOfNextItem;
+					branchOutlet = outlet;
+					isBranch = true;
 
 				}
 
 
 				foreach (var ol in item.OutLetPairs) {
-					if (ol.IsOneOfOutlet (PlumberGameItem.GetJointOutlet (Outlet))) {
+					if (ol.IsOneOfOutlet (PlumberGameItem.GetJointOutlet (outlet))) {
 
 										
 						bool noemptyline = true;
 										
-						if (is4) {
+						if (isBranch) {
 
 
 							foreach (var ol4 in item.OutLetPairs) {
-								if (ol4.IsOneOfOutlet (PlumberGameItem.GetJointOutlet (Outlet))) {
+								if (ol4.IsOneOfOutlet (PlumberGameItem.GetJointOutlet (outlet))) {
 											
 									if (!outlet4Conect.Contains (ol4))
 										outlet4Conect.Add (ol4);
@@ -175,7 +175,7 @@ namespace PlumberGame
 								break;
 							}
 						}
-						if (is4 && ol.accupy) {
+						if (isBranch && ol.accupy) {
 							continue;
 						}
 						
@@ -204,7 +204,7 @@ namespace PlumberGame
 						}
 						ol.accupy = true;
 						ol.Color = color;
-						if (is4) {
+						if (isBranch) {
 							item4Stack.Push (ol);
 							// The branch is only marked used when its attempt is finished, so it
 							// stays selectable during the current walk.
@@ -217,13 +217,13 @@ namespace PlumberGame
 							return;
 						}
 						path.path.Add (allitem [indexOfNextItem]);
-						item.GetOutletPair (PlumberGameItem.GetJointOutlet (Outlet), path.Outletpath, ol.oppositeOutlet (PlumberGameItem.GetJointOutlet (Outlet)));
+						item.GetOutletPair (PlumberGameItem.GetJointOutlet (outlet), path.Outletpath, ol.oppositeOutlet (PlumberGameItem.GetJointOutlet (outlet)));
 						if (item.Road.RoadsId == 2) {
 							nextBlock = null;
 							break;
 						} else
 							nextBlock = item.gameObject;
-						Outlet = ol.oppositeOutlet (PlumberGameItem.GetJointOutlet (Outlet));
+						outlet = ol.oppositeOutlet (PlumberGameItem.GetJointOutlet (outlet));
 						break;
 					}
 
@@ -231,12 +231,12 @@ namespace PlumberGame
 				if (nextBlock == null) {
 					indexOfNextItem = -1;
 				} else {
-					indexOfNextItem = GetNextBlockByOutlet (nextBlock.GetComponent<PlumberGameItem> ().index, Outlet);
+					indexOfNextItem = GetNextBlockByOutlet (nextBlock.GetComponent<PlumberGameItem> ().index, outlet);
 				}
 
 				// When a branching walk ends, another pass is needed only while some joined branch
 				// is still unused.
-				if (indexOfNextItem == -1 && index4 >= 0) {
+				if (indexOfNextItem == -1 && branchIndex >= 0) {
 					foundable = false;
 					if (item4Stack.Count > 0 && !item4Backupback){
 						item4Stack.Pop ().accupy = true;
@@ -251,9 +251,9 @@ namespace PlumberGame
 
 
 
-				if (index4 >= 0 && foundable && indexOfNextItem == -1) {
+				if (branchIndex >= 0 && foundable && indexOfNextItem == -1) {
 					indexOfNextItem = GetNextBlockByOutlet (currItem.index, startOutlet);
-					Outlet = startOutlet;
+					outlet = startOutlet;
 					path = new PlumberGamePath (index);
 					AllPathInGame.Add (path);
 					item4Stack = new Stack<Outlet> ();
