@@ -183,17 +183,17 @@ namespace ConnectGame
                     }
                 }
             }
-            var temp = BlocksDic[NeighborIndex].GetComponent<ConnectGameBlock>();
+            var otherEnd = BlocksDic[NeighborIndex].GetComponent<ConnectGameBlock>();
             if (block.type == BlockType.head)
             {
-                temp.type = BlockType.tail;
+                otherEnd.type = BlockType.tail;
             }
             else
             {
                 if (block.type == BlockType.tail)
                 {
                     block.type = BlockType.head;
-                    temp.type = BlockType.tail;
+                    otherEnd.type = BlockType.tail;
                 }
             }
         }
@@ -322,9 +322,9 @@ namespace ConnectGame
             {
                 var block = (item.Value).GetComponent<ConnectGameBlock>();
                 block.roadImg.sprite = UGUIAtlasSpriteLoader.Instance.Load("co_road0", "GameView");
-                var a = block.roadImg.color;
-                a.a = 1;
-                block.roadImg.color = a;
+                var color = block.roadImg.color;
+                color.a = 1;
+                block.roadImg.color = color;
                 block.roadLineImg.enabled = false;
                 if (!(block.type == BlockType.head || block.type == BlockType.tail))
                 {
@@ -426,25 +426,25 @@ namespace ConnectGame
                     item.Value[item.Value.Count - 1].roadLineImg.sprite = UGUIAtlasSpriteLoader.Instance.Load("co_line1", "GameView");
                     // Both end pieces point toward their only neighbour: the last block uses
                     // lastPos and the first uses nextPos.
-                    var temp = item.Value[item.Value.Count - 1].Coordinate.lastPos - item.Value[item.Value.Count - 1].Coordinate.curPos;
-                    item.Value[item.Value.Count - 1].RotationRoad(temp);
+                    var toLast = item.Value[item.Value.Count - 1].Coordinate.lastPos - item.Value[item.Value.Count - 1].Coordinate.curPos;
+                    item.Value[item.Value.Count - 1].RotationRoad(toLast);
                     item.Value[0].roadImg.enabled = true;
                     item.Value[0].bottomImg.enabled = true;
                     item.Value[0].roadLineImg.enabled = true;
                     item.Value[0].roadImg.sprite = UGUIAtlasSpriteLoader.Instance.Load("co_road1", "GameView");
                     item.Value[0].roadLineImg.sprite = UGUIAtlasSpriteLoader.Instance.Load("co_line1", "GameView");
-                    var tempsecond = item.Value[0].Coordinate.nextPos - item.Value[0].Coordinate.curPos;
-                    item.Value[0].RotationRoad(tempsecond);
+                    var toNext = item.Value[0].Coordinate.nextPos - item.Value[0].Coordinate.curPos;
+                    item.Value[0].RotationRoad(toNext);
                 }
 
                 if (item.Value.Count > 2)
                 {
                     for (int i = 1; i < item.Value.Count - 1; i++)
                     {
-                        var temp = item.Value[i].Coordinate.lastPos - item.Value[i].Coordinate.nextPos;
+                        var span = item.Value[i].Coordinate.lastPos - item.Value[i].Coordinate.nextPos;
                         // If the previous and next cells differ in both row and column, the middle
                         // cell is a corner. Otherwise it is a straight piece.
-                        if (((temp).x != 0) && ((temp).y != 0))//拐角
+                        if ((span.x != 0) && (span.y != 0))//拐角
                         {
                             item.Value[i].roadImg.enabled = true;
                             item.Value[i].bottomImg.enabled = true;

@@ -128,11 +128,11 @@ namespace ConnectGame
         private void PointerDownAction(int index)
         {
             //拖动起始点方块的路径的总路径点列表，且BlocksDic[序号0]是第一个起始点
-            ConnectGameBlock firstselfblock = SceneBuilder.BlocksDic[DataModel.successPathList[index][0]].GetComponent<ConnectGameBlock>();
+            ConnectGameBlock startBlock = SceneBuilder.BlocksDic[DataModel.successPathList[index][0]].GetComponent<ConnectGameBlock>();
             
             SceneBuilder.isGuide = true;
             //设置头及阻挡点
-            SceneBuilder.SetHeadAndTail(firstselfblock);
+            SceneBuilder.SetHeadAndTail(startBlock);
             SceneBuilder.curDrawIndex = index;
             // Replaces the road list for this path, so each replay draws the road again from
             // empty.
@@ -143,9 +143,9 @@ namespace ConnectGame
             SceneBuilder.CreateRoads(index);
             // The start block is added only when CreateRoads has not already put it in, so it
             // never shows up twice.
-            if (!SceneBuilder.ColorRoadsDic[index].Contains(firstselfblock))
+            if (!SceneBuilder.ColorRoadsDic[index].Contains(startBlock))
             {
-                SceneBuilder.ColorRoadsDic[index].Add(firstselfblock);
+                SceneBuilder.ColorRoadsDic[index].Add(startBlock);
             }
         }
         /// <summary>
