@@ -30,12 +30,12 @@ public class TestPassView : MonoBehaviour
 
         // The button stays disabled until the coroutine finishes its waits, 1.45 + 0.5 + 0.2 =
         // 2.15 s.
-        nextGameBtn.GetComponent<Button>().interactable = false;
+        nextGameBtn.interactable = false;
         nextGameBtn.GetComponent<Image>().raycastTarget = false;
 
         // A zero duration snaps the shine image to its start position at once, so the first sweep
         // starts from the left edge.
-        ShortcutExtensions.DOLocalMoveX(nextGameBtn.transform.Find("gratingImg").transform, -130f, 0f);
+        nextGameBtn.transform.Find("gratingImg").DOLocalMoveX(-130f, 0f);
 
         StartCoroutine(NextGameButtonAnimation(gameIndex + 1));
     }
@@ -52,18 +52,18 @@ public class TestPassView : MonoBehaviour
         nextGameBtn.transform.Find("txtContainer/Image").gameObject.SetActive(true);
 
         yield return new WaitForSeconds(0.2f);
-        nextGameBtn.GetComponent<Button>().interactable = true;
+        nextGameBtn.interactable = true;
         nextGameBtn.GetComponent<Image>().raycastTarget = true;
 
         // Repeats until the view is destroyed. One cycle lasts 0.667 s of sweep plus 1.333 s of
         // pause, 2 s in all.
         while(true)
 		{
-			ShortcutExtensions.DOLocalMoveX(nextGameBtn.transform.Find("gratingImg").transform, 140f, 0.6666667f);
+			nextGameBtn.transform.Find("gratingImg").DOLocalMoveX(140f, 0.6666667f);
 			yield return new WaitForSeconds(0.6666667f);
 			// Snapping back with zero duration makes the shine reappear at the left with no
 			// visible return sweep.
-			ShortcutExtensions.DOLocalMoveX(nextGameBtn.transform.Find("gratingImg").transform, -130f, 0f);
+			nextGameBtn.transform.Find("gratingImg").DOLocalMoveX(-130f, 0f);
 			yield return new WaitForSeconds(1.3333334f);
 		}
     }
