@@ -72,7 +72,7 @@ namespace PlumberGame
         public void BuildBlcoks()
         {
             Transform view = GetCurrentGameView();
-            Transform BlockView = view.Find("Blocks").transform;
+            Transform BlockView = view.Find("Blocks");
             // Blocks use a GridLayoutGroup, so they are positioned automatically; one block is
             // created per cell.
             BlockView.GetComponent<RectTransform>().sizeDelta = new Vector2(GameAreaWidth, GameAreaHeight);
@@ -88,7 +88,7 @@ namespace PlumberGame
         {
             Transform view = GetCurrentGameView();
             // Set the parent object of the generated matrix
-            Transform gameArea = view.Find("gameArea").transform;
+            Transform gameArea = view.Find("gameArea");
             // size of each cubeitem
             GameObject prefab = m_GridItem;
             // This changes the loaded prefab asset itself, so every instance created below
@@ -130,14 +130,14 @@ namespace PlumberGame
                     road.transform.localRotation = Quaternion.Euler(Roadsitems[i].Rotation);
                     // Crossroads and exits are moved under their own parents after this, so they
                     // draw on separate layers from ordinary roads.
-                    road.transform.SetParent(view.Find("Roads").transform);
+                    road.transform.SetParent(view.Find("Roads"));
                     if (roaditem.Road.RoadsId == 6)
                     {
-                        road.transform.SetParent(view.Find("CrossRoads").transform);
+                        road.transform.SetParent(view.Find("CrossRoads"));
                     }
                     if (roaditem.Road.RoadsId == 2)
                     {
-                        road.transform.SetParent(view.Find("Exit").transform);
+                        road.transform.SetParent(view.Find("Exit"));
                     }
                     // Grid cells are pivoted at a corner while roads use a centre pivot, so the
                     // road is shifted by half a cell to sit centred in its cell.
@@ -180,7 +180,7 @@ namespace PlumberGame
         {
             GameObject car = GameObject.Instantiate(Car, CurPosition.position, CurPosition.rotation);
             car.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemWidth, ItemHeight);
-            car.transform.SetParent(CurView.Find("Car").transform);
+            car.transform.SetParent(CurView.Find("Car"));
             car.GetComponent<RectTransform>().localScale = Vector3.one;
             car.GetComponent<Image>().sprite = Singleton<UGUIAtlasSpriteLoader>.Instance.Load("car_" + CurPosition.GetComponent<PlumberGameItem>().Road.color, "PlumberGame");
             Cars.Add(car);
