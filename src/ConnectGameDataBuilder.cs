@@ -55,13 +55,13 @@ public class ConnectGameDataBuilder
 
             int HeadBlock;
             // The first head is drawn here and again inside the loop while no route exists yet.
-            HeadBlock = HeadBlock = Random.Range(0, widthNum * widthNum);
+            HeadBlock = Random.Range(0, widthNum * widthNum);
             allEdgeList.Add(HeadBlock);
 
             for (int j = 0; j < RoadCount - 1; j++) {
 
                 if (RoadPaths.Count == 0) {
-                    HeadBlock = HeadBlock = Random.Range(0, widthNum * widthNum);
+                    HeadBlock = Random.Range(0, widthNum * widthNum);
                 }
 
                 // Later heads must start on a free cell next to an existing route; GetHeadBlock
