@@ -33,8 +33,8 @@ public class PlumberGameGuideView : MonoBehaviour
 		Singleton<PlumbergameDataManager> .Instance.LoadPlumberGameData (new PlumberGamelevel (0, -1, -1));
 
 		// The same value is used for both width and height, so the board is square.
-		float values = 648;
-		SceneBuilder = new PlumberGameSceneBuilder (values, values);
+		float boardSize = 648;
+		SceneBuilder = new PlumberGameSceneBuilder (boardSize, boardSize);
 		// Daily-puzzle settings are applied only when level data has been assigned.
 		if (DailyPuzzleLevelData!=null) {
 			
