@@ -20,7 +20,7 @@ public class LoadingDate : MonoBehaviour
     // Once the sign-in has answered (signed in or not), as the loading screen of the main start waits for it.
     void OpenLevel(string mainScene, bool signedIn)
     {
-        WindowManagerV2.ShowView("ConnectGamingView",10);
+        WindowManagerV2.ShowView("ConnectGamingView",(int)WindowLayerV2.Window);
     }
 
     // Update is called once per frame

@@ -49,7 +49,7 @@ public class PlumberGameGuideView : MonoBehaviour
 	}
 
 	public void CloseView(){
-		// The value 10 must match the layer used when this view was shown.
-		WindowManagerV2.CloseView (10);
+		// The layer must match the one this view was shown on.
+		WindowManagerV2.CloseView ((int)WindowLayerV2.Window);
 	}
 }

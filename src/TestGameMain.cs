@@ -14,8 +14,8 @@ public class TestGameMain : MonoBehaviour
 
 	// Once the sign-in has answered (signed in or not), as the loading screen of the main start waits for it.
 	void OpenLevel(string mainScene, bool signedIn) {
-		// Opens the game view on layer 10, which is the layer CloseView closes.
-		WindowManagerV2.ShowView("PlumberGamingView", 10, true, true, true, 0);
+		// Opens the game view on the window layer, which is the layer CloseView closes.
+		WindowManagerV2.ShowView("PlumberGamingView", (int)WindowLayerV2.Window, true, true, true, 0);
 	}
 	
 	void Update() {

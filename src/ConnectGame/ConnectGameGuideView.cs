@@ -173,7 +173,7 @@ namespace ConnectGame
         #region UI事件
         public void CloseView()
         {
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         }
         #endregion
     }

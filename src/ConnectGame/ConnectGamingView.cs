@@ -188,7 +188,7 @@ namespace ConnectGame
                     CheckVideoRemoveAdsPrivilege();
                 } else if (Singleton<LetMeOutRateManager>.Instance.CanShowLikeAlert() && !isDailyChallenge) {
                 Singleton<LetMeOutRateManager>.Instance.DidShowLikeAlert();
-                    GameObject likeus = WindowManagerV2.ShowView("SysaVoLikeUsAlert", 10);
+                    GameObject likeus = WindowManagerV2.ShowView("SysaVoLikeUsAlert", (int)WindowLayerV2.Window);
                     int levelIndex = ConnectGameProgressManager.Instance.GameGlobalIndex(nextlevel.chapter, nextlevel.stage, nextlevel.level);
                     CarPuzzlesBehaviorEventsHelper.LogShowratepage(gameName, levelIndex);
                     Singleton<EventLogger>.Instance.LogEvent("show_rate_page", string.Empty, string.Empty);
@@ -209,7 +209,7 @@ namespace ConnectGame
             if (AfterFinishGameAdControl.CanShowRemoveAdAlert()) {
                 // The continuous-ad counter is reset only when the alert is actually shown.
                 AfterFinishGameAdControl.ResetContinuousAdShowAfterLevelPass();
-                SysaVoRemoveAdsAlert alert = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", 10).GetComponent<SysaVoRemoveAdsAlert>();
+                SysaVoRemoveAdsAlert alert = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", (int)WindowLayerV2.Window).GetComponent<SysaVoRemoveAdsAlert>();
                 alert.game = gameName;
                 ConnectGameLevel curLevel = MonoSingleton<ConnectGameManager>.Instance.curlevel;
                 int levelIndex = ConnectGameProgressManager.Instance.GameGlobalIndex(curLevel.chapter, curLevel.stage, curLevel.level);
@@ -231,7 +231,7 @@ namespace ConnectGame
         void onHomeClicked()
         {
             Singleton<SysaVoSoundPlayer>.Instance.PlayButtonClickSound();
-            WindowManagerV2.CloseToView("SliderCarHomeView",10);
+            WindowManagerV2.CloseToView("SliderCarHomeView",(int)WindowLayerV2.Window);
             string from = "main_game";
             if (isDailyChallenge) {
                 from = "daily_puzzle";
@@ -242,11 +242,11 @@ namespace ConnectGame
         void onBackClicked()
         {
             Singleton<SysaVoSoundPlayer>.Instance.PlayButtonClickSound();
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
             // The selection view is only opened when it is not already in the stack, where a
             // negative index means absent.
-            if (!isDailyChallenge && WindowManagerV2.GetViewIndex("SlideCarSelectGameView", 10) < 0) {
-                var gameSelectionView = WindowManagerV2.ShowView("SlideCarSelectGameView", 10, true);
+            if (!isDailyChallenge && WindowManagerV2.GetViewIndex("SlideCarSelectGameView", (int)WindowLayerV2.Window) < 0) {
+                var gameSelectionView = WindowManagerV2.ShowView("SlideCarSelectGameView", (int)WindowLayerV2.Window, true);
                 LetMeOutGameSelectionView selection = gameSelectionView.GetComponent<LetMeOutGameSelectionView>();
                 selection.GameSelection = ConnectGameProgressManager.Instance;
                 selection.from = "click_return_in_game_page";
@@ -282,7 +282,7 @@ namespace ConnectGame
         }
         
         private void mShowHintAlert(string scenario) {
-            GameObject alertObj = WindowManagerV2.ShowView("SysaVoHintView", 10);
+            GameObject alertObj = WindowManagerV2.ShowView("SysaVoHintView", (int)WindowLayerV2.Window);
             SysaVoHintView alert = alertObj.GetComponent<SysaVoHintView>();
             alert.scenario = scenario;
             alert.game = gameName;
@@ -296,7 +296,7 @@ namespace ConnectGame
             // The alert is closed in every case, but a video hint is granted and recorded only
             // when the result is true.
             alert.HintAlertResult = (result) => {
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
                 if (result) {
                     ExcuteHintAction();
                     Singleton<HintDataManager>.Instance.UseHintByVideo(GetHintUsageModel());
@@ -516,7 +516,7 @@ namespace ConnectGame
             // This runs after the button update, so the progress alert can open on top whichever
             // branch was taken.
             if (Singleton<LetMeOutInterstitialsPrivilegeManager>.Instance.ShouldPopPrivilegeAlert()) {
-                LetMeOutAdsPrivilegeProgressAlert alert = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", 10).GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
+                LetMeOutAdsPrivilegeProgressAlert alert = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", (int)WindowLayerV2.Window).GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
                 alert.game = gameName;
             }
         }
@@ -585,7 +585,7 @@ namespace ConnectGame
                 return;
             }
             
-            LetMeOutAdsPrivilegeProgressAlert alert = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", 10).GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
+            LetMeOutAdsPrivilegeProgressAlert alert = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", (int)WindowLayerV2.Window).GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
             alert.game = gameName;
         }
 

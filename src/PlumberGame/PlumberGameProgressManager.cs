@@ -28,7 +28,7 @@ namespace PlumberGame
         protected override void StartGame(int chapter, int stage, int game)
         {
             PlumberGameManager.Instance.curlevel = new PlumberGamelevel(chapter, stage, game);
-            WindowManagerV2.ShowView("PlumberGamingView", 10, true, true, true);
+            WindowManagerV2.ShowView("PlumberGamingView", (int)WindowLayerV2.Window, true, true, true);
         }
     }
 }

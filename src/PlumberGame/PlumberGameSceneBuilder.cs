@@ -423,7 +423,7 @@ namespace PlumberGame
                 Singleton<PlumberGameManager>.Instance.CompletePlumberGuide();
                 MonoSingleton<DelayInvokeUtils>.Instance.DelayInvoke(() =>
                 {
-                    SlideCarGameClearance clearanceView = WindowManagerV2.ShowView("SlideCarGameClearanceView", 10, false, true, true).GetComponent<SlideCarGameClearance>();
+                    SlideCarGameClearance clearanceView = WindowManagerV2.ShowView("SlideCarGameClearanceView", (int)WindowLayerV2.Window, false, true, true).GetComponent<SlideCarGameClearance>();
                     clearanceView.from = "plumber";
                     clearanceView.gameObject.SetActive(true);
                     clearanceView.GameSelection = PlumberGameProgressManager.Instance;
@@ -441,7 +441,7 @@ namespace PlumberGame
                 if (isDailyChallenge)
                 {
                     GamingView.DailyPuzzlePassed();
-                    var clearanceView = WindowManagerV2.ShowView("SlideCarGameDailyPuzzleClearanceView", 10, false, true, true).GetComponent<DailyPuzzleClearanceView>();
+                    var clearanceView = WindowManagerV2.ShowView("SlideCarGameDailyPuzzleClearanceView", (int)WindowLayerV2.Window, false, true, true).GetComponent<DailyPuzzleClearanceView>();
                     clearanceView.gameObject.SetActive(true);
                     clearanceView.GameSelection = PlumberGameProgressManager.Instance;
                     clearanceView.from = "daily_plumber";
@@ -471,7 +471,7 @@ namespace PlumberGame
 
                     MonoSingleton<DelayInvokeUtils>.Instance.DelayInvoke(() =>
                     {
-                        SlideCarGameClearance clearanceView = WindowManagerV2.ShowView("SlideCarGameClearanceView", 10, false, true, true).GetComponent<SlideCarGameClearance>();
+                        SlideCarGameClearance clearanceView = WindowManagerV2.ShowView("SlideCarGameClearanceView", (int)WindowLayerV2.Window, false, true, true).GetComponent<SlideCarGameClearance>();
                         clearanceView.gameObject.SetActive(true);
                         clearanceView.from = "plumber";
                         clearanceView.GameSelection = PlumberGameProgressManager.Instance;
@@ -536,7 +536,7 @@ namespace PlumberGame
             else
             {
                 GuideView.CloseView();
-                var dailyview = WindowManagerV2.ShowView("PlumberGamingView", 10, true, true, true).GetComponent<PlumberGameView>();
+                var dailyview = WindowManagerV2.ShowView("PlumberGamingView", (int)WindowLayerV2.Window, true, true, true).GetComponent<PlumberGameView>();
                 // After the guide, the daily level loads only if daily data was given; otherwise
                 // the gaming view opens with nothing loaded here.
                 if (DailyPuzzleLevelData != null)
@@ -563,7 +563,7 @@ namespace PlumberGame
             // level loads in place.
             if (Singleton<DailyChallengesManager>.Instance.plumbergameProgress >= 3)
             {     
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
                 Singleton<DailyChallengesManager>.Instance.ChallengePassedAction(UserCoinManager.GameTypeForCoin.Plumber);
             }
             else

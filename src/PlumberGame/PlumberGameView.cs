@@ -162,7 +162,7 @@ namespace PlumberGame
                     CheckVideoRemoveAdsPrivilege();
                 } else if (LetMeOutRateManager.Instance.CanShowLikeAlert() && !isDailyChallenge) {
                     LetMeOutRateManager.Instance.DidShowLikeAlert();
-                    GameObject view = WindowManagerV2.ShowView("SysaVoLikeUsAlert", 10, false, true, true);
+                    GameObject view = WindowManagerV2.ShowView("SysaVoLikeUsAlert", (int)WindowLayerV2.Window, false, true, true);
                     int id  = PlumberGameProgressManager.Instance.GameGlobalIndex(curLevel.chapter, curLevel.stage, curLevel.level);
                     CarPuzzlesBehaviorEventsHelper.LogShowratepage("plumber_pipe", id);
                     Singleton<EventLogger>.Instance.LogEvent("show_rate_page", string.Empty, string.Empty, null);
@@ -192,7 +192,7 @@ namespace PlumberGame
                 // The counter of ads after a level pass is reset before the alert opens, so the
                 // next check starts counting again from this alert.
                 AfterFinishGameAdControl.ResetContinuousAdShowAfterLevelPass();
-                var alert = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", 10, false, true, true).
+                var alert = WindowManagerV2.ShowView("SysaVoRemoveAdsAlert", (int)WindowLayerV2.Window, false, true, true).
                     GetComponent<SysaVo.SysaVoRemoveAdsAlert>();
                 alert.game = "plumber_pipe";
 
@@ -235,7 +235,7 @@ namespace PlumberGame
             if (!isDailyChallenge) {
                 if (WindowManagerV2.GetViewIndex("SlideCarSelectGameView") < 0)
                 {
-                    GameObject view = WindowManagerV2.ShowView("SlideCarSelectGameView", 10, true, true, true);
+                    GameObject view = WindowManagerV2.ShowView("SlideCarSelectGameView", (int)WindowLayerV2.Window, true, true, true);
                     LetMeOutGameSelectionView selection = view.GetComponent<LetMeOutGameSelectionView>();
                     selection.GameSelection = PlumberGameProgressManager.Instance;
                     selection.from = "click_return_in_game_page";
@@ -311,7 +311,7 @@ namespace PlumberGame
 
         private void mShowHintAlert(string scenario)
         {
-            GameObject view = WindowManagerV2.ShowView("SysaVoHintView", 10, false, true, true);
+            GameObject view = WindowManagerV2.ShowView("SysaVoHintView", (int)WindowLayerV2.Window, false, true, true);
             SysaVoHintView alert = view.GetComponent<SysaVoHintView>();
             alert.scenario = scenario;
             alert.game = "plumber_pipe";
@@ -569,7 +569,7 @@ namespace PlumberGame
             // This check runs on every appear and uncover, separate from the button state above.
             if (LetMeOutInterstitialsPrivilegeManager.Instance.ShouldPopPrivilegeAlert())
             {
-                var controller = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", 10, false, true, true).
+                var controller = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", (int)WindowLayerV2.Window, false, true, true).
                     GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
                 if (isDailyChallenge)
                 {
@@ -657,7 +657,7 @@ namespace PlumberGame
                 return;
             }
 
-            var controller = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", 10, false, true, true).
+            var controller = WindowManagerV2.ShowView("LetMeOutAdsPrivilegeProgressAlert", (int)WindowLayerV2.Window, false, true, true).
                     GetComponent<LetMeOutAdsPrivilegeProgressAlert>();
             if (isDailyChallenge)
             {
