@@ -418,19 +418,19 @@ namespace PlumberGame
             // StringSplitOptions.None keeps empty entries, so an empty slot in display_order means
             // "no ad on this restart". For example, "1,,1" shows an ad, skips one, then shows
             // again.
-            string[] canShow = orderInfo.Split(new string[] { "," }, System.StringSplitOptions.None);
+            string[] slots = orderInfo.Split(new string[] { "," }, System.StringSplitOptions.None);
 
             // The stored slot index goes back to 0 once it passes the end of the list. That makes
             // the order repeat, and it also covers a list that has become shorter since the index
             // was saved.
-            if (adShowOrder >= canShow.Length)
+            if (adShowOrder >= slots.Length)
             {
                 adShowOrder = 0;
             }
 
-            string tempShowOrder = canShow[adShowOrder];
+            string slot = slots[adShowOrder];
 
-            if (!string.IsNullOrEmpty(tempShowOrder))
+            if (!string.IsNullOrEmpty(slot))
             {
                 if (!Singleton<LetMeOutInterstitialsPrivilegeManager>.Instance.ShouldBeFreeOfAds())
                 {
