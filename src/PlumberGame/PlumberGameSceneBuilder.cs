@@ -568,11 +568,11 @@ namespace PlumberGame
             }
             else
             {
-                var p = Singleton<DailyChallengesManager>.Instance.CurPlumber;
-                PlumberGamelevel gameLevel = new PlumberGamelevel(p.chapter,p.stage,p.game);
+                var dailyLevel = Singleton<DailyChallengesManager>.Instance.CurPlumber;
+                PlumberGamelevel gameLevel = new PlumberGamelevel(dailyLevel.chapter,dailyLevel.stage,dailyLevel.game);
                 DestroyScene();
                 GamingView.EnterNextLevel(gameLevel);
-                var curGameIndex = PlumberGameProgressManager.Instance.GameGlobalIndex(p.chapter, p.stage, p.game) + 1;
+                var curGameIndex = PlumberGameProgressManager.Instance.GameGlobalIndex(dailyLevel.chapter, dailyLevel.stage, dailyLevel.game) + 1;
                 CarPuzzlesBehaviorEventsHelper.LogStartLevelGame("plumber_pipe", "clear_page", curGameIndex, "daily_puzzle", InstanceHolder.CoinManager.Coins);
             }
         }
