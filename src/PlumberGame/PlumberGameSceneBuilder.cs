@@ -191,7 +191,7 @@ namespace PlumberGame
         {
             for (int i = 0; i < Roads.Count; i++)
             {
-                GameObject.DestroyImmediate(Roads[i].gameObject);
+                GameObject.DestroyImmediate(Roads[i]);
             }
 
             Roads = new List<GameObject>();
@@ -199,19 +199,19 @@ namespace PlumberGame
 
             for (int i = 0; i < Grids.Count; i++)
             {
-                GameObject.DestroyImmediate(Grids[i].gameObject);
+                GameObject.DestroyImmediate(Grids[i]);
             }
 
             Grids = new List<GameObject>();
             allitem = new List<GameObject>();
             for (int i = 0; i < Cars.Count; i++)
             {
-                GameObject.DestroyImmediate(Cars[i].gameObject);
+                GameObject.DestroyImmediate(Cars[i]);
             }
             Cars = new List<GameObject>();
             for (int i = 0; i < blocks.Count; i++)
             {
-                GameObject.DestroyImmediate(blocks[i].gameObject);
+                GameObject.DestroyImmediate(blocks[i]);
             }
             blocks = new List<GameObject>();
         }
