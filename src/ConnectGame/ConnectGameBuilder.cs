@@ -320,7 +320,7 @@ namespace ConnectGame
 
             foreach (var item in BlocksDic)
             {
-                var block = (item.Value).GetComponent<ConnectGameBlock>();
+                var block = item.Value.GetComponent<ConnectGameBlock>();
                 block.roadImg.sprite = UGUIAtlasSpriteLoader.Instance.Load("co_road0", "GameView");
                 var color = block.roadImg.color;
                 color.a = 1;
