@@ -89,14 +89,14 @@ namespace ConnectGame
             for (int i = 0; i < size; i++)
             {
                 GameObject block = GameObject.Instantiate(Block, Parent);
-                var tempBlock = block.GetComponent<ConnectGameBlock>();
-                tempBlock.type = BlockType.none;
-                tempBlock.NumIndex = i;
-                tempBlock.ColorIndex = nullColor;
-                tempBlock.Builder = this;
+                var cell = block.GetComponent<ConnectGameBlock>();
+                cell.type = BlockType.none;
+                cell.NumIndex = i;
+                cell.ColorIndex = nullColor;
+                cell.Builder = this;
                 if (GuideView != null)
                 {
-                    tempBlock.GuideView = GuideView;
+                    cell.GuideView = GuideView;
                 }
                 // Add throws on a duplicate key, so DestroyScene must have reset BlocksDic before
                 // this runs again.
