@@ -55,7 +55,7 @@ public class GameLockPopupView : WindowViewController {
     void mCloseView(){
         // Closing waits for the disappear animation, while the click logs below fire at once.
         AlertEffectPlayer.PlayDisappearAnimation.Invoke(m_Bg, lockedAlert.gameObject, ()=>{
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         });
 
         CarPuzzlesBehaviorEventsHelper.LogClickUnlockGamePage("close", m_GameType.ToGameName());
@@ -63,7 +63,7 @@ public class GameLockPopupView : WindowViewController {
     }
     void mUnlockVIP() {
         AlertEffectPlayer.PlayDisappearAnimation.Invoke(m_Bg, lockedAlert.gameObject, ()=>{
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
             // The membership view opens only after this popup has closed, so the two never overlap
             // on layer 10.
             MemberShipView.ShowMemberShipView(
@@ -89,7 +89,7 @@ public class GameLockPopupView : WindowViewController {
             GamesLockManager.Instance.MarkGameUnlockedByCoins((LetMeOutGameSerial)m_GameType);
             
             AlertEffectPlayer.PlayDisappearAnimation.Invoke(m_Bg, lockedAlert.gameObject, ()=>{
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
             });
             CarPuzzlesBehaviorEventsHelper.LogUnlockGamePageResultByCoins(m_GameType.ToGameName(), "success", price);
             Singleton<EventLogger>.Instance.LogEvent("unlock_game_result_by_coins", "result", string.Format("{0}_{1}", m_GameType.ToGameName(), price));
@@ -98,7 +98,7 @@ public class GameLockPopupView : WindowViewController {
             // Without enough coins the popup closes and the shop opens in its place, and the
             // result is logged with a price of 0.
             AlertEffectPlayer.PlayDisappearAnimation.Invoke(m_Bg, lockedAlert.gameObject, ()=>{
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
                 SysaVo.PurchaseStoreView.ShowShopView(string.Format("click_unlock_{0}_by_coins", m_GameType.ToGameName()), false);
             });
             CarPuzzlesBehaviorEventsHelper.LogUnlockGamePageResultByCoins(m_GameType.ToGameName(), "no_enough_coins", 0);

@@ -95,12 +95,12 @@ public class LetMeOutGameSelectionView : WindowViewController
         GameSelection.GameFinishHandler -= handleGameFinish;
         GameSelection.GameUnlockHandler -= handleGameUnlock;
         InstanceHolder.CommonSoundPlayer.PlayButtonClickSound();
-        WindowManagerV2.CloseView(10);
+        WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         GiftNotificationCenter.Instance.PostNotification(GameSelectionNotificationConst.BackToChapterSelection, null);
         // The chapter view is only opened when it is not already in the stack at layer 10, so
         // going back never stacks a second copy.
-        if(WindowManagerV2.GetViewIndex(ChapterSelectionViewName, 10) < 0) { 
-            var chaptersViewGO = WindowManagerV2.ShowView(ChapterSelectionViewName, 10, true, true);           
+        if(WindowManagerV2.GetViewIndex(ChapterSelectionViewName, (int)WindowLayerV2.Window) < 0) { 
+            var chaptersViewGO = WindowManagerV2.ShowView(ChapterSelectionViewName, (int)WindowLayerV2.Window, true, true);           
             chaptersViewGO.GetComponent<LetMeOutChapterSelectionView>().GameSelection = GameSelection;
         }
 

@@ -82,7 +82,7 @@ public class LetMeOutStageLockPopupView : MonoBehaviour
         // The view is closed only after the disappear animation has finished.
         AlertEffectPlayer.PlayDisappearAnimation(m_Bg, lockedAlert.gameObject, () =>
         {
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         });
 
         string coinGame = InstanceHolder.CoinManager.GetCoinGameTypeFromGameSelection(this.m_GameSelection).ToGameName();
@@ -117,7 +117,7 @@ public class LetMeOutStageLockPopupView : MonoBehaviour
 
         AlertEffectPlayer.PlayDisappearAnimation(m_Bg, lockedAlert.gameObject, () =>
         {
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
 
             if (unlock)
             {
@@ -143,7 +143,7 @@ public class LetMeOutStageLockPopupView : MonoBehaviour
     {
         AlertEffectPlayer.PlayDisappearAnimation(m_Bg, lockedAlert.gameObject, () =>
         {
-            WindowManagerV2.CloseView(10);
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
             if (GotoMembershipViewAction!=null)
             {
                 GotoMembershipViewAction(this.m_GameSelection.GameName());
@@ -173,7 +173,7 @@ public class LetMeOutStageLockPopupView : MonoBehaviour
             InstanceHolder.CoinManager.DecreaseCoins(price);
             AlertEffectPlayer.PlayDisappearAnimation(m_Bg, lockedAlert.gameObject, () =>
             {
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
            });
             
             CarPuzzlesBehaviorEventsHelper.LogUnlockStagePageResultByCoins(gameName, chapterId, this.lockedStage+1, "success", price);
@@ -184,7 +184,7 @@ public class LetMeOutStageLockPopupView : MonoBehaviour
         {
             AlertEffectPlayer.PlayDisappearAnimation(m_Bg, lockedAlert.gameObject, () =>
             {
-                WindowManagerV2.CloseView(10);
+                WindowManagerV2.CloseView((int)WindowLayerV2.Window);
                 if (GotoStoreViewAction!=null)
                 {
                     GotoStoreViewAction(gameName);

@@ -165,7 +165,7 @@ public class LetMeOutStageSelectionItem : MonoBehaviour
         InstanceHolder.CommonSoundPlayer.PlayButtonClickSound();
         if (this.GameSelection.StageState(this.chapter, this.stage) != GameCompleteState.future_play)
         {
-            var gameview = WindowManagerV2.ShowView(GameSelectionViewName, 10, true, true);
+            var gameview = WindowManagerV2.ShowView(GameSelectionViewName, (int)WindowLayerV2.Window, true, true);
             gameview.SetActive(true);
             var selectGameView = gameview.GetComponent<LetMeOutGameSelectionView>();
             selectGameView.GameSelection = GameSelection;
@@ -175,7 +175,7 @@ public class LetMeOutStageSelectionItem : MonoBehaviour
         }
         else
         {
-            var stageUnlocPopup = WindowManagerV2.ShowView(m_StageLockedPopupViewName, 10, false, true);
+            var stageUnlocPopup = WindowManagerV2.ShowView(m_StageLockedPopupViewName, (int)WindowLayerV2.Window, false, true);
             var stageUnlock = stageUnlocPopup.GetComponent<LetMeOutStageLockPopupView>();
             stageUnlock.SetLockedStage(chapter, stage, GameSelection);
             // Only a successful unlock animates the tile; a failed or closed popup leaves it

@@ -181,14 +181,14 @@ public class SysaVoFinishTrialAlert : WindowViewController {
     }
 
     void mShowStageSelectionView() {
-        WindowManagerV2.CloseView(10);
+        WindowManagerV2.CloseView((int)WindowLayerV2.Window);
         LetMeOutChapterSelectionView chapterSelectView = null;
         // After closing this alert, if the game screen is on top it is closed as well, and the
         // existing chapter view is reused when there is one.
-        if (WindowManagerV2.GetTopView(10).Name == "SlideCarSelectGameView") {
-            WindowManagerV2.CloseView(10);
-            if (WindowManagerV2.GetViewIndex("SlideCarSelectChapterView", 10) < 0) {
-                chapterSelectView = WindowManagerV2.ShowView("SlideCarSelectChapterView", 10, true).GetComponent<LetMeOutChapterSelectionView>();
+        if (WindowManagerV2.GetTopView((int)WindowLayerV2.Window).Name == "SlideCarSelectGameView") {
+            WindowManagerV2.CloseView((int)WindowLayerV2.Window);
+            if (WindowManagerV2.GetViewIndex("SlideCarSelectChapterView", (int)WindowLayerV2.Window) < 0) {
+                chapterSelectView = WindowManagerV2.ShowView("SlideCarSelectChapterView", (int)WindowLayerV2.Window, true).GetComponent<LetMeOutChapterSelectionView>();
                 chapterSelectView.GameSelection = GameSelection;
                 chapterSelectView.MoveToMinPlayableStage();
             } else {
@@ -196,7 +196,7 @@ public class SysaVoFinishTrialAlert : WindowViewController {
                 chapterSelectView.MoveToMinPlayableStage();
             }
         } else {
-            chapterSelectView = WindowManagerV2.ShowView("SlideCarSelectChapterView", 10, true).GetComponent<LetMeOutChapterSelectionView>();
+            chapterSelectView = WindowManagerV2.ShowView("SlideCarSelectChapterView", (int)WindowLayerV2.Window, true).GetComponent<LetMeOutChapterSelectionView>();
             chapterSelectView.GameSelection = GameSelection;
             chapterSelectView.MoveToMinPlayableStage();
         }
